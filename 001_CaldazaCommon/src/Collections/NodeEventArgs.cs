@@ -1,0 +1,23 @@
+using System;
+
+namespace Caldaza.Common.Collections
+{
+    /// <summary>
+    /// Event data for both added and removed nodes; AddedNode holds the affected node in either
+    /// case.
+    /// </summary>
+    public class NodeEventArgs<NodeType> : EventArgs
+    {
+        private TreeNode<NodeType> myVar;
+
+        public TreeNode<NodeType> AddedNode
+        {
+            get { return myVar; }
+        }
+
+        public NodeEventArgs(TreeNode<NodeType> addeNode)
+        {
+            myVar = addeNode;
+        }
+    }
+}

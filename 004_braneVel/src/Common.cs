@@ -1,0 +1,14 @@
+using System.Data.SqlClient;
+
+namespace braneVel
+{
+    /// <summary>
+    /// Holds no state or members; constructing it has no effect.
+    /// </summary>
+    class Common
+    {
+        public Common()
+        {
+        }
+    }
+}

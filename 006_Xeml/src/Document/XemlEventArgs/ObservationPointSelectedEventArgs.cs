@@ -1,0 +1,17 @@
+using System;
+
+namespace Xeml.Document.XemlEventArgs
+{
+    /// <summary>
+    /// Carries the selected observation point, fixed once constructed.
+    /// </summary>
+    public class ObservationPointSelectedEventArgs : EventArgs
+    {
+        public ObservationPoint myObservationPoint { get; private set; }
+
+        public ObservationPointSelectedEventArgs(ObservationPoint ob)
+        {
+            this.myObservationPoint = ob;
+        }
+    }
+}
