@@ -180,8 +180,10 @@ namespace Caldaza.Common
         /// Writes the shortest code that Parse reads back under the same option. A zero span is
         /// always written as "0".
         /// </summary>
-        public static string OptimizedStringRepresentation(TimeSpan ts, TimeSpanParseOption tspo)
+        public static string OptimizedStringRepresentation(this TimeSpan ts, TimeSpanParseOption tspo)
         {
+            if (tspo == TimeSpanParseOption.OmitMinusSign)
+                ts = ts.Duration();
             if (ts == TimeSpan.Zero)
                 return "0";
             else
@@ -295,7 +297,7 @@ namespace Caldaza.Common
         /// Builds a phrase such as "2 weeks, 3 hours". Day counts that are multiples of seven are
         /// shown as weeks, and an all-zero span gives "Zero".
         /// </summary>
-        public static string ReadableValueDuration(TimeSpan ts)
+        public static string ReadableValueDuration(this TimeSpan ts)
         {
             ArrayList maang = new ArrayList();
             // Zero days also satisfies this check, but week is then 0, so nothing is added.
@@ -351,7 +353,7 @@ namespace Caldaza.Common
         /// Labels each nonzero part as a point, for example "day 2, hour 5". Parts that are zero
         /// are left out.
         /// </summary>
-        public static string ReadableValuePoint(TimeSpan ts)
+        public static string ReadableValuePoint(this TimeSpan ts)
         {
             ArrayList maang = new ArrayList();
             if (ts.Days > 0)

@@ -6,6 +6,7 @@ namespace Caldaza.Common
     public enum TimeSpanParseOption
     {
         DoubleIsDay,
-        DoubleIsHour
+        DoubleIsHour,
+        OmitMinusSign
     }
 }
