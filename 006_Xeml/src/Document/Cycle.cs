@@ -2,8 +2,6 @@ using System;
 
 using System.Text;
 
-using Df.Common.Model;
-using Df.Common.Data;
 
 namespace Xeml.Document
 {

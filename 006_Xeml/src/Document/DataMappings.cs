@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Df.Common.Model;
 using Caldaza.Common.Collections;
 
 namespace Xeml.Document

@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.ComponentModel;
 using Xeml.Sampling.Contracts;
-using Caldaza.Common.Collections.Extended.Xml;
 using Xeml.SQLDataProviders;
 #endregion Using
 

@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 
 using Xeml.Document.Contracts;
 using Caldaza.Common.Collections;
-using Df.Common.Model;
 using Xeml.Manager;
 
 namespace Xeml.Document

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Caldaza.Common.Collections;
-using Caldaza.Common.Collections.Extended;
 
 #endregion Using
 

@@ -4,11 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Xml.Serialization;
 using System.Xml.XPath;
-using Xeml.Document.Validation;
 using Caldaza.Common.Collections;
-using Xeml.Document.Operation;
-using Xeml.Document.Extensiones;
-using Xeml.Document.Annotation;
 
 namespace Xeml.Document
 {

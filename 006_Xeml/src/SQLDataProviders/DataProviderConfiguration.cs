@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data.Linq;
 using System.Data.Odbc;
-using MySql.Data.MySqlClient;
 
 namespace Xeml.SQLDataProviders
 {

@@ -1,0 +1,37 @@
+using Caldaza.Common.Collections;
+
+namespace Xeml.Document
+{
+    /// <summary>
+    /// The individuals of a pool, keyed by their Id.
+    /// </summary>
+    public class IndividualsCollection : ObservableIdCollectionBase<Individual, int>
+    {
+        private IndividualsPool _pool;
+
+        public IndividualsPool Pool
+        {
+            get { return _pool; }
+        }
+
+        public IndividualsCollection(IndividualsPool owner)
+        {
+            _pool = owner;
+        }
+
+        protected override int GetIdentifiere(Individual item)
+        {
+            return item.Id;
+        }
+
+        protected override void SetOwner(Individual item)
+        {
+            item.Collection = this;
+        }
+
+        protected override void RemoveOwner(Individual item)
+        {
+            item.Collection = null;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using Caldaza.Common.Collections;
+
+namespace Xeml.Document
+{
+    /// <summary>
+    /// Annotations keyed by their tag.
+    /// </summary>
+    public class TaggedAnnotationCollection : ObservableIdCollectionBase<TaggedAnnotation, string>
+    {
+        protected override string GetIdentifiere(TaggedAnnotation item)
+        {
+            return item.Tag;
+        }
+
+        protected override void SetOwner(TaggedAnnotation item)
+        {
+        }
+
+        protected override void RemoveOwner(TaggedAnnotation item)
+        {
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using Caldaza.Common.Collections;
+
+namespace Xeml.Document
+{
+    /// <summary>
+    /// The values of a variable term, keyed by their context.
+    /// </summary>
+    public class ValueCollection : ObservableIdCollectionBase<Value, string>
+    {
+        protected override string GetIdentifiere(Value item)
+        {
+            return item.Context;
+        }
+
+        protected override void SetOwner(Value item)
+        {
+        }
+
+        protected override void RemoveOwner(Value item)
+        {
+        }
+    }
+}
