@@ -1,0 +1,24 @@
+using Caldaza.Common.Collections;
+using Xeml.Document.Contracts;
+
+namespace Xeml.Document.Ontologies
+{
+    /// <summary>
+    /// The terms of an ontology, keyed by TermId. Terms keep no back reference to it.
+    /// </summary>
+    public class OntologyTermCollection : ObservableIdCollectionBase<IOntologyTerm, string>
+    {
+        protected override string GetIdentifiere(IOntologyTerm item)
+        {
+            return item.TermId;
+        }
+
+        protected override void SetOwner(IOntologyTerm item)
+        {
+        }
+
+        protected override void RemoveOwner(IOntologyTerm item)
+        {
+        }
+    }
+}
