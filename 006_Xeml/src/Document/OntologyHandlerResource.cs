@@ -121,9 +121,9 @@ namespace Xeml.Document
                     // Gives the handler the cache-resolved location that the Location setter
                     // stored.
                     _handler.InstanceLocation = this.Location;
-                    this.LoadOntology();
-                    // Reached only if nothing above threw.
+                    // Loaded before LoadOntology, which acts only on a loaded component.
                     this._compState = ComponentLoadState.Loaded;
+                    this.LoadOntology();
                 }
                 catch (XemlComponentLoadFailedException)
                 {

@@ -7,7 +7,6 @@ using Caldaza.Common;
 using Xeml.Document.Contracts;
 using Xeml.Document.Ontologies;
 using Xeml.Document.Manager;
-using Xeml.Document.Serialization.Project;
 using SystemTask = System.Threading.Tasks.Task;
 
 

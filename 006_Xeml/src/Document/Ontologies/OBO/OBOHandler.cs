@@ -240,6 +240,7 @@ namespace Xeml.Document.Ontologies.OBO
                     {
                         collection = new ParsedOboFile(sr);
                     }
+                    this.NameSpace = collection.DefaultNamespace;
 
                     // for informativ use: postprocess log information about unknown tag occourence
                     var UnknownTags = new List<string>();
@@ -495,7 +496,7 @@ namespace Xeml.Document.Ontologies.OBO
                 this.AddEnum(collection, context, enumUrl.Id);
             }
 
-            if (currentXeoTermWithContext.Any(x => x.Item1 == OboTags.is_a))
+            if (contextAttributeStore.Any(x => x.Item1 == OboTags.is_a))
             {
                 var typeUrl = collection.Single(y => y.Id == contextAttributeStore.Single(x => x.Item1 == OboTags.is_a).Item2);
                 // A Bool type gets the two values "True" and "False" from bool.ToString, with

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Xeml.Document.Expressions;
 using Xeml.Document.Contracts;
-using Xeml.Document.Interfaces;
 using Xeml.Document.Ontologies;
 using Xeml.Document.EnvironmentalOntology;
 using Xeml.Document.Ontologies.OBO;
