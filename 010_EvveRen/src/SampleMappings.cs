@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Xeml.Document;
 using Xeml.Sampling;
 using Xeml.Sampling.Contracts;
-using Xeml.Storage;
 namespace EvveRen
 {
     public class SampleMapping
@@ -34,7 +33,7 @@ namespace EvveRen
         {
             get
             {
-                return (_sid == null ? _keymapping : _sid.ForeignKeyMap);
+                return (_sid == null ? _keymapping : (string)_sid.ForeignKeyMap);
             }
             set
             {

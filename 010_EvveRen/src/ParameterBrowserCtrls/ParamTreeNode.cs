@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using Xeml.Document;
 using Xeml.Document.Contracts;
-using Xeml.Utility;
 
 namespace EvveRen.ParameterBrowserCtrls
 {

@@ -138,7 +138,7 @@ namespace EvveRen.SampleCompiler
 			// 
 			// sampleMappingBindingSource
 			// 
-			this.sampleMappingBindingSource.DataSource = typeof(EvveRen.SampleCompiler.SampleMapping);
+			this.sampleMappingBindingSource.DataSource = typeof(EvveRen.SampleMapping);
 			// 
 			// fkmPanelCtrl1
 			// 
