@@ -48,6 +48,8 @@ namespace Xeml.Tests.Ontology
             IDynamicOntologyTerm air = handler.Terms.Single(x => x.Name == "air temperature");
             IDynamicOntologyTerm watering = handler.Terms.Single(x => x.Name == "watering regime");
 
+            // A custom tag of the stanza becomes an attribute of the term.
+            Assert.Equal("3", air.Attributes.Find("RecommendationLevel").Value);
             // Note comes from the group Climate, Controlled from the root.
             Assert.Equal(new[] { "Controlled", "Note", "Temperature" }, air.Contexts.OrderBy(x => x));
             Assert.Equal(VariableDataTypes.Number, air.GetDataType("Temperature"));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
+using Xeml.Document.Contracts;
 using Xeml.Document.EnvironmentalOntology;
 
 namespace Xeml.Document.Ontologies.OBO
@@ -100,12 +101,22 @@ namespace Xeml.Document.Ontologies.OBO
         }
 
         /// <summary>
-        /// The term of this stanza, created on the first call with the stanza's id.
+        /// The term of this stanza, created on the first call with the stanza's id. Tags the
+        /// handlers do not read, such as a custom "RecommendationLevel: 2", become attributes of
+        /// the term.
         /// </summary>
         public XeoTerm GetTerm(string nameSpace, string alias)
         {
             if (term == null)
+            {
                 term = new XeoTerm(Id, nameSpace, alias);
+                foreach (var tag in this.FindAll(x => x.Item1 == OboTags.XXX_unknown))
+                {
+                    int colon = tag.Item2.IndexOf(':');
+                    if (colon > 0)
+                        term.Attributes.Add(new TermAttribute(tag.Item2.Substring(0, colon).Trim(), CleanValue(tag.Item2.Substring(colon + 1).Trim())));
+                }
+            }
             return term;
         }
 
