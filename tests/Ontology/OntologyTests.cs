@@ -130,6 +130,28 @@ namespace Xeml.Tests.Ontology
         }
 
         [Fact]
+        public void AnUnknownUriIsReadAsAPlainOboFileWithThreeContextsPerTerm()
+        {
+            string obo = Path.GetTempFileName();
+            File.WriteAllText(obo, "[Term]\nid: G:1\nname: stress\n\n[Term]\nid: G:2\nname: drought\nis_a: G:1\n");
+            try
+            {
+                DocumentResources res = new DocumentResources();
+                res.Add("http://unknown.example/ontology", "GEN", obo, false);
+                var handler = (IDynamicOntologyHandler)res.EnvironmentOntologyHandler.Single().Handler;
+
+                IDynamicOntologyTerm drought = handler.Terms.Single();
+                Assert.Equal("drought", drought.Name);
+                Assert.Equal(new[] { "Quantity", "ResponseRange", "FreeText" }, drought.Contexts);
+                Assert.Equal("5", ((DynamicValue)drought.DefaultValue("ResponseRange", TimeSpan.Zero)).Val);
+            }
+            finally
+            {
+                File.Delete(obo);
+            }
+        }
+
+        [Fact]
         public void MissingOrMalformedFilesEndInAFailedLoadWithTheirMessage()
         {
             string malformed = Path.GetTempFileName();
