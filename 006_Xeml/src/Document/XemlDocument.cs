@@ -8,7 +8,7 @@ namespace Xeml.Document
     /// An experiment document: its header, the ontologies and data providers it uses, the
     /// story board and the sample mappings of each data provider.
     /// </summary>
-    public class XemlDocument : IDocument
+    public partial class XemlDocument : IDocument
     {
         private ExperimentHeader _experimentHeader = new ExperimentHeader();
         private DocumentResources _documentResources = new DocumentResources();
