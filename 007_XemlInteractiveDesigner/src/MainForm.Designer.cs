@@ -19,6 +19,11 @@ namespace XemlInteractiveDesigner
     {
       this.menuStrip = new System.Windows.Forms.MenuStrip();
       this.fileMenu = new System.Windows.Forms.ToolStripMenuItem();
+      this.newMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+      this.openMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+      this.saveMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+      this.saveAsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+      this.fileSeparator = new System.Windows.Forms.ToolStripSeparator();
       this.exitMenuItem = new System.Windows.Forms.ToolStripMenuItem();
       this.viewMenu = new System.Windows.Forms.ToolStripMenuItem();
       this.designModeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -38,9 +43,45 @@ namespace XemlInteractiveDesigner
       // fileMenu
       // 
       this.fileMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.newMenuItem,
+            this.openMenuItem,
+            this.saveMenuItem,
+            this.saveAsMenuItem,
+            this.fileSeparator,
             this.exitMenuItem});
       this.fileMenu.Name = "fileMenu";
       this.fileMenu.Text = "&File";
+      // 
+      // newMenuItem
+      // 
+      this.newMenuItem.Name = "newMenuItem";
+      this.newMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.N)));
+      this.newMenuItem.Text = "&New";
+      this.newMenuItem.Click += new System.EventHandler(this.newMenuItem_Click);
+      // 
+      // openMenuItem
+      // 
+      this.openMenuItem.Name = "openMenuItem";
+      this.openMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.O)));
+      this.openMenuItem.Text = "&Open...";
+      this.openMenuItem.Click += new System.EventHandler(this.openMenuItem_Click);
+      // 
+      // saveMenuItem
+      // 
+      this.saveMenuItem.Name = "saveMenuItem";
+      this.saveMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.S)));
+      this.saveMenuItem.Text = "&Save";
+      this.saveMenuItem.Click += new System.EventHandler(this.saveMenuItem_Click);
+      // 
+      // saveAsMenuItem
+      // 
+      this.saveAsMenuItem.Name = "saveAsMenuItem";
+      this.saveAsMenuItem.Text = "Save &As...";
+      this.saveAsMenuItem.Click += new System.EventHandler(this.saveAsMenuItem_Click);
+      // 
+      // fileSeparator
+      // 
+      this.fileSeparator.Name = "fileSeparator";
       // 
       // exitMenuItem
       // 
@@ -103,6 +144,11 @@ namespace XemlInteractiveDesigner
 
     private System.Windows.Forms.MenuStrip menuStrip;
     private System.Windows.Forms.ToolStripMenuItem fileMenu;
+    private System.Windows.Forms.ToolStripMenuItem newMenuItem;
+    private System.Windows.Forms.ToolStripMenuItem openMenuItem;
+    private System.Windows.Forms.ToolStripMenuItem saveMenuItem;
+    private System.Windows.Forms.ToolStripMenuItem saveAsMenuItem;
+    private System.Windows.Forms.ToolStripSeparator fileSeparator;
     private System.Windows.Forms.ToolStripMenuItem exitMenuItem;
     private System.Windows.Forms.ToolStripMenuItem viewMenu;
     private System.Windows.Forms.ToolStripMenuItem designModeMenuItem;

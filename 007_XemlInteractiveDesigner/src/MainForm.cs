@@ -1,5 +1,8 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
+using System.Xml;
+using Xeml.Document;
 
 namespace XemlInteractiveDesigner
 {
@@ -9,25 +12,128 @@ namespace XemlInteractiveDesigner
   /// </summary>
   public partial class MainForm : Form
   {
+    private const string FileFilter = "XEML documents (*.xeml)|*.xeml|All files (*.*)|*.*";
+
     private EditMode _editMode = EditMode.DesignMode;
+    private XemlDocument _document;
 
     public MainForm()
     {
       InitializeComponent();
+      Document = new XemlDocument();
       ShowEditMode();
     }
 
     /// <summary>
+    /// The document being edited. Opening, starting a new one and taking edited code replace it.
+    /// </summary>
+    public XemlDocument Document
+    {
+      get { return _document; }
+      private set
+      {
+        _document = value;
+        ShowDocument();
+        if (DocumentChanged != null)
+          DocumentChanged(this, EventArgs.Empty);
+      }
+    }
+
+    /// <summary>
+    /// Raised when another document is in the window.
+    /// </summary>
+    public event EventHandler DocumentChanged;
+
+    /// <summary>
     /// The view in front: DesignMode shows the design view, CodeMode the document's text.
+    /// Leaving code mode takes the edited text into the document; text that is no document is
+    /// reported and the view stays in code mode.
     /// </summary>
     internal EditMode EditMode
     {
       get { return _editMode; }
       set
       {
+        if (_editMode == EditMode.CodeMode && value == EditMode.DesignMode && !TakeCode())
+          return;
+        if (_editMode != EditMode.CodeMode && value == EditMode.CodeMode)
+          ShowCode();
         _editMode = value;
         ShowEditMode();
       }
+    }
+
+    /// <summary>
+    /// Opens the document of the file; a file that cannot be read is reported.
+    /// </summary>
+    public void OpenDocument(string fileName)
+    {
+      try
+      {
+        Document = XemlDocument.Load(fileName);
+      }
+      catch (Exception e) when (e is XmlException || e is IOException || e is UnauthorizedAccessException)
+      {
+        ShowError(e.Message);
+      }
+    }
+
+    /// <summary>
+    /// Shows the document's file name in the title and, in code mode, its text.
+    /// </summary>
+    private void ShowDocument()
+    {
+      Text = (_document.FileName != null ? Path.GetFileName(_document.FileName) : "New document") + " - XEML Interactive Designer";
+      if (_editMode == EditMode.CodeMode)
+        ShowCode();
+    }
+
+    private void ShowCode()
+    {
+      _document.RefreshXeml();
+      codeTextBox.Text = _document.Xeml;
+    }
+
+    /// <summary>
+    /// Builds the document anew from edited code; false when the text is no document.
+    /// </summary>
+    private bool TakeCode()
+    {
+      if (codeTextBox.Text == _document.Xeml)
+        return true;
+      try
+      {
+        Document = XemlDocument.LoadXeml(codeTextBox.Text, _document.FileName);
+        return true;
+      }
+      catch (XmlException e)
+      {
+        ShowError(e.Message);
+        return false;
+      }
+    }
+
+    private void SaveDocument(string fileName)
+    {
+      if (_editMode == EditMode.CodeMode && !TakeCode())
+        return;
+      try
+      {
+        _document.Save(fileName);
+        ShowDocument();
+      }
+      catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+      {
+        ShowError(e.Message);
+      }
+    }
+
+    /// <summary>
+    /// Tells the user what went wrong.
+    /// </summary>
+    protected virtual void ShowError(string message)
+    {
+      MessageBox.Show(this, message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
     }
 
     private void ShowEditMode()
@@ -46,6 +152,37 @@ namespace XemlInteractiveDesigner
     private void codeModeMenuItem_Click(object sender, EventArgs e)
     {
       EditMode = EditMode.CodeMode;
+    }
+
+    private void newMenuItem_Click(object sender, EventArgs e)
+    {
+      Document = new XemlDocument();
+    }
+
+    private void openMenuItem_Click(object sender, EventArgs e)
+    {
+      using (OpenFileDialog dialog = new OpenFileDialog() { Filter = FileFilter })
+      {
+        if (dialog.ShowDialog(this) == DialogResult.OK)
+          OpenDocument(dialog.FileName);
+      }
+    }
+
+    private void saveMenuItem_Click(object sender, EventArgs e)
+    {
+      if (_document.FileName == null)
+        saveAsMenuItem_Click(sender, e);
+      else
+        SaveDocument(_document.FileName);
+    }
+
+    private void saveAsMenuItem_Click(object sender, EventArgs e)
+    {
+      using (SaveFileDialog dialog = new SaveFileDialog() { Filter = FileFilter })
+      {
+        if (dialog.ShowDialog(this) == DialogResult.OK)
+          SaveDocument(dialog.FileName);
+      }
     }
 
     private void exitMenuItem_Click(object sender, EventArgs e)

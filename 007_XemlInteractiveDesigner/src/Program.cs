@@ -13,7 +13,10 @@ namespace XemlInteractiveDesigner
     {
       Application.EnableVisualStyles();
       Application.SetCompatibleTextRenderingDefault(false);
-      Application.Run(new MainForm());
+      MainForm form = new MainForm();
+      if (args.Length > 0)
+        form.OpenDocument(args[0]);
+      Application.Run(form);
     }
   }
 }
