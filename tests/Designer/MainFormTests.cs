@@ -1,5 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Caldaza.Common.Collections;
+using Xeml.Document;
 using XemlInteractiveDesigner;
 using Xunit;
 
@@ -27,6 +32,80 @@ namespace Xeml.Tests.Designer
                 Assert.True(code.Visible && !design.Visible);
                 MenuItem(form, "designModeMenuItem").PerformClick();
                 Assert.True(design.Visible && !code.Visible);
+            }
+        }
+    
+        /// <summary>
+        /// Keeps the reported errors instead of showing them.
+        /// </summary>
+        private class TestForm : MainForm
+        {
+            public readonly List<string> Errors = new List<string>();
+
+            protected override void ShowError(string message)
+            {
+                Errors.Add(message);
+            }
+        }
+
+        private static string Example
+        {
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "examples", "drought-and-cold.xeml"); }
+        }
+
+        private static IEnumerable<string> Labels(XemlDocument doc)
+        {
+            return doc.StoryBoard.OfType<TreeNode<StoryBase>>().Select(n => n.Content.Label);
+        }
+
+        [Fact]
+        public void OpensTheExampleWithItsOntologiesAndSavesItUnchanged()
+        {
+            string copy = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "saved", "example.xeml");
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(Example, copy, true);
+            using (TestForm form = new TestForm())
+            {
+                form.OpenDocument(copy);
+                Assert.Equal(new[] { "Control", "Cold", "Drought" }, Labels(form.Document));
+                Assert.All(form.Document.DocumentResources.EnvironmentOntologyHandler
+                        .Concat(form.Document.DocumentResources.OrganismStructureOntologyHandler)
+                        .Concat(form.Document.DocumentResources.PositioningOntologyHandler),
+                    r => Assert.Equal(Xeml.Document.Contracts.OntologyLoadState.Loaded, r.Handler.OntologyLoadState));
+
+                MenuItem(form, "saveMenuItem").PerformClick();
+                Assert.Empty(form.Errors);
+                Assert.Equal(File.ReadAllText(Example).TrimEnd(), File.ReadAllText(copy));
+            }
+        }
+
+        [Fact]
+        public void EditedCodeIsTakenIntoTheDocumentAndBadCodeKeepsCodeMode()
+        {
+            using (TestForm form = new TestForm())
+            {
+                form.Show();
+                form.OpenDocument(Example);
+                XemlDocument opened = form.Document;
+                int changes = 0;
+                form.DocumentChanged += delegate { changes++; };
+                TextBox code = (TextBox)form.Controls.Find("codeTextBox", true)[0];
+
+                MenuItem(form, "codeModeMenuItem").PerformClick();
+                Assert.Contains("Label=\"Cold\"", code.Text);
+                code.Text = code.Text.Replace("Label=\"Cold\"", "Label=\"Frost\"");
+                MenuItem(form, "designModeMenuItem").PerformClick();
+                Assert.False(code.Visible);
+                Assert.Equal(1, changes);
+                Assert.Contains("Frost", Labels(form.Document));
+
+                MenuItem(form, "codeModeMenuItem").PerformClick();
+                code.Text = code.Text.Replace("<StoryBoard>", "<StoryBoard");
+                MenuItem(form, "designModeMenuItem").PerformClick();
+                Assert.True(code.Visible);
+                Assert.Single(form.Errors);
+                Assert.Equal(1, changes);
+                Assert.NotSame(opened, form.Document);
             }
         }
     }
