@@ -92,6 +92,7 @@ namespace XemlInteractiveDesigner
     {
       _document.RefreshXeml();
       codeTextBox.Text = _document.Xeml;
+      codeTextBox.Select(0, 0);
     }
 
     /// <summary>
