@@ -11,6 +11,7 @@ namespace XemlInteractiveDesigner
     [STAThread]
     private static void Main(string[] args)
     {
+      ProviderPlugins.Load();
       Application.EnableVisualStyles();
       Application.SetCompatibleTextRenderingDefault(false);
       Application.Run(new MainForm());

@@ -81,6 +81,35 @@ namespace EnzymeLib {
         {
             get { return _config; }
         }
+
+        /// <summary>
+        /// Feeds the Config from a stored configuration. A non-empty connection string is parsed
+        /// into the configuration's server, database, login and login mode first, as the GMD
+        /// provider does.
+        /// </summary>
+        public void Configure(Xeml.SQLDataProviders.DataProviderConfiguration config) {
+            if (!string.IsNullOrEmpty(config.ConnectionString)) {
+                SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(config.ConnectionString);
+                config.Server = builder.DataSource;
+                config.Database = builder.InitialCatalog;
+                config.Username = builder.UserID;
+                config.Password = builder.Password;
+                config.WindowsAuthentication = builder.IntegratedSecurity;
+            }
+            _config.Server = config.Server;
+            _config.Database = config.Database;
+            _config.WinAuthentication = config.WindowsAuthentication;
+        }
+
+        /// <summary>
+        /// Asks for credentials like every database call. The caller owns the returned connection,
+        /// which is not yet opened.
+        /// </summary>
+        public IDbConnection BuildConnection() {
+            AuthenticationRequestEventArgs authArgs = GetAuthentication();
+            if (authArgs.Cancel) throw new OperationCanceledException("User aborted authentication");
+            return new SqlConnection(BuildConnectionString(authArgs));
+        }
         #endregion
 
         #region - Foreign Keys -
