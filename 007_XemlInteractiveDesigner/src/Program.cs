@@ -12,6 +12,7 @@ namespace XemlInteractiveDesigner
     private static void Main(string[] args)
     {
       ProviderPlugins.Load();
+      ProviderPlugins.SeedConfigurations();
       Application.EnableVisualStyles();
       Application.SetCompatibleTextRenderingDefault(false);
       Application.Run(new MainForm());
