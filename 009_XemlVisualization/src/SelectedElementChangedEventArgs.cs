@@ -3,7 +3,7 @@ namespace Xeml.Visualization
     using System;
 
     /// <summary>
-    /// A story board contains some elements which is derived from VisualDocElement class,
+    /// A story board contains some elements which is derived from VisualTimeElement class,
     /// i.e. story lines, events, switch points, triggers, etc. Selecting each elements
     /// is possible by some events. also the story board fires an event whenever the user
     /// changes the current selection. this event contains an instance of this class to
@@ -15,7 +15,7 @@ namespace Xeml.Visualization
         /// Set only by the constructor and never changed afterwards, so one instance can be passed
         /// to several handlers.
         /// </summary>
-        VisualDocElement _mostTopSelectedElement;
+        VisualTimeElement _mostTopSelectedElement;
         bool _selectedStoryChanged;
         bool _selectedObPointChanged;
         bool _selectedEventChanged;
@@ -59,7 +59,7 @@ namespace Xeml.Visualization
         /// <summary>
         /// The selected element located in the top of mutiple selected elements if any
         /// </summary>
-        public VisualDocElement MostTopSelectedElement
+        public VisualTimeElement MostTopSelectedElement
         {
             get { return _mostTopSelectedElement; }
         }
@@ -73,7 +73,7 @@ namespace Xeml.Visualization
         /// <param name="eventChanged">indicates selection of an event</param>
         /// <param name="switchChanged">indicates selection of a switch point</param>
         public SelectedElementChangedEventArgs(
-            VisualDocElement vde,
+            VisualTimeElement vde,
             bool storyChanged, 
             bool obPointChanged,
             bool eventChanged,

@@ -286,8 +286,8 @@ namespace Xeml.Visualization
                 regions.SuspendChangeEvent();
                 regions.Remove(processed);
                 OnSplitRemoved(processed);
-                upper.PxLength = newPxLength;
                 upper.Length = newLength;
+                upper.PxLength = newPxLength;
                 regions.ResumeChangeEvent(true);
             }
 

@@ -17,6 +17,7 @@ namespace Xeml.Visualization.Controls
             // Must run first, because the scroll handlers below attach to the scale and viewer
             // that it creates.
             InitializeComponent();
+            mtls.PxMapper = xemlViewer.PxMapper;
 
             // Links both directions: scrolling the scale in Panel2 moves the viewer, and scrolling
             // the viewer moves the scale.
@@ -97,7 +98,7 @@ namespace Xeml.Visualization.Controls
             {
                 // NewValue is a positive offset, which is the form the AutoScrollPosition setter
                 // expects. Scrolling the viewer 120 px right sets the scale to X = 120.
-                mtls.AutoScrollPosition = new Point(e.NewValue, mtls.AutoScrollPosition.Y);
+                mtls.AutoScrollPosition = new Point(e.NewValue, -mtls.AutoScrollPosition.Y);
             }
         }
 
@@ -114,7 +115,7 @@ namespace Xeml.Visualization.Controls
             // Vertical scroll events are ignored, so only the time axis is shared.
             if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll)
             {
-                xemlViewer.AutoScrollPosition = new Point(e.NewValue, xemlViewer.AutoScrollPosition.Y);
+                xemlViewer.AutoScrollPosition = new Point(e.NewValue, -xemlViewer.AutoScrollPosition.Y);
             }
         }
         #endregion

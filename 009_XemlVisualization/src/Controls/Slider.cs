@@ -97,8 +97,6 @@ namespace Xeml.Visualization.Controls
             _y = y;
             this.height = height;
             this.line = new GraphicsPath();
-            X = tr.EndPx;
-            line.AddLine(X, _y, X, height);
             region = tr;
 
             // Listen to both neighbours so the walls follow when their lengths or resolutions
@@ -115,6 +113,8 @@ namespace Xeml.Visualization.Controls
                 node.Previous.Value.LengthHasChanged += OnNeighborsLengthChanged;
             }
             SetupWalls();
+            X = xOffset + tr.EndPx;
+            line.AddLine(X, _y, X, height);
 
             region.ResolutionChanged += new EventHandler<ResolutionEventArgs>(OnRegionChanged);
             region.LengthHasChanged += OnRegionLengthHasChanged;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using Xeml.VisualTools;
 using Xeml.Document;
 
 namespace Xeml.Visualization.Controls
@@ -146,8 +145,8 @@ namespace Xeml.Visualization.Controls
             // Walls must exist before the first positioning, because FindNextPixel clamps against
             // them.
             SetupWalls();
-            CurrentTime = originalTime;
             this.timeObject.TimePointHasChanged += new EventHandler<Caldaza.Common.PropertyHasChangedEventArgs<TimeSpan>>(timeObject_TimePointHasChanged);
+            CurrentTime = originalTime;
 
         }
 
