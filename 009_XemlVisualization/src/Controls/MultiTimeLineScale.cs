@@ -282,7 +282,7 @@ namespace Xeml.Visualization.Controls
                 if (x >= freeFrom)
                 {
                     g.DrawString(label, Font, Brushes.Black, x, top);
-                    freeFrom = x + g.MeasureString(label, Font).Width;
+                    freeFrom = x + g.MeasureString(label, Font).Width + 2;
                 }
             }
         }

@@ -57,7 +57,6 @@ namespace Xeml.Visualization.Controls
         /// <summary>
         /// Gets or sets the document shown. Null shows nothing.
         /// </summary>
-        [DefaultValue(null)]
         public IDocument XemlDoc
         {
             get { return xemlDoc; }
@@ -132,7 +131,7 @@ namespace Xeml.Visualization.Controls
             get { return storyAreaHeight; }
             set
             {
-                storyAreaHeight = Math.Max(value, 30);
+                storyAreaHeight = value;
                 BuildElements();
             }
         }
@@ -216,13 +215,11 @@ namespace Xeml.Visualization.Controls
         }
 
         /// <summary>
-        /// The timeline runs from zero past the latest time of the document, in whole days, and at
-        /// first fits the width of the viewer.
+        /// The timeline runs from zero past the latest time of the document, in whole days, or to
+        /// the end of its observation time if that is later.
         /// </summary>
-        private void SetupMapper()
+        private TimeSpan DocumentLength()
         {
-            pxMapper.Clear();
-            if (xemlDoc == null) return;
             TimeSpan latest = TimeSpan.Zero;
             foreach (TreeNode<StoryBase> node in xemlDoc.StoryBoard)
             {
@@ -234,6 +231,19 @@ namespace Xeml.Visualization.Controls
                     if (ev.TimePoint > latest) latest = ev.TimePoint;
             }
             TimeSpan length = TimeSpan.FromDays(Math.Floor(latest.TotalDays) + 1);
+            XemlDocument doc = xemlDoc as XemlDocument;
+            if (doc != null && doc.ObservationTime > length) length = doc.ObservationTime;
+            return length;
+        }
+
+        /// <summary>
+        /// One region over the length of the document that at first fits the width of the viewer.
+        /// </summary>
+        private void SetupMapper()
+        {
+            pxMapper.Clear();
+            if (xemlDoc == null) return;
+            TimeSpan length = DocumentLength();
             int width = Math.Max(ClientSize.Width - TimeOrigin - XOffset, 100);
             pxMapper.StandarResolution = Math.Max(1, (int)Math.Ceiling(length.TotalMinutes / width));
             pxMapper.SplitRegion(length);
@@ -266,6 +276,9 @@ namespace Xeml.Visualization.Controls
                     selectedElement = el;
                 }
             }
+            // the selected element is gone
+            if (selectedContent != null && selectedElement == null)
+                OnSelectedElementChanged(new SelectedElementChangedEventArgs(null, false, false, false, false));
             UpdateScrollSize();
             Invalidate();
         }
@@ -372,14 +385,23 @@ namespace Xeml.Visualization.Controls
         #region Document and mapper changes
         private void OnStoryBoardChanged(object sender, NodeEventArgs<StoryBase> e)
         {
-            BuildElements();
+            Rebuild();
         }
 
         private void OnStoryChanged(object sender, PropertyChangedEventArgs e)
         {
             // collections of the story changed: new elements; the label: only a new picture
             if (e.PropertyName == "Label") Invalidate();
-            else if (draggedElement == null) BuildElements();
+            else if (draggedElement == null) Rebuild();
+        }
+
+        /// <summary>
+        /// New elements after a change of the document; the timeline grows when they need it.
+        /// </summary>
+        private void Rebuild()
+        {
+            if (DocumentLength() > pxMapper.Regions.Length) SetupMapper();
+            BuildElements();
         }
 
         private void OnElementTimeChanged(object sender, PropertyHasChangedEventArgs<TimeSpan> e)
