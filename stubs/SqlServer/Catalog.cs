@@ -33,6 +33,7 @@ namespace SqlServerStandIn
             RegexOptions.IgnoreCase);
         static readonly Regex DboPrefix = new Regex(@"(?:\[dbo\]|\bdbo\b)\s*\.\s*", RegexOptions.IgnoreCase);
         static readonly Regex UnicodeLiteral = new Regex(@"\bN'");
+        static readonly Regex SetOption = new Regex(@"\bSET\s+(?:NOCOUNT|FMTONLY|NO_BROWSETABLE|XACT_ABORT|ARITHABORT|QUOTED_IDENTIFIER|ANSI_\w+)\s+(?:ON|OFF)\s*;?", RegexOptions.IgnoreCase);
         static readonly Regex MaxSize = new Regex(@"(char|binary)\s*\(\s*max\s*\)", RegexOptions.IgnoreCase);
         static readonly Regex Exec = new Regex(@"^\s*EXEC(?:UTE)?\s+(" + Ident + @"(?:\s*\.\s*" + Ident + @")*)(.*?);?\s*$",
             RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -125,7 +126,8 @@ namespace SqlServerStandIn
 
         /// <summary>
         /// Adapts a statement to SQLite: drops table hints, the dbo. prefix, the N of unicode
-        /// literals and the (max) of type names, and puts the SELECT of a table-valued function where it is called.
+        /// literals, the (max) of type names and SET options such as the SET FMTONLY ON that
+        /// SqlClient sends for a schema-only reader, and puts the SELECT of a table-valued function where it is called.
         /// </summary>
         public string Translate(string sql)
         {
@@ -133,6 +135,7 @@ namespace SqlServerStandIn
             sql = DboPrefix.Replace(sql, "");
             sql = UnicodeLiteral.Replace(sql, "'");
             sql = MaxSize.Replace(sql, "$1");
+            sql = SetOption.Replace(sql, "");
             foreach (Routine f in functions.Values)
             {
                 string[] parts = Key(f.Name).Split('.');

@@ -5,6 +5,7 @@
 // Port 0 (or none) takes a free port. Once ready it prints "listening on 127.0.0.1:PORT".
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -30,6 +31,13 @@ namespace SqlServerStandIn
             if (scripts.Count == 0 || args.Length % 2 != 0)
                 return Usage();
 
+            // Folders left by a stand-in that was killed are removed.
+            foreach (string old in Directory.GetDirectories(Path.GetTempPath(), "sqlserver-standin-*"))
+            {
+                int pid;
+                if (int.TryParse(Path.GetFileName(old).Substring(18), out pid) && !Running(pid))
+                    Cleanup(old);
+            }
             string folder = Path.Combine(Path.GetTempPath(), "sqlserver-standin-" + Environment.ProcessId);
             Directory.CreateDirectory(folder);
             AppDomain.CurrentDomain.ProcessExit += (s, e) => Cleanup(folder);
@@ -61,6 +69,11 @@ namespace SqlServerStandIn
         {
             Console.Error.WriteLine("usage: SqlServerStandIn [--port N] --catalog NAME=SCRIPT.sql [--catalog NAME=SCRIPT.sql ...]");
             return 2;
+        }
+
+        static bool Running(int pid)
+        {
+            try { Process.GetProcessById(pid).Dispose(); return true; } catch (ArgumentException) { return false; }
         }
 
         static void Cleanup(string folder)

@@ -228,6 +228,11 @@ namespace SqlServerStandIn
         {
             byte done = inProc ? Tokens.DoneInProc : Tokens.Done;
             sql = catalog.Translate(catalog.ExpandExec(sql));
+            if (sql.Trim().Length == 0)
+            {
+                t.DoneToken(done, Tokens.DoneMore, 0, 0xC3);
+                return;
+            }
             using (SqliteCommand cmd = db.CreateCommand())
             {
                 cmd.CommandText = sql;
