@@ -57,8 +57,12 @@ namespace SqlServerStandIn
                     {
                         case PreLogin: Send(PreLoginReply(), 0x04); continue;
                         case Login7:
-                            if (!Login(msg, t)) { Send(t); return; }
-                            break;
+                            // The reply still goes in packets of the old size.
+                            int size = Login(msg, t);
+                            Send(t);
+                            if (size == 0) return;
+                            packetSize = size;
+                            continue;
                         case SqlBatch:
                             Guard(t, Tokens.Done, () =>
                             {
@@ -189,8 +193,11 @@ namespace SqlServerStandIn
             return m.ToArray();
         }
 
-        /// <summary>Any login is accepted; the database named at login selects the catalog.</summary>
-        bool Login(byte[] msg, Tokens t)
+        /// <summary>
+        /// Any login is accepted; the database named at login selects the catalog. Gives the
+        /// packet size from now on, or 0 when the login failed.
+        /// </summary>
+        int Login(byte[] msg, Tokens t)
         {
             int requested = BitConverter.ToInt32(msg, 8);
             string database = Text(msg, BitConverter.ToUInt16(msg, 68), BitConverter.ToUInt16(msg, 68) + 2 * BitConverter.ToUInt16(msg, 70));
@@ -200,20 +207,17 @@ namespace SqlServerStandIn
             {
                 t.Error(4060, "Cannot open database \"" + database + "\" requested by the login. The login failed.");
                 t.DoneToken(Tokens.Done, Tokens.DoneError, 0);
-                return false;
+                return 0;
             }
             db = catalog.Open();
             t.EnvChange(1, catalog.Name, "master");
             t.EnvChange(7, Tokens.Collation, new byte[0]);
             t.EnvChange(2, "us_english", "");
             t.LoginAck();
-            if (requested >= 512 && requested <= 32767)
-            {
-                t.EnvChange(4, requested.ToString(Inv), packetSize.ToString(Inv));
-                packetSize = requested;
-            }
+            int size = requested >= 512 && requested <= 32767 ? requested : packetSize;
+            t.EnvChange(4, size.ToString(Inv), packetSize.ToString(Inv));
             t.DoneToken(Tokens.Done, 0, 0);
-            return true;
+            return size;
         }
 
         #endregion
