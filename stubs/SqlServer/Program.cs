@@ -9,6 +9,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace SqlServerStandIn
@@ -42,6 +43,7 @@ namespace SqlServerStandIn
             Directory.CreateDirectory(folder);
             AppDomain.CurrentDomain.ProcessExit += (s, e) => Cleanup(folder);
             Console.CancelKeyPress += (s, e) => Cleanup(folder);
+            using PosixSignalRegistration term = PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => Cleanup(folder));
 
             Dictionary<string, Catalog> catalogs = new Dictionary<string, Catalog>(StringComparer.OrdinalIgnoreCase);
             Catalog first = null;
