@@ -48,6 +48,8 @@ namespace Xeml.Tests.Ontology
             IDynamicOntologyTerm air = handler.Terms.Single(x => x.Name == "air temperature");
             IDynamicOntologyTerm watering = handler.Terms.Single(x => x.Name == "watering regime");
 
+            // A custom tag of the stanza becomes an attribute of the term.
+            Assert.Equal("3", air.Attributes.Find("RecommendationLevel").Value);
             // Note comes from the group Climate, Controlled from the root.
             Assert.Equal(new[] { "Controlled", "Note", "Temperature" }, air.Contexts.OrderBy(x => x));
             Assert.Equal(VariableDataTypes.Number, air.GetDataType("Temperature"));
@@ -125,6 +127,28 @@ namespace Xeml.Tests.Ontology
             IVariableOntologyTerm table = posHandler.Terms.First();
             Assert.Equal(new[] { "x", "y" }, table.Contexts);
             Assert.Equal("XPO", table.NameSpaceAlias);
+        }
+
+        [Fact]
+        public void AnUnknownUriIsReadAsAPlainOboFileWithThreeContextsPerTerm()
+        {
+            string obo = Path.GetTempFileName();
+            File.WriteAllText(obo, "[Term]\nid: G:1\nname: stress\n\n[Term]\nid: G:2\nname: drought\nis_a: G:1\n");
+            try
+            {
+                DocumentResources res = new DocumentResources();
+                res.Add("http://unknown.example/ontology", "GEN", obo, false);
+                var handler = (IDynamicOntologyHandler)res.EnvironmentOntologyHandler.Single().Handler;
+
+                IDynamicOntologyTerm drought = handler.Terms.Single();
+                Assert.Equal("drought", drought.Name);
+                Assert.Equal(new[] { "Quantity", "ResponseRange", "FreeText" }, drought.Contexts);
+                Assert.Equal("5", ((DynamicValue)drought.DefaultValue("ResponseRange", TimeSpan.Zero)).Val);
+            }
+            finally
+            {
+                File.Delete(obo);
+            }
         }
 
         [Fact]
