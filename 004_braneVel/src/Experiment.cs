@@ -79,10 +79,10 @@ namespace braneVel
         public int SamplesCount { get; private set; }
 
         /// <summary>
-        /// Computed from XemlId on every read; it has no setter, so incoming data cannot set it.
+        /// Computed from XemlId on every read; the empty setter lets it be serialized and ignores incoming data.
         /// </summary>
         [DataMember]
-        public string URL { get { return @"http://profiles.example/profile/default.aspx?XemlId=" + XemlId; } }
+        public string URL { get { return @"http://profiles.example/profile/default.aspx?XemlId=" + XemlId; } private set { } }
 
         /// <summary>
         /// Lazy like the other loaders: no database work happens until the sequence is enumerated.
