@@ -11,8 +11,9 @@ using System.Xml;
 namespace braneVel.Host
 {
     /// <summary>
-    /// Answers a failed request on the web endpoint with a plain-text error reply (400 for a body
-    /// that does not deserialize, else 500); Mono cannot write its own fault there and ends the process.
+    /// Answers a failed request on the web endpoint with a plain-text error reply (400 for a body or
+    /// query value that does not deserialize, else 500); Mono cannot write its own fault there and
+    /// ends the process.
     /// </summary>
     class ErrorHandlerBehavior : IServiceBehavior, IErrorHandler
     {
@@ -43,11 +44,11 @@ namespace braneVel.Host
         {
             if (version != MessageVersion.None)
                 return;
-            bool badBody = error is SerializationException || error is XmlException;
+            bool badRequest = error is SerializationException || error is XmlException || error is FormatException;
             fault = Message.CreateMessage(version, (string)null, error.Message);
             fault.Properties[HttpResponseMessageProperty.Name] = new HttpResponseMessageProperty
             {
-                StatusCode = badBody ? HttpStatusCode.BadRequest : HttpStatusCode.InternalServerError
+                StatusCode = badRequest ? HttpStatusCode.BadRequest : HttpStatusCode.InternalServerError
             };
             fault.Properties[WebBodyFormatMessageProperty.Name] = new WebBodyFormatMessageProperty(WebContentFormat.Xml);
         }
