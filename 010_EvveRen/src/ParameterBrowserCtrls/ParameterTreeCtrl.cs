@@ -109,14 +109,15 @@ namespace EvveRen.ParameterBrowserCtrls
 
         /// <summary>
         /// Removing the term from the story raises ItemRemoved, which clears the node's Variable
-        /// through OnParameterRemoved. Supervision of the term is then rejected.
+        /// through OnParameterRemoved, so the term is kept first. Supervision of it is then rejected.
         /// </summary>
         private void RemoveVariableFromCurrentNode()
         {
             if (SelectedNode.Variable != null)
             {
-                story.Variables.Remove(SelectedNode.Variable.TermId);
-                SelectedNode.VariableSupervisor.RejectSupervison(SelectedNode.Variable);
+                DynamicTerm term = SelectedNode.Variable;
+                story.Variables.Remove(term.TermId);
+                SelectedNode.VariableSupervisor.RejectSupervison(term);
                 if (ParameterDePopulated != null) ParameterDePopulated(this, new EventArgs());
             }
         }
@@ -141,7 +142,7 @@ namespace EvveRen.ParameterBrowserCtrls
                 }
             }
             story.Variables.Add(termToBeAdded);
-            SelectedNode.Variable = termToBeAdded;
+            node.Variable = termToBeAdded;
             if (ParameterPopulated != null) ParameterPopulated(this, new EventArgs());
         }
 
@@ -409,10 +410,32 @@ namespace EvveRen.ParameterBrowserCtrls
             }
         }
 
+        /// <summary>
+        /// Detaches the terms whose RecommendationLevel is below the chosen importance level and
+        /// puts back those at or above it. A term without the attribute counts as level 1, so only
+        /// "All" shows it. An ontology without a root node in the tree is skipped.
+        /// </summary>
         private void FilterOut(OntologyHandlerResource ohr)
         {
             ParamTreeNode pn = (ParamTreeNode)treeView.Nodes[ohr.NameSpaceAlias];
             var handler = ohr.Handler as IDynamicOntologyHandler;
+            if (pn == null || handler == null) return;
+            foreach (IDynamicOntologyTerm term in handler.Terms)
+            {
+                int level = 1;
+                TermAttribute ta = term.Attributes.Find("RecommendationLevel");
+                if (ta != null) int.TryParse(ta.Value, out level);
+                string name = term.Prototype.NameSpaceAlias + ":" + term.TermId;
+                if (level < importanceLevel)
+                {
+                    ParamTreeNode tn = FindNode(pn.Nodes, name);
+                    if (tn != null) FilterOutNode(tn, pn);
+                }
+                else
+                {
+                    FilterInNode(name, pn);
+                }
+            }
         }
 
         /// <summary>
@@ -424,7 +447,7 @@ namespace EvveRen.ParameterBrowserCtrls
             if (outSortedNodes.ContainsKey(specName))
             {
                 ParamTreeNode kidn = outSortedNodes[specName];
-                ParamTreeNode parn = FindNode(root.Nodes, kidn.ParentKey);
+                ParamTreeNode parn = kidn.ParentKey == root.Name ? root : FindNode(root.Nodes, kidn.ParentKey);
                 if (parn != null)
                 {
                     parn.Add(kidn);

@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xeml.Document;
+using Xeml.Document.Contracts;
+
+namespace Xeml.Tests.EvveRen
+{
+    /// <summary>
+    /// A document with the stub environment ontology (alias "env") and one story, and the
+    /// controls under test shown in a form, as the designer hosts them.
+    /// </summary>
+    internal static class EnvironmentDocument
+    {
+        internal static XemlDocument Create(out Story story)
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "stubs", "ontologies"))) dir = Path.GetDirectoryName(dir);
+            XemlDocument doc = new XemlDocument();
+            doc.DocumentResources.Add("http://xeml.example/xemlobo", "env", Path.Combine(dir, "stubs", "ontologies", "environment.obo"), false);
+            story = new Story { Label = "control" };
+            doc.StoryBoard.Add(story);
+            return doc;
+        }
+
+        internal static IDynamicOntologyTerm Term(XemlDocument doc, string termId)
+        {
+            OntologyHandlerResource ohr = doc.DocumentResources.EnvironmentOntologyHandler[0];
+            ohr.LoadOntology();
+            return ((IDynamicOntologyHandler)ohr.Handler).Terms.First(t => t.TermId == termId);
+        }
+
+        internal static Form Show(Control ctrl)
+        {
+            Form form = new Form();
+            ctrl.Dock = DockStyle.Fill;
+            form.Controls.Add(ctrl);
+            form.Show();
+            return form;
+        }
+
+        internal static T Find<T>(Control ctrl, string name) where T : Control
+        {
+            return (T)ctrl.Controls.Find(name, true)[0];
+        }
+    }
+}

@@ -1,0 +1,131 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using EvveRen.ParameterBrowserCtrls;
+using Xeml.Document;
+using Xeml.Document.Contracts;
+using Xunit;
+
+namespace Xeml.Tests.EvveRen
+{
+    [Collection("WinForms")]
+    public class ParameterTreeTests
+    {
+        private static ParamTreeNode Node(ParameterTreeCtrl tree, string name)
+        {
+            TreeNode[] found = EnvironmentDocument.Find<TreeView>(tree, "treeView").Nodes.Find(name, true);
+            return found.Length == 0 ? null : (ParamTreeNode)found[0];
+        }
+
+        private static void Click(ParameterTreeCtrl tree, string menuItem)
+        {
+            ContextMenuStrip menu = EnvironmentDocument.Find<TreeView>(tree, "treeView").ContextMenuStrip;
+            menu.Items.Find(menuItem, true)[0].PerformClick();
+        }
+
+        [Fact]
+        public void TreeListsTheOntologysTermsAndMarksThoseTheStoryUses()
+        {
+            Story story;
+            XemlDocument doc = EnvironmentDocument.Create(out story);
+            ParameterTreeCtrl tree = new ParameterTreeCtrl();
+            using (EnvironmentDocument.Show(tree))
+            {
+                tree.Setup(doc.DocumentResources, 0);
+                story.Variables.Add(EnvironmentDocument.Term(doc, "XEO:0000101").EmitDefaultObject(false));
+                tree.SetupStory(story, 0);
+
+                TreeNode root = EnvironmentDocument.Find<TreeView>(tree, "treeView").Nodes["env"];
+                Assert.Equal(new[] { "Climate(1/2)", "Light(0/1)", "Watering(0/1)" }, root.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Equal("air temperature", Node(tree, "env:XEO:0000101").Text);
+                Assert.Equal(Color.RoyalBlue, Node(tree, "env:XEO:0000101").ForeColor);
+                Assert.Equal(Color.Silver, Node(tree, "env:XEO:0000102").ForeColor);
+                Assert.NotNull(Node(tree, "env:XEO:0000111"));
+                Assert.NotNull(Node(tree, "env:XEO:0000121"));
+            }
+        }
+
+        [Fact]
+        public void PopulatingATermAddsItWithDefaultsAndRemovingTakesItOut()
+        {
+            Story story;
+            XemlDocument doc = EnvironmentDocument.Create(out story);
+            ParameterTreeCtrl tree = new ParameterTreeCtrl();
+            using (EnvironmentDocument.Show(tree))
+            {
+                tree.Setup(doc.DocumentResources, 0);
+                tree.SetupStory(story, 0);
+                int populated = 0, dePopulated = 0;
+                tree.ParameterPopulated += delegate { populated++; };
+                tree.ParameterDePopulated += delegate { dePopulated++; };
+                IDynamicOntologyTerm spec = EnvironmentDocument.Term(doc, "XEO:0000111");
+
+                tree.SelectById("env:XEO:0000111");
+                Click(tree, "populateToolStripMenuItem");
+
+                DynamicTerm term = (DynamicTerm)story.Variables.Find("XEO:0000111");
+                Assert.Equal(spec.Contexts.OrderBy(c => c), term.Values.Select(v => v.Context).OrderBy(c => c));
+                Assert.All(term.Values, v => Assert.Equal(TimeSpan.Zero, v.Time));
+                Assert.Same(term, tree.SelectedNode.Variable);
+                Assert.Contains(term, spec.SupervisedObjects);
+                Assert.Equal(1, populated);
+
+                Click(tree, "dropToolStripMenuItem");
+
+                Assert.Null(story.Variables.Find("XEO:0000111"));
+                Assert.Null(tree.SelectedNode.Variable);
+                Assert.DoesNotContain(term, spec.SupervisedObjects);
+                Assert.Equal(1, dePopulated);
+            }
+        }
+
+        [Fact]
+        public void PopulatingInASplitStartsTheDefaultsAtTheSplit()
+        {
+            Story story;
+            XemlDocument doc = EnvironmentDocument.Create(out story);
+            StorySplit split = new StorySplit { Label = "drought", TimePoint = TimeSpan.FromDays(2) };
+            doc.StoryBoard.Add(doc.StoryBoard.FindNode(story), split);
+            ParameterTreeCtrl tree = new ParameterTreeCtrl();
+            using (EnvironmentDocument.Show(tree))
+            {
+                tree.Setup(doc.DocumentResources, 0);
+                tree.SetupStory(split, 0);
+                tree.SelectById("env:XEO:0000121");
+                Click(tree, "populateToolStripMenuItem");
+
+                DynamicTerm term = (DynamicTerm)split.Variables.Find("XEO:0000121");
+                Assert.All(term.Values, v => Assert.Equal(TimeSpan.FromDays(2), v.Time));
+                Assert.Empty(story.Variables);
+            }
+        }
+
+        [Fact]
+        public void ImportanceFilterHidesTermsBelowTheLevelAndShowsThemAgain()
+        {
+            Story story;
+            XemlDocument doc = EnvironmentDocument.Create(out story);
+            EnvironmentDocument.Term(doc, "XEO:0000101").Attributes.Add(new TermAttribute("RecommendationLevel", "3"));
+            EnvironmentDocument.Term(doc, "XEO:0000102").Attributes.Add(new TermAttribute("RecommendationLevel", "2"));
+            EnvironmentDocument.Term(doc, "XEO:0000121").Attributes.Add(new TermAttribute("RecommendationLevel", "2"));
+            ParameterTreeCtrl tree = new ParameterTreeCtrl();
+            using (EnvironmentDocument.Show(tree))
+            {
+                tree.Setup(doc.DocumentResources, 0);
+                ComboBox filter = EnvironmentDocument.Find<ComboBox>(tree, "comboBoxImportanceFilter");
+                string[] all = { "env:XEO:0000101", "env:XEO:0000102", "env:XEO:0000111", "env:XEO:0000121" };
+
+                filter.SelectedIndex = 2;
+                Assert.Equal(new[] { "env:XEO:0000101" }, all.Where(n => Node(tree, n) != null));
+                Assert.Null(Node(tree, "env.Light"));
+
+                filter.SelectedIndex = 1;
+                Assert.Equal(new[] { "env:XEO:0000101", "env:XEO:0000102", "env:XEO:0000121" }, all.Where(n => Node(tree, n) != null));
+
+                filter.SelectedIndex = 0;
+                Assert.Equal(all, all.Where(n => Node(tree, n) != null));
+            }
+        }
+    }
+}
