@@ -15,10 +15,8 @@ namespace Xeml.Tests.EvveRen
     {
         internal static XemlDocument Create(out Story story)
         {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "stubs", "ontologies"))) dir = Path.GetDirectoryName(dir);
             XemlDocument doc = new XemlDocument();
-            doc.DocumentResources.Add("http://xeml.example/xemlobo", "env", Path.Combine(dir, "stubs", "ontologies", "environment.obo"), false);
+            doc.DocumentResources.Add("http://xeml.example/xemlobo", "env", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ontologies", "environment.obo"), false);
             story = new Story { Label = "control" };
             doc.StoryBoard.Add(story);
             return doc;

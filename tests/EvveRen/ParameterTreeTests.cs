@@ -106,25 +106,24 @@ namespace Xeml.Tests.EvveRen
         {
             Story story;
             XemlDocument doc = EnvironmentDocument.Create(out story);
-            EnvironmentDocument.Term(doc, "XEO:0000101").Attributes.Add(new TermAttribute("RecommendationLevel", "3"));
-            EnvironmentDocument.Term(doc, "XEO:0000102").Attributes.Add(new TermAttribute("RecommendationLevel", "2"));
-            EnvironmentDocument.Term(doc, "XEO:0000121").Attributes.Add(new TermAttribute("RecommendationLevel", "2"));
             ParameterTreeCtrl tree = new ParameterTreeCtrl();
             using (EnvironmentDocument.Show(tree))
             {
                 tree.Setup(doc.DocumentResources, 0);
                 ComboBox filter = EnvironmentDocument.Find<ComboBox>(tree, "comboBoxImportanceFilter");
+                // RecommendationLevel in the stub ontology: 101 and 111 level 3, 102 level 2, 121 level 1.
                 string[] all = { "env:XEO:0000101", "env:XEO:0000102", "env:XEO:0000111", "env:XEO:0000121" };
 
                 filter.SelectedIndex = 2;
-                Assert.Equal(new[] { "env:XEO:0000101" }, all.Where(n => Node(tree, n) != null));
-                Assert.Null(Node(tree, "env.Light"));
+                Assert.Equal(new[] { "env:XEO:0000101", "env:XEO:0000111" }, all.Where(n => Node(tree, n) != null));
+                Assert.Null(Node(tree, "env.Watering"));
 
                 filter.SelectedIndex = 1;
-                Assert.Equal(new[] { "env:XEO:0000101", "env:XEO:0000102", "env:XEO:0000121" }, all.Where(n => Node(tree, n) != null));
+                Assert.Equal(new[] { "env:XEO:0000101", "env:XEO:0000102", "env:XEO:0000111" }, all.Where(n => Node(tree, n) != null));
 
                 filter.SelectedIndex = 0;
                 Assert.Equal(all, all.Where(n => Node(tree, n) != null));
+                Assert.Equal("Watering(0/1)", Node(tree, "env.Watering").Text);
             }
         }
     }
