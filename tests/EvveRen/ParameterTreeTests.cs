@@ -81,6 +81,26 @@ namespace Xeml.Tests.EvveRen
         }
 
         [Fact]
+        public void DoubleClickPopulatesTheClickedTermNotTheSelectedOne()
+        {
+            Story story;
+            XemlDocument doc = EnvironmentDocument.Create(out story);
+            ParameterTreeCtrl tree = new ParameterTreeCtrl();
+            using (EnvironmentDocument.Show(tree))
+            {
+                tree.Setup(doc.DocumentResources, 0);
+                tree.SetupStory(story, 0);
+                tree.SelectById("env:XEO:0000111");
+                TreeView tv = EnvironmentDocument.Find<TreeView>(tree, "treeView");
+                typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(tv, new object[] { new TreeNodeMouseClickEventArgs(Node(tree, "env:XEO:0000121"), MouseButtons.Left, 2, 0, 0) });
+
+                Assert.Same(story.Variables.Find("XEO:0000121"), Node(tree, "env:XEO:0000121").Variable);
+                Assert.Null(Node(tree, "env:XEO:0000111").Variable);
+            }
+        }
+
+        [Fact]
         public void PopulatingInASplitStartsTheDefaultsAtTheSplit()
         {
             Story story;
