@@ -24,11 +24,11 @@ namespace ComponentFactory.Krypton.Toolkit
         public PaletteTripleRedirect StateCommon { get; private set; }
 
         /// <summary>
-        /// The button's text, the same as Values.Text.
+        /// The button's shown text; setting it sets Values.Text.
         /// </summary>
         public override string Text
         {
-            get { return Values == null ? base.Text : Values.Text; }
+            get { return base.Text; }
             set { if (Values == null) base.Text = value; else Values.Text = value; }
         }
 

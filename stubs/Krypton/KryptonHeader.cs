@@ -21,11 +21,11 @@ namespace ComponentFactory.Krypton.Toolkit
         public HeaderValues Values { get; private set; }
 
         /// <summary>
-        /// The header's text, the same as Values.Heading.
+        /// The header's shown text; setting it sets Values.Heading.
         /// </summary>
         public override string Text
         {
-            get { return Values == null ? base.Text : Values.Heading; }
+            get { return base.Text; }
             set { if (Values == null) base.Text = value; else Values.Heading = value; }
         }
 

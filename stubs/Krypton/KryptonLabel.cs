@@ -30,11 +30,11 @@ namespace ComponentFactory.Krypton.Toolkit
         }
 
         /// <summary>
-        /// The label's text, the same as Values.Text.
+        /// The label's shown text; setting it sets Values.Text.
         /// </summary>
         public override string Text
         {
-            get { return Values == null ? base.Text : Values.Text; }
+            get { return base.Text; }
             set { if (Values == null) base.Text = value; else Values.Text = value; }
         }
 
