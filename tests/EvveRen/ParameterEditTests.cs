@@ -10,7 +10,6 @@ using Xunit;
 
 namespace Xeml.Tests.EvveRen
 {
-    [Collection("WinForms")]
     public class ParameterEditTests
     {
         private static ContextEditCtrl Editor(ParameterEditCtrl edit, IDynamicOntologyTerm spec, string context)

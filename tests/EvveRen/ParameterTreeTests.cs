@@ -9,7 +9,6 @@ using Xunit;
 
 namespace Xeml.Tests.EvveRen
 {
-    [Collection("WinForms")]
     public class ParameterTreeTests
     {
         private static ParamTreeNode Node(ParameterTreeCtrl tree, string name)
