@@ -299,7 +299,7 @@ namespace EvveRen
                     // time points are merged, so each time appears only once in the history.
                     foreach (string f in parms[c])
                     {
-                        foreach (TimeSpan ts in step.Content.HistoryValues(c.Name, f).Keys)
+                        foreach (TimeSpan ts in step.Content.HistoryValues(c.TermId, f).Keys)
                         {
                             if (!history.Contains(ts)) history.Add(ts);
                         }

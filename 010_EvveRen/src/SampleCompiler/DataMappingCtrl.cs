@@ -46,7 +46,7 @@ namespace EvveRen.SampleCompiler
 				{
 					_xemlDoc.ProviderDataMappings.Add(_provider.FriendlyName, new DataMappings());
 				}
-				kryptonDataGridView1.Rows[kryptonDataGridView1.SelectedCells[0].RowIndex].Cells["foreignKeyMappingDataGridViewTextBoxColumn"].Value = fkmPanelCtrl1.KeyMap;
+				kryptonDataGridView1.Rows[kryptonDataGridView1.SelectedCells[0].RowIndex].Cells["foreignKeyMappingDataGridViewTextBoxColumn"].Value = (string)fkmPanelCtrl1.KeyMap;
 
 				SampleMapping sampMap = kryptonDataGridView1.Rows[kryptonDataGridView1.SelectedCells[0].RowIndex].DataBoundItem as SampleMapping;
 				// The document gets each sample's mapping only once, so repeated key edits add no
@@ -141,7 +141,7 @@ namespace EvveRen.SampleCompiler
 			if (sm.Count() > 0)
 			{
 				IEnumerable<SampleMapping> sampleMaps = sm.Select(x => new SampleMapping(x, _provider.Provider.Validate(x)));
-				sampleMappingBindingSource.DataSource = sampleMaps;
+				sampleMappingBindingSource.DataSource = sampleMaps.ToList();
 				sampleMappingBindingSource.ResetBindings(false);
 				kryptonDataGridView1.Refresh();
 
@@ -380,7 +380,7 @@ namespace EvveRen.SampleCompiler
 							fkm.Add(fk, vals[colnames[fk]]);
 						}
 					}
-					RowToPasteInto.Cells["foreignKeyMappingDataGridViewTextBoxColumn"].Value = fkm;
+					RowToPasteInto.Cells["foreignKeyMappingDataGridViewTextBoxColumn"].Value = (string)fkm;
 					//Then update ProviderMapping list of this package
 					if (!_xemlDoc.ProviderDataMappings[_provider.FriendlyName].Contains(sm.SampleId))
 					{

@@ -10,7 +10,8 @@ namespace EvveRen
     /// <summary>
     /// Editor of a sample's foreign key map: one row per key the provider lists, a label and a
     /// combo whose list is filled from the provider (filtered by the other keys) when it opens.
-    /// Every change of a value is written into KeyMap and raises KeyMapChanged.
+    /// A value picked from the list, or typed and then left or confirmed with Return, is written
+    /// into KeyMap and raises KeyMapChanged (not on every key, as the host validates each change).
     /// </summary>
     public class KeyMapCtrl : UserControl
     {
@@ -19,7 +20,7 @@ namespace EvveRen
         private ForeignKeyMap _keyMap = new ForeignKeyMap();
         private TableLayoutPanel tableLayoutPanel1;
         /// <summary>
-        /// True while the rows are being built, so their change events write nothing back.
+        /// True while the rows are being built or a list is being filled, so change events write nothing back.
         /// </summary>
         private bool _loading = false;
 
@@ -70,7 +71,9 @@ namespace EvveRen
                 Label lbl = new Label() { Text = fkv.Key, AutoSize = true, Anchor = AnchorStyles.Left };
                 ComboBox cb = new ComboBox() { Name = fkv.Key, Text = fkv.Value, Dock = DockStyle.Fill };
                 cb.DropDown += new EventHandler(OnKeyDropDown);
-                cb.TextChanged += new EventHandler(OnKeyValueChanged);
+                cb.SelectedIndexChanged += new EventHandler(OnKeyValueChanged);
+                cb.Validated += new EventHandler(OnKeyValueChanged);
+                cb.KeyDown += new KeyEventHandler(OnKeyDown);
                 tableLayoutPanel1.RowCount++;
                 tableLayoutPanel1.Controls.Add(lbl, 0, tableLayoutPanel1.RowCount - 1);
                 tableLayoutPanel1.Controls.Add(cb, 1, tableLayoutPanel1.RowCount - 1);
@@ -80,23 +83,34 @@ namespace EvveRen
         }
 
         /// <summary>
-        /// Lists the values the provider knows for the key, given the other keys filled in.
+        /// Lists the values the provider knows for the key, given the other keys (empty ones too;
+        /// each provider decides what an empty filter value means).
         /// </summary>
         private void OnKeyDropDown(object sender, EventArgs e)
         {
             ComboBox cb = sender as ComboBox;
             if (_provider == null || _provider.ComponentState != ComponentLoadState.Loaded) return;
-            Dictionary<string, string> filter = _keyMap.Where(x => x.Key != cb.Name && !string.IsNullOrEmpty(x.Value)).ToDictionary(x => x.Key, x => x.Value);
+            Dictionary<string, string> filter = _keyMap.Where(x => x.Key != cb.Name).ToDictionary(x => x.Key, x => x.Value ?? "");
             string text = cb.Text;
+            _loading = true;
             cb.Items.Clear();
             cb.Items.AddRange(_provider.Provider.FilterKeyValues(cb.Name, filter).Cast<object>().ToArray());
             cb.Text = text;
+            _loading = false;
         }
 
+        private void OnKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Return) OnKeyValueChanged(sender, e);
+        }
+
+        /// <summary>
+        /// Writes the combo's text into the map; an unchanged value raises nothing.
+        /// </summary>
         private void OnKeyValueChanged(object sender, EventArgs e)
         {
-            if (_loading) return;
             ComboBox cb = sender as ComboBox;
+            if (_loading || !_keyMap.ContainsKey(cb.Name) || _keyMap[cb.Name] == cb.Text) return;
             _keyMap[cb.Name] = cb.Text;
             if (KeyMapChanged != null) KeyMapChanged(this, new EventArgs());
         }

@@ -1,0 +1,183 @@
+using System;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using ComponentFactory.Krypton.Toolkit;
+using EvveRen.SampleCompiler;
+using Xeml.Document;
+using Xeml.Document.Properties;
+using Xeml.SQLDataProviders;
+using Xeml.Sampling.Contracts;
+using XemlInteractiveDesigner;
+using Xunit;
+
+namespace Xeml.Tests.EvveRen
+{
+    /// <summary>
+    /// The mapping view on the example document with the EnzymeLab provider (keys Experiment and
+    /// Sample, validated against its FreshWeights rows) through the SQL Server stand-in.
+    /// </summary>
+    public class MappingTests : IClassFixture<SqlServerStandIn>
+    {
+        public MappingTests(SqlServerStandIn server)
+        {
+            ProviderPlugins.Load();
+            ProviderPlugins.SeedConfigurations();
+            foreach (DataProviderConfiguration config in Settings.Default.DataProvider)
+            {
+                SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(config.ConnectionString);
+                builder.DataSource = "127.0.0.1," + server.Port;
+                config.ConnectionString = builder.ConnectionString;
+            }
+        }
+
+        private static XemlDocument Example()
+        {
+            return XemlDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "examples", "drought-and-cold.xeml"));
+        }
+
+        private static DataProviderResource EnzymeLab()
+        {
+            DataProviderResource res = new DataProviderResource() { FriendlyName = "EnzymeLab" };
+            res.LoadConfiguredComponent("EnzymeLab");
+            res.Provider.AuthenticationRequest += (s, e) => { e.UserName = "xeml"; e.Password = "xeml"; };
+            return res;
+        }
+
+        private static DataGridView Grid(DataMappingCtrl ctrl)
+        {
+            return EnvironmentDocument.Find<KryptonDataGridView>(ctrl, "kryptonDataGridView1");
+        }
+
+        private static DataGridViewRow Row(DataMappingCtrl ctrl, int sampleId)
+        {
+            return Grid(ctrl).Rows.Cast<DataGridViewRow>().Single(r => (int)r.Cells["sampleIdDataGridViewTextBoxColumn"].Value == sampleId);
+        }
+
+        private static SidLookUpResult State(DataMappingCtrl ctrl, int sampleId)
+        {
+            return (SidLookUpResult)Row(ctrl, sampleId).Cells[0].Value;
+        }
+
+        private static string Keys(DataMappingCtrl ctrl, int sampleId)
+        {
+            return (string)Row(ctrl, sampleId).Cells["foreignKeyMappingDataGridViewTextBoxColumn"].Value;
+        }
+
+        private static void Select(DataMappingCtrl ctrl, int sampleId)
+        {
+            Grid(ctrl).CurrentCell = Row(ctrl, sampleId).Cells["sampleIdDataGridViewTextBoxColumn"];
+        }
+
+        /// <summary>
+        /// Opens the key's list in the panel (filled by the provider) and picks the value.
+        /// </summary>
+        private static void Pick(DataMappingCtrl ctrl, string key, string value)
+        {
+            ComboBox cb = EnvironmentDocument.Find<ComboBox>(ctrl, key);
+            cb.Items.Add("x");
+            cb.DroppedDown = true;
+            Console.WriteLine("DBG items " + cb.Items.Count + " " + string.Join("|", cb.Items.Cast<object>()));
+            cb.SelectedIndex = cb.Items.IndexOf(value);
+            cb.DroppedDown = false;
+        }
+
+        private static void Click(DataMappingCtrl ctrl, string button)
+        {
+            KryptonHeaderGroup header = EnvironmentDocument.Find<KryptonHeaderGroup>(ctrl, "kryptonHeaderGroup2");
+            header.ButtonSpecs.Single(b => b.Text == button).PerformClick();
+        }
+
+        [Fact]
+        public void KeysPickedInThePanelAreWrittenToTheDocumentAndValidated()
+        {
+            XemlDocument doc = Example();
+            DataMappingCtrl ctrl = new DataMappingCtrl();
+            using (EnvironmentDocument.Show(ctrl))
+            {
+                ctrl.Setup(doc, EnzymeLab());
+                Assert.Equal(new[] { 1, 2, 3, 4, 5 }, Grid(ctrl).Rows.Cast<DataGridViewRow>().Select(r => (int)r.Cells["sampleIdDataGridViewTextBoxColumn"].Value));
+
+                Select(ctrl, 2);
+                Pick(ctrl, "Experiment", "Diurnal 2010");
+                // The sample list is the provider's for the experiment picked.
+                Pick(ctrl, "Sample", "2");
+                Assert.Equal("Experiment=Diurnal 2010;Sample=2", Keys(ctrl, 2));
+                Assert.Equal(SidLookUpResult.Found, State(ctrl, 2));
+                SidMapping map = doc.ProviderDataMappings["EnzymeLab"].Single();
+                Assert.Equal(2, map.SampleId);
+                Assert.Equal("2", map.ForeignKeyMap["Sample"]);
+
+                // An empty map is started from the keys of the row left last.
+                Select(ctrl, 3);
+                Pick(ctrl, "Sample", "1");
+                Assert.Equal("Experiment=Diurnal 2010;Sample=1", Keys(ctrl, 3));
+                Assert.Equal(SidLookUpResult.Found, State(ctrl, 3));
+
+                // Typed and confirmed: a sample the experiment does not hold.
+                Select(ctrl, 4);
+                ComboBox sample = EnvironmentDocument.Find<ComboBox>(ctrl, "Sample");
+                sample.Text = "9";
+                sample.Focus();
+                EnvironmentDocument.Find<ComboBox>(ctrl, "Experiment").Focus();
+                Assert.Equal(SidLookUpResult.SidError, State(ctrl, 4));
+                Assert.Equal(new[] { 2, 3, 4 }, doc.ProviderDataMappings["EnzymeLab"].Select(m => m.SampleId).OrderBy(x => x));
+            }
+        }
+
+        [Fact]
+        public void AutoMapFillsTheGridAndReplacesTheDocumentsMappings()
+        {
+            XemlDocument doc = Example();
+            doc.Name = "Diurnal 2010";
+            DataMappingCtrl ctrl = new DataMappingCtrl();
+            using (EnvironmentDocument.Show(ctrl))
+            {
+                ctrl.Setup(doc, EnzymeLab());
+                Click(ctrl, "AutoMap");
+                Assert.Equal("Experiment=Diurnal 2010;Sample=1", Keys(ctrl, 1));
+                Assert.Equal("Experiment=Diurnal 2010;Sample=2", Keys(ctrl, 2));
+                Assert.Equal(SidLookUpResult.Found, State(ctrl, 2));
+                Assert.Equal("", Keys(ctrl, 5));
+                Assert.Equal(SidLookUpResult.SidError, State(ctrl, 5));
+                Assert.Equal(new[] { 1, 2, 3, 4, 5 }, doc.ProviderDataMappings["EnzymeLab"].Select(m => m.SampleId));
+            }
+        }
+
+        [Fact]
+        public void AutoMapIsOfferedOnlyByProvidersThatSupportIt()
+        {
+            XemlDocument doc = Example();
+            DataMappingCtrl ctrl = new DataMappingCtrl();
+            KryptonHeaderGroup header = EnvironmentDocument.Find<KryptonHeaderGroup>(ctrl, "kryptonHeaderGroup2");
+            using (EnvironmentDocument.Show(ctrl))
+            {
+                ctrl.Setup(doc, doc.DocumentResources.DataProvider.Single());
+                Assert.Equal(ButtonEnabled.False, header.ButtonSpecs.Single(b => b.Text == "AutoMap").Enabled);
+                // The document's own GMD mappings are shown, validated by that provider.
+                Assert.Equal("Experiment=DroughtCold2024;Chromatogram=DC_004", Keys(ctrl, 4));
+                Assert.Equal(SidLookUpResult.Valid, State(ctrl, 4));
+                ctrl.Setup(doc, EnzymeLab());
+                Assert.Equal(ButtonEnabled.True, header.ButtonSpecs.Single(b => b.Text == "AutoMap").Enabled);
+            }
+        }
+
+        [Fact]
+        public void PastedLinesGoToTheRowsOfTheirSampleIds()
+        {
+            XemlDocument doc = Example();
+            DataMappingCtrl ctrl = new DataMappingCtrl();
+            using (EnvironmentDocument.Show(ctrl))
+            {
+                ctrl.Setup(doc, EnzymeLab());
+                Clipboard.SetText("SampleId\tExperiment\tSample\n1\tEnzyme profiling 2009\t3\n3\tEnzyme profiling 2009\t7\n");
+                Click(ctrl, "Paste Mapping");
+                Assert.Equal("Experiment=Enzyme profiling 2009;Sample=3", Keys(ctrl, 1));
+                Assert.Equal(SidLookUpResult.Found, State(ctrl, 1));
+                Assert.Equal(SidLookUpResult.SidError, State(ctrl, 3));
+                Assert.Equal(new[] { 1, 3 }, doc.ProviderDataMappings["EnzymeLab"].Select(m => m.SampleId));
+            }
+        }
+    }
+}
