@@ -20,7 +20,6 @@ namespace EvveRen.ParameterEditCtrls
 
         private IDynamicOntologyTerm _spec = null;
         private string _context = null;
-        private string _nsAlias = null;
         private DynamicTerm _parameter = null;
         private TimeSpan _time = TimeSpan.Zero;
         private EditMode edtMode = EditMode.ComboValue;
@@ -43,7 +42,6 @@ namespace EvveRen.ParameterEditCtrls
             _showing = true;
             _spec = spec;
             _context = context;
-            _nsAlias = nsAlias;
             panelColor.BackColor = color;
             comboBoxValue.DataSource = null;
             comboBoxValue.Items.Clear();
