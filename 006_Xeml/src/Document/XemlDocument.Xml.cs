@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using Caldaza.Common.Collections;
-using Xeml.Document.Contracts;
 using Xeml.SQLDataProviders;
 
 namespace Xeml.Document
@@ -129,12 +128,10 @@ namespace Xeml.Document
             {
                 doc.Read(XDocument.Parse(xeml).Root);
             }
-            catch (FormatException e)
+            catch (Exception e) when (e is FormatException || e is OverflowException || e is ArgumentException)
             {
-                throw new XmlException("Not a XEML document: " + e.Message, e);
-            }
-            catch (ArgumentException e)
-            {
+                // Bad values (FormatException, OverflowException) and refused objects, e.g. a
+                // repeated ontology alias (ArgumentException).
                 throw new XmlException("Not a XEML document: " + e.Message, e);
             }
             doc._xeml = xeml;
@@ -375,7 +372,7 @@ namespace Xeml.Document
                     if (oe.Attribute("IndividualsPool") != null)
                         o.IndividualsPool = Known(root.Pools.Find((string)oe.Attribute("IndividualsPool")), oe, "IndividualsPool");
                     if (oe.Attribute("Individual") != null)
-                        o.Individual = Known(o.IndividualsPool, oe, "IndividualsPool").Individuals.Find((int)oe.Attribute("Individual"));
+                        o.Individual = Known(Known(o.IndividualsPool, oe, "IndividualsPool").Individuals.Find((int)oe.Attribute("Individual")), oe, "Individual");
                     foreach (XElement te in oe.Elements(ns + "DevelopmentalStage"))
                         o.DevelopmentalStages.Add(ReadTerm(te, new Term((string)Need(te, "TermId"))));
                     foreach (XElement pe in oe.Elements(ns + "Partition"))
