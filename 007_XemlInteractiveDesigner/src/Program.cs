@@ -11,6 +11,8 @@ namespace XemlInteractiveDesigner
     [STAThread]
     private static void Main(string[] args)
     {
+      ProviderPlugins.Load();
+      ProviderPlugins.SeedConfigurations();
       Application.EnableVisualStyles();
       Application.SetCompatibleTextRenderingDefault(false);
       MainForm form = new MainForm();
