@@ -82,6 +82,7 @@ namespace Xeml.Tests.Designer
                         .Concat(form.Document.DocumentResources.OrganismStructureOntologyHandler)
                         .Concat(form.Document.DocumentResources.PositioningOntologyHandler),
                     r => Assert.Equal(Xeml.Document.Contracts.OntologyLoadState.Loaded, r.Handler.OntologyLoadState));
+                Assert.Equal(ComponentLoadState.Loaded, form.Document.DocumentResources.DataProvider.Single().ComponentState);
 
                 MenuItem(form, "saveMenuItem").PerformClick();
                 Assert.Empty(form.Errors);
