@@ -1,4 +1,6 @@
 using System.Windows.Forms;
+using Xeml.Document;
+using Xeml.Document.Contracts;
 using Xeml.Sampling.Contracts;
 
 namespace XemlInteractiveDesigner
@@ -12,6 +14,20 @@ namespace XemlInteractiveDesigner
     public LoginFrm()
     {
       InitializeComponent();
+    }
+
+    /// <summary>
+    /// Answers the credential requests of the document's loaded data providers with the prompt.
+    /// </summary>
+    public static void AnswerRequests(IDocument document)
+    {
+      foreach (DataProviderResource resource in document.DocumentResources.DataProvider)
+      {
+        if (resource.Provider != null)
+        {
+          AnswerRequests(resource.Provider);
+        }
+      }
     }
 
     /// <summary>

@@ -20,6 +20,7 @@ namespace XemlInteractiveDesigner
     public MainForm()
     {
       InitializeComponent();
+      DocumentChanged += (s, e) => LoginFrm.AnswerRequests(Document);
       Document = new XemlDocument();
       ShowEditMode();
     }

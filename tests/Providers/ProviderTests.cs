@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using EnzymeLib;
@@ -25,7 +26,7 @@ namespace Xeml.Tests.Providers
 
         public ProviderTests(SqlServerStandIn server)
         {
-            ProviderPlugins.Load();
+            // The class is made before the plug-in attribute's Before runs.
             ProviderPlugins.SeedConfigurations();
             foreach (DataProviderConfiguration config in Settings.Default.DataProvider)
             {
@@ -125,7 +126,6 @@ namespace Xeml.Tests.Providers
         [Fact]
         public void CancelledLoginGivesNoRowsAndNoException()
         {
-            Assert.Empty(Load("GMD", true).FilterKeyValues("Experiment", new Dictionary<string, string>()));
             IDataProvider enzymeLab = Load("EnzymeLab", true);
             Assert.Empty(enzymeLab.AutoMap(Guid.NewGuid(), "Enzyme profiling 2009", new[] { 1 }));
             Assert.Equal(SidLookUpResult.SidError, enzymeLab.Validate(Mapping(1, "Enzyme profiling 2009", "1")));
@@ -133,9 +133,9 @@ namespace Xeml.Tests.Providers
 
         /// <summary>
         /// Answers the next login prompt: fills it when a user name is given and presses OK,
-        /// otherwise presses Cancel.
+        /// otherwise presses Cancel. Dispose the timer when no prompt may come.
         /// </summary>
-        private static void AnswerPrompt(string user, bool keep)
+        private static Timer AnswerPrompt(string user)
         {
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
@@ -143,33 +143,49 @@ namespace Xeml.Tests.Providers
                 LoginFrm frm = Application.OpenForms.OfType<LoginFrm>().FirstOrDefault();
                 if (frm == null || !frm.Visible)
                     return;
-                timer.Dispose();
+                timer.Stop();
                 if (user != null)
                 {
                     frm.Controls.Find("userNameTextBox", true)[0].Text = user;
                     frm.Controls.Find("passwordTextBox", true)[0].Text = "xeml";
-                    ((CheckBox)frm.Controls.Find("keepCheckBox", true)[0]).Checked = keep;
+                    ((CheckBox)frm.Controls.Find("keepCheckBox", true)[0]).Checked = true;
                 }
                 ((Button)frm.Controls.Find(user != null ? "okButton" : "cancelButton", true)[0]).PerformClick();
             };
             timer.Start();
+            return timer;
         }
 
         [Fact]
-        public void LoginPromptAnswersTheRequestAndKeepsTheCredentials()
+        public void DesignerAnswersTheLoginOfTheDocumentsProviders()
+        {
+            using (MainForm form = new MainForm())
+            {
+                form.OpenDocument(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "examples", "drought-and-cold.xeml"));
+                IDataProvider gmd = form.Document.DocumentResources.DataProvider.Single(r => r.FriendlyName == "GMD").Provider;
+                Dictionary<string, string> filter = new Dictionary<string, string> { { "Chromatogram", "110301_Leaf_01" } };
+
+                using (AnswerPrompt(null))
+                    Assert.Empty(gmd.FilterKeyValues("Experiment", filter));
+                using (AnswerPrompt("xeml"))
+                    Assert.Equal(new[] { "Cold_2011" }, gmd.FilterKeyValues("Experiment", filter));
+                Assert.Equal("xeml", ((GmdDataProvider)gmd).Configuration.Username);
+            }
+        }
+
+        [Fact]
+        public void LoginPromptKeepsTheCredentialsForTheProvidersLaterRequests()
         {
             DataProviderResource resource = new DataProviderResource();
             resource.LoadConfiguredComponent("EnzymeLab");
             IDataProvider enzymeLab = resource.Provider;
             LoginFrm.AnswerRequests(enzymeLab);
 
-            AnswerPrompt(null, false);
-            Assert.Empty(enzymeLab.FilterKeyValues("Sample", new Dictionary<string, string> { { "Experiment", "Diurnal 2010" } }));
-
-            AnswerPrompt("xeml", true);
-            Assert.Equal(new[] { "1", "2" }, enzymeLab.FilterKeyValues("Sample", new Dictionary<string, string> { { "Experiment", "Diurnal 2010" } }));
-            // Kept: answered without a prompt.
-            Assert.Equal(SidLookUpResult.Found, enzymeLab.Validate(Mapping(1, "Diurnal 2010", "2")));
+            using (AnswerPrompt("xeml"))
+                Assert.Equal(new[] { "1", "2" }, enzymeLab.FilterKeyValues("Sample", new Dictionary<string, string> { { "Experiment", "Diurnal 2010" } }));
+            // A prompt now would be cancelled, and the mapping not found.
+            using (AnswerPrompt(null))
+                Assert.Equal(SidLookUpResult.Found, enzymeLab.Validate(Mapping(1, "Diurnal 2010", "2")));
         }
     }
 }
