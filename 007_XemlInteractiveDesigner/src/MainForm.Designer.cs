@@ -30,6 +30,15 @@ namespace XemlInteractiveDesigner
       this.codeModeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
       this.designPanel = new System.Windows.Forms.Panel();
       this.codeTextBox = new System.Windows.Forms.TextBox();
+      this.designTabs = new System.Windows.Forms.TabControl();
+      this.experimentTab = new System.Windows.Forms.TabPage();
+      this.timelineSplit = new System.Windows.Forms.SplitContainer();
+      this.parameterSplit = new System.Windows.Forms.SplitContainer();
+      this.xemlViewer = new Xeml.Visualization.Controls.AdvancedXemlViewer();
+      this.parameterTree = new EvveRen.ParameterBrowserCtrls.ParameterTreeCtrl();
+      this.parameterEdit = new EvveRen.ParameterEditCtrls.ParameterEditCtrl();
+      this.statusStrip = new System.Windows.Forms.StatusStrip();
+      this.statusLabel = new System.Windows.Forms.ToolStripStatusLabel();
       this.menuStrip.SuspendLayout();
       this.SuspendLayout();
       // 
@@ -113,8 +122,68 @@ namespace XemlInteractiveDesigner
       // 
       // designPanel
       // 
+      this.designPanel.Controls.Add(this.designTabs);
       this.designPanel.Dock = System.Windows.Forms.DockStyle.Fill;
       this.designPanel.Name = "designPanel";
+      // 
+      // designTabs
+      // 
+      this.designTabs.Controls.Add(this.experimentTab);
+      this.designTabs.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.designTabs.Name = "designTabs";
+      // 
+      // experimentTab
+      // 
+      this.experimentTab.Controls.Add(this.timelineSplit);
+      this.experimentTab.Name = "experimentTab";
+      this.experimentTab.Text = "Experiment";
+      // 
+      // timelineSplit
+      // 
+      this.timelineSplit.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.timelineSplit.Name = "timelineSplit";
+      this.timelineSplit.Orientation = System.Windows.Forms.Orientation.Horizontal;
+      this.timelineSplit.Panel1.Controls.Add(this.xemlViewer);
+      this.timelineSplit.Panel2.Controls.Add(this.parameterSplit);
+      this.timelineSplit.Size = new System.Drawing.Size(990, 620);
+      this.timelineSplit.SplitterDistance = 280;
+      // 
+      // xemlViewer
+      // 
+      this.xemlViewer.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.xemlViewer.Name = "xemlViewer";
+      // 
+      // parameterSplit
+      // 
+      this.parameterSplit.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.parameterSplit.FixedPanel = System.Windows.Forms.FixedPanel.Panel1;
+      this.parameterSplit.Name = "parameterSplit";
+      this.parameterSplit.Panel1.Controls.Add(this.parameterTree);
+      this.parameterSplit.Panel2.Controls.Add(this.parameterEdit);
+      this.parameterSplit.Size = new System.Drawing.Size(990, 330);
+      this.parameterSplit.SplitterDistance = 300;
+      // 
+      // parameterTree
+      // 
+      this.parameterTree.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.parameterTree.Name = "parameterTree";
+      this.parameterTree.SelectedParamTreeNodeChanged += new System.EventHandler(this.parameterTree_SelectedParamTreeNodeChanged);
+      this.parameterTree.MessageEmitted += new EvveRen.ParameterBrowserCtrls.ParameterTreeCtrl.MessageEmittedEventHandler(this.parameterTree_MessageEmitted);
+      // 
+      // parameterEdit
+      // 
+      this.parameterEdit.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.parameterEdit.Name = "parameterEdit";
+      // 
+      // statusStrip
+      // 
+      this.statusStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.statusLabel});
+      this.statusStrip.Name = "statusStrip";
+      // 
+      // statusLabel
+      // 
+      this.statusLabel.Name = "statusLabel";
       // 
       // codeTextBox
       // 
@@ -131,6 +200,7 @@ namespace XemlInteractiveDesigner
       this.Controls.Add(this.designPanel);
       this.Controls.Add(this.codeTextBox);
       this.Controls.Add(this.menuStrip);
+      this.Controls.Add(this.statusStrip);
       this.MainMenuStrip = this.menuStrip;
       this.Name = "MainForm";
       this.Text = "XEML Interactive Designer";
@@ -155,5 +225,14 @@ namespace XemlInteractiveDesigner
     private System.Windows.Forms.ToolStripMenuItem codeModeMenuItem;
     private System.Windows.Forms.Panel designPanel;
     private System.Windows.Forms.TextBox codeTextBox;
+    private System.Windows.Forms.TabControl designTabs;
+    private System.Windows.Forms.TabPage experimentTab;
+    private System.Windows.Forms.SplitContainer timelineSplit;
+    private System.Windows.Forms.SplitContainer parameterSplit;
+    private Xeml.Visualization.Controls.AdvancedXemlViewer xemlViewer;
+    private EvveRen.ParameterBrowserCtrls.ParameterTreeCtrl parameterTree;
+    private EvveRen.ParameterEditCtrls.ParameterEditCtrl parameterEdit;
+    private System.Windows.Forms.StatusStrip statusStrip;
+    private System.Windows.Forms.ToolStripStatusLabel statusLabel;
   }
 }

@@ -1,8 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
+using Caldaza.Common.Collections;
 using Xeml.Document;
+using Xeml.Document.CoreObjects;
+using Xeml.Visualization;
 
 namespace XemlInteractiveDesigner
 {
@@ -20,6 +24,7 @@ namespace XemlInteractiveDesigner
     public MainForm()
     {
       InitializeComponent();
+      xemlViewer.XemlViewer.SelectedElementChanged += xemlViewer_SelectedElementChanged;
       Document = new XemlDocument();
       ShowEditMode();
     }
@@ -86,6 +91,45 @@ namespace XemlInteractiveDesigner
       Text = (_document.FileName != null ? Path.GetFileName(_document.FileName) : "New document") + " - XEML Interactive Designer";
       if (_editMode == EditMode.CodeMode)
         ShowCode();
+      ShowDesign();
+    }
+
+    /// <summary>
+    /// Hands the document to the design view: the timeline shows it, the parameter browser lists
+    /// its environment ontologies and works on its first story until another one is selected.
+    /// </summary>
+    private void ShowDesign()
+    {
+      xemlViewer.XemlDoc = _document;
+      parameterTree.Setup(_document.DocumentResources, 0);
+      parameterEdit.Setup(_document.ObservationTime);
+      TreeNode<StoryBase> first = _document.StoryBoard.Cast<TreeNode<StoryBase>>().FirstOrDefault();
+      parameterTree.SetupStory(first != null ? first.Content : null, parameterTree.FilterLevel);
+    }
+
+    /// <summary>
+    /// A story selected in the timeline goes to the parameter browser.
+    /// </summary>
+    private void xemlViewer_SelectedElementChanged(object sender, SelectedElementChangedEventArgs e)
+    {
+      if (e.SelectedStoryChanged && e.MostTopSelectedElement != null)
+        parameterTree.SetupStory(((VisStory)e.MostTopSelectedElement).Story.Content, parameterTree.FilterLevel);
+    }
+
+    /// <summary>
+    /// A term selected in the parameter browser opens in the value editor.
+    /// </summary>
+    private void parameterTree_SelectedParamTreeNodeChanged(object sender, EventArgs e)
+    {
+      if (parameterTree.Story == null)
+        return;
+      var supervisor = parameterTree.SelectedVariableNode.VariableSupervisor;
+      parameterEdit.NavigateTo(parameterTree.Story, supervisor, supervisor.TermId);
+    }
+
+    private void parameterTree_MessageEmitted(object sender, MessageEventArgs e)
+    {
+      statusLabel.Text = e.Message;
     }
 
     private void ShowCode()

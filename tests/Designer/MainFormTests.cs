@@ -2,9 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Caldaza.Common.Collections;
+using EvveRen.ParameterBrowserCtrls;
+using EvveRen.ParameterEditCtrls;
 using Xeml.Document;
+using Xeml.Visualization;
+using Xeml.Visualization.Controls;
 using XemlInteractiveDesigner;
 using Xunit;
 
@@ -117,6 +122,28 @@ namespace Xeml.Tests.Designer
                 Assert.Single(form.Errors);
                 Assert.Equal(1, changes);
                 Assert.NotSame(opened, form.Document);
+            }
+        }
+    
+        [Fact]
+        public void TimelineSelectionLeadsTheParameterBrowserAndATermOpensInTheEditor()
+        {
+            using (TestForm form = new TestForm())
+            {
+                form.Show();
+                form.OpenDocument(Example);
+                ParameterTreeCtrl tree = (ParameterTreeCtrl)form.Controls.Find("parameterTree", true)[0];
+                ParameterEditCtrl edit = (ParameterEditCtrl)form.Controls.Find("parameterEdit", true)[0];
+                XemlViewer viewer = ((AdvancedXemlViewer)form.Controls.Find("xemlViewer", true)[0]).XemlViewer;
+                Assert.Equal("Control", tree.Story.Label);
+
+                VisStory cold = viewer.VisualElements.OfType<VisStory>().First(v => v.Story.Content.Label == "Cold");
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(viewer,
+                    new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)cold.X + 20, (int)(cold.Y + cold.Size.Height / 2), 0) });
+                Assert.Equal("Cold", tree.Story.Label);
+
+                tree.SelectById("XEO:XEO:0000101");
+                Assert.Same(tree.Story.Variables.Find("XEO:0000101"), ((ContextEditCtrl)edit.Controls.Find("CEC_0", true)[0]).Parameter);
             }
         }
     }
