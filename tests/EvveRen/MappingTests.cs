@@ -3,9 +3,11 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Caldaza.Common.Collections;
 using ComponentFactory.Krypton.Toolkit;
 using EvveRen.SampleCompiler;
 using Xeml.Document;
+using Xeml.Document.XemlEventArgs;
 using Xeml.Document.Properties;
 using Xeml.SQLDataProviders;
 using Xeml.Sampling.Contracts;
@@ -63,6 +65,11 @@ namespace Xeml.Tests.EvveRen
         private static string Keys(DataMappingCtrl ctrl, int sampleId)
         {
             return (string)Row(ctrl, sampleId).Cells["foreignKeyMappingDataGridViewTextBoxColumn"].Value;
+        }
+
+        private static int[] Shown(DataMappingCtrl ctrl)
+        {
+            return Grid(ctrl).Rows.Cast<DataGridViewRow>().Where(r => r.Visible).Select(r => (int)r.Cells["sampleIdDataGridViewTextBoxColumn"].Value).ToArray();
         }
 
         private static void Select(DataMappingCtrl ctrl, int sampleId)
@@ -177,6 +184,26 @@ namespace Xeml.Tests.EvveRen
                 Assert.Equal(SidLookUpResult.Found, State(ctrl, 1));
                 Assert.Equal(SidLookUpResult.SidError, State(ctrl, 3));
                 Assert.Equal(new[] { 1, 3 }, doc.ProviderDataMappings["EnzymeLab"].Select(m => m.SampleId));
+            }
+        }
+
+        [Fact]
+        public void AnObservationPointSelectedShowsOnlyTheRowsOfItsSamples()
+        {
+            XemlDocument doc = Example();
+            DataMappingCtrl ctrl = new DataMappingCtrl();
+            using (EnvironmentDocument.Show(ctrl))
+            {
+                ctrl.Setup(doc, EnzymeLab());
+                StoryBase control = doc.StoryBoard.Cast<TreeNode<StoryBase>>().First().Content;
+                ctrl.OnSelectedObservationPointChanged(this, new ObservationPointSelectedEventArgs(control.ObservationPoints.First()));
+                Assert.Equal(new[] { 1, 2 }, Shown(ctrl));
+                // The row at the binding's position (sample 1) is hidden too: the position moves.
+                ctrl.OnSelectedObservationPointChanged(this, new ObservationPointSelectedEventArgs(control.ObservationPoints.Last()));
+                Assert.Equal(new[] { 3 }, Shown(ctrl));
+                // Nothing to show: only the row at the position stays.
+                ctrl.OnSelectedObservationPointChanged(this, new ObservationPointSelectedEventArgs(null));
+                Assert.Equal(new[] { 3 }, Shown(ctrl));
             }
         }
     }

@@ -265,13 +265,17 @@ namespace EvveRen.SampleCompiler
 			// leaves the list empty, so every row is hidden.
 			sids.Sort();
 
+			// Nor does it hide the row at the binding's position, so that moves to a row that stays
+			// shown; with none, the row at the position stays shown.
+			int keep = this.kryptonDataGridView1.Rows.Cast<DataGridViewRow>().ToList().FindIndex(r => sids.BinarySearch((r.DataBoundItem as SampleMapping).SampleId) >= 0);
+			if (keep >= 0) sampleMappingBindingSource.Position = keep;
 			foreach (DataGridViewRow row in this.kryptonDataGridView1.Rows)
 			{
 				if (sids.BinarySearch((row.DataBoundItem as SampleMapping).SampleId) >= 0)
 				{
 					(row as DataGridViewRow).Visible = true;
 				}
-				else
+				else if (row.Index != sampleMappingBindingSource.Position)
 				{
 					(row as DataGridViewRow).Visible = false;
 				}
