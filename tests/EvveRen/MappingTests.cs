@@ -83,9 +83,7 @@ namespace Xeml.Tests.EvveRen
         private static void Pick(DataMappingCtrl ctrl, string key, string value)
         {
             ComboBox cb = EnvironmentDocument.Find<ComboBox>(ctrl, key);
-            cb.Items.Add("x");
             cb.DroppedDown = true;
-            Console.WriteLine("DBG items " + cb.Items.Count + " " + string.Join("|", cb.Items.Cast<object>()));
             cb.SelectedIndex = cb.Items.IndexOf(value);
             cb.DroppedDown = false;
         }
