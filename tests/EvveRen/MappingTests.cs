@@ -103,6 +103,7 @@ namespace Xeml.Tests.EvveRen
             {
                 ctrl.Setup(doc, EnzymeLab());
                 Assert.Equal(new[] { 1, 2, 3, 4, 5 }, Grid(ctrl).Rows.Cast<DataGridViewRow>().Select(r => (int)r.Cells["sampleIdDataGridViewTextBoxColumn"].Value));
+                Assert.Equal("Col-0|root", Row(ctrl, 2).Cells["Germplasm"].Value + "|" + Row(ctrl, 2).Cells["Material"].Value);
 
                 Select(ctrl, 2);
                 Pick(ctrl, "Experiment", "Diurnal 2010");
@@ -147,6 +148,7 @@ namespace Xeml.Tests.EvveRen
                 Assert.Equal("", Keys(ctrl, 5));
                 Assert.Equal(SidLookUpResult.SidError, State(ctrl, 5));
                 Assert.Equal(new[] { 1, 2, 3, 4, 5 }, doc.ProviderDataMappings["EnzymeLab"].Select(m => m.SampleId));
+                Assert.Equal("leaf", Row(ctrl, 5).Cells["Material"].Value);
             }
         }
 
@@ -169,7 +171,7 @@ namespace Xeml.Tests.EvveRen
         }
 
         [Fact]
-        public void PastedLinesGoToTheRowsOfTheirSampleIds()
+        public void PastedLinesGoToTheRowsOfTheirSampleIdsAndClearingEmptiesSelectedRows()
         {
             XemlDocument doc = Example();
             DataMappingCtrl ctrl = new DataMappingCtrl();
@@ -182,6 +184,14 @@ namespace Xeml.Tests.EvveRen
                 Assert.Equal(SidLookUpResult.Found, State(ctrl, 1));
                 Assert.Equal(SidLookUpResult.SidError, State(ctrl, 3));
                 Assert.Equal(new[] { 1, 3 }, doc.ProviderDataMappings["EnzymeLab"].Select(m => m.SampleId));
+                Assert.Equal("leaf", Row(ctrl, 3).Cells["Material"].Value);
+
+                // Clearing empties the selected rows' keys; their state is unknown again.
+                Select(ctrl, 1);
+                Click(ctrl, "Clear Selected Mapping");
+                Assert.Equal("", Keys(ctrl, 1));
+                Assert.Equal(SidLookUpResult.Unknown, State(ctrl, 1));
+                Assert.Equal(0, doc.ProviderDataMappings["EnzymeLab"].Single(m => m.SampleId == 1).ForeignKeyMap.Count);
             }
         }
 

@@ -125,6 +125,8 @@ namespace EvveRen.SampleCompiler
 					kryptonDataGridView1.Enabled = false;
 				}
 
+				// Mono's grid raises no RowsAdded for bound rows; the descriptions are filled here.
+				kryptonDataGridView1_RowsAdded(kryptonDataGridView1, new DataGridViewRowsAddedEventArgs(0, kryptonDataGridView1.Rows.Count));
 				kryptonDataGridView1.Refresh();
 			}//if (this._xemlDoc != null)
 		}
@@ -143,6 +145,7 @@ namespace EvveRen.SampleCompiler
 				IEnumerable<SampleMapping> sampleMaps = sm.Select(x => new SampleMapping(x, _provider.Provider.Validate(x)));
 				sampleMappingBindingSource.DataSource = sampleMaps.ToList();
 				sampleMappingBindingSource.ResetBindings(false);
+				kryptonDataGridView1_RowsAdded(kryptonDataGridView1, new DataGridViewRowsAddedEventArgs(0, kryptonDataGridView1.Rows.Count));
 				kryptonDataGridView1.Refresh();
 
 				//update the sids associated with the provider mapping dictionary
@@ -225,6 +228,7 @@ namespace EvveRen.SampleCompiler
 				sm.LookUp = Xeml.Sampling.Contracts.SidLookUpResult.Unknown;
 			}
 			sampleMappingBindingSource.ResetBindings(false);
+			kryptonDataGridView1_RowsAdded(kryptonDataGridView1, new DataGridViewRowsAddedEventArgs(0, kryptonDataGridView1.Rows.Count));
 		}
 
 		private void kryptonDataGridView1_RowLeave(object sender, DataGridViewCellEventArgs e)
@@ -396,6 +400,7 @@ namespace EvveRen.SampleCompiler
 
 			}
 			sampleMappingBindingSource.ResetBindings(false);
+			kryptonDataGridView1_RowsAdded(kryptonDataGridView1, new DataGridViewRowsAddedEventArgs(0, kryptonDataGridView1.Rows.Count));
 			kryptonDataGridView1.Refresh();
 		}
 
