@@ -266,7 +266,7 @@ namespace EvveRen.SampleCompiler
 				}
 			}
 			// BinarySearch below needs the list sorted. A null point, or one without observations,
-			// leaves the list empty, so every row is hidden.
+			// leaves the list empty, so every row is hidden but the one at the binding's position.
 			sids.Sort();
 
 			// Nor does it hide the row at the binding's position, so that moves to a row that stays
