@@ -37,6 +37,8 @@ namespace XemlInteractiveDesigner
       this.xemlViewer = new Xeml.Visualization.Controls.AdvancedXemlViewer();
       this.parameterTree = new EvveRen.ParameterBrowserCtrls.ParameterTreeCtrl();
       this.parameterEdit = new EvveRen.ParameterEditCtrls.ParameterEditCtrl();
+      this.reportTab = new System.Windows.Forms.TabPage();
+      this.reportCtrl = new EvveRen.HtmlReportCtrl();
       this.statusStrip = new System.Windows.Forms.StatusStrip();
       this.statusLabel = new System.Windows.Forms.ToolStripStatusLabel();
       this.menuStrip.SuspendLayout();
@@ -129,14 +131,29 @@ namespace XemlInteractiveDesigner
       // designTabs
       // 
       this.designTabs.Controls.Add(this.experimentTab);
+      this.designTabs.Controls.Add(this.reportTab);
       this.designTabs.Dock = System.Windows.Forms.DockStyle.Fill;
       this.designTabs.Name = "designTabs";
+      this.designTabs.SelectedIndexChanged += new System.EventHandler(this.designTabs_SelectedIndexChanged);
       // 
       // experimentTab
       // 
       this.experimentTab.Controls.Add(this.timelineSplit);
       this.experimentTab.Name = "experimentTab";
       this.experimentTab.Text = "Experiment";
+      // 
+      // reportTab
+      // 
+      this.reportTab.Controls.Add(this.reportCtrl);
+      this.reportTab.Name = "reportTab";
+      this.reportTab.Text = "Report";
+      // 
+      // reportCtrl
+      // 
+      this.reportCtrl.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.reportCtrl.Name = "reportCtrl";
+      this.reportCtrl.BackgroundWorkStarted += new System.EventHandler<Caldaza.Common.Controls.BusyEventArgs>(this.reportCtrl_BackgroundWorkStarted);
+      this.reportCtrl.BackgroundWorkEnded += new System.EventHandler(this.reportCtrl_BackgroundWorkEnded);
       // 
       // timelineSplit
       // 
@@ -232,6 +249,8 @@ namespace XemlInteractiveDesigner
     private Xeml.Visualization.Controls.AdvancedXemlViewer xemlViewer;
     private EvveRen.ParameterBrowserCtrls.ParameterTreeCtrl parameterTree;
     private EvveRen.ParameterEditCtrls.ParameterEditCtrl parameterEdit;
+    private System.Windows.Forms.TabPage reportTab;
+    private EvveRen.HtmlReportCtrl reportCtrl;
     private System.Windows.Forms.StatusStrip statusStrip;
     private System.Windows.Forms.ToolStripStatusLabel statusLabel;
   }

@@ -4,8 +4,11 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using Caldaza.Common.Collections;
+using Caldaza.Common.Controls;
+using EvveRen.SampleCompiler;
 using Xeml.Document;
 using Xeml.Document.CoreObjects;
+using Xeml.Document.XemlEventArgs;
 using Xeml.Visualization;
 
 namespace XemlInteractiveDesigner
@@ -20,12 +23,14 @@ namespace XemlInteractiveDesigner
 
     private EditMode _editMode = EditMode.DesignMode;
     private XemlDocument _document;
+    private ObservationPoint _observationPoint;
 
     public MainForm()
     {
       InitializeComponent();
       xemlViewer.XemlViewer.SelectedElementChanged += xemlViewer_SelectedElementChanged;
       DocumentChanged += (s, e) => LoginFrm.AnswerRequests(Document);
+      DocumentChanged += (s, e) => ShowMappings();
       Document = new XemlDocument();
       ShowEditMode();
     }
@@ -106,15 +111,77 @@ namespace XemlInteractiveDesigner
       parameterEdit.Setup(_document.ObservationTime);
       TreeNode<StoryBase> first = _document.StoryBoard.Cast<TreeNode<StoryBase>>().FirstOrDefault();
       parameterTree.SetupStory(first != null ? first.Content : null, parameterTree.FilterLevel);
+      reportCtrl.Setup(_document);
+      _observationPoint = null;
     }
 
     /// <summary>
-    /// A story selected in the timeline goes to the parameter browser.
+    /// One mapping view per data-provider resource of the document that has loaded.
+    /// </summary>
+    private void ShowMappings()
+    {
+      foreach (TabPage page in MappingViews().Select(m => m.Parent).Cast<TabPage>().ToList())
+      {
+        designTabs.TabPages.Remove(page);
+        page.Dispose();
+      }
+      foreach (DataProviderResource dpr in _document.DocumentResources.DataProvider.Where(p => p.ComponentState == ComponentLoadState.Loaded))
+      {
+        TabPage page = new TabPage("Mapping: " + dpr.FriendlyName);
+        page.Controls.Add(new DataMappingCtrl() { Dock = DockStyle.Fill, Tag = dpr });
+        designTabs.TabPages.Add(page);
+      }
+    }
+
+    private System.Collections.Generic.IEnumerable<DataMappingCtrl> MappingViews()
+    {
+      return designTabs.TabPages.Cast<TabPage>().SelectMany(p => p.Controls.OfType<DataMappingCtrl>());
+    }
+
+    /// <summary>
+    /// The report is generated when its view is shown; a mapping view is set up when it is shown,
+    /// with the observation point selected in the timeline.
+    /// </summary>
+    private void designTabs_SelectedIndexChanged(object sender, EventArgs e)
+    {
+      if (designTabs.SelectedTab == reportTab)
+        reportCtrl.GenerateReport();
+      DataMappingCtrl mapping = designTabs.SelectedTab.Controls.OfType<DataMappingCtrl>().FirstOrDefault();
+      if (mapping != null)
+      {
+        mapping.Setup(_document, (DataProviderResource)mapping.Tag);
+        if (_observationPoint != null)
+          mapping.OnSelectedObservationPointChanged(this, new ObservationPointSelectedEventArgs(_observationPoint));
+      }
+    }
+
+    private void reportCtrl_BackgroundWorkStarted(object sender, BusyEventArgs e)
+    {
+      statusLabel.Text = e.Message;
+      UseWaitCursor = true;
+    }
+
+    private void reportCtrl_BackgroundWorkEnded(object sender, EventArgs e)
+    {
+      statusLabel.Text = "";
+      UseWaitCursor = false;
+    }
+
+    /// <summary>
+    /// A story selected in the timeline goes to the parameter browser, an observation point to
+    /// the mapping views.
     /// </summary>
     private void xemlViewer_SelectedElementChanged(object sender, SelectedElementChangedEventArgs e)
     {
       if (e.SelectedStoryChanged && e.MostTopSelectedElement != null)
         parameterTree.SetupStory(((VisStory)e.MostTopSelectedElement).Story.Content, parameterTree.FilterLevel);
+      if (e.SelectedObservationPointChanged)
+      {
+        VisObserverPoint vop = e.MostTopSelectedElement as VisObserverPoint;
+        _observationPoint = vop != null ? vop.ObservationPoint : null;
+        foreach (DataMappingCtrl mapping in MappingViews())
+          mapping.OnSelectedObservationPointChanged(this, new ObservationPointSelectedEventArgs(_observationPoint));
+      }
     }
 
     /// <summary>

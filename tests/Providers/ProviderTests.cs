@@ -3,12 +3,15 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using EnzymeLib;
 using Xeml.Document;
 using Xeml.Document.Properties;
 using Xeml.SQLDataProviders;
 using Xeml.Sampling.Contracts;
+using Xeml.Visualization;
+using Xeml.Visualization.Controls;
 using XemlInteractiveDesigner;
 using Xunit;
 
@@ -186,6 +189,31 @@ namespace Xeml.Tests.Providers
             // A prompt now would be cancelled, and the mapping not found.
             using (AnswerPrompt(null))
                 Assert.Equal(SidLookUpResult.Found, enzymeLab.Validate(Mapping(1, "Diurnal 2010", "2")));
+        }
+    
+        [Fact]
+        public void DesignerShowsTheReportAndAMappingViewFilteredByTheSelectedObservationPoint()
+        {
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                form.OpenDocument(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "examples", "drought-and-cold.xeml"));
+                TabControl tabs = (TabControl)form.Controls.Find("designTabs", true)[0];
+
+                tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == "Report");
+                Assert.Contains("Ana", File.ReadAllText(Path.Combine(Path.GetTempPath(), "XemlReport", "report.htm")));
+
+                using (AnswerPrompt("xeml"))
+                    tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == "Mapping: GMD");
+                DataGridView grid = (DataGridView)tabs.SelectedTab.Controls.Find("kryptonDataGridView1", true)[0];
+                Assert.Equal(5, grid.Rows.Count);
+
+                XemlViewer viewer = ((AdvancedXemlViewer)form.Controls.Find("xemlViewer", true)[0]).XemlViewer;
+                VisObserverPoint vop = viewer.VisualElements.OfType<VisObserverPoint>().First(v => v.ObservationPoint.Id == 2);
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(viewer,
+                    new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)vop.X, (int)vop.Y - 3, 0) });
+                Assert.Equal(new[] { 3 }, grid.Rows.Cast<DataGridViewRow>().Where(r => r.Visible).Select(r => ((global::EvveRen.SampleMapping)r.DataBoundItem).SampleId));
+            }
         }
     }
 }
