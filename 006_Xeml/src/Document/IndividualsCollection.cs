@@ -7,18 +7,6 @@ namespace Xeml.Document
     /// </summary>
     public class IndividualsCollection : ObservableIdCollectionBase<Individual, int>
     {
-        private IndividualsPool _pool;
-
-        public IndividualsPool Pool
-        {
-            get { return _pool; }
-        }
-
-        public IndividualsCollection(IndividualsPool owner)
-        {
-            _pool = owner;
-        }
-
         protected override int GetIdentifiere(Individual item)
         {
             return item.Id;

@@ -41,7 +41,7 @@ namespace Xeml.Document
 
         public IndividualsPool()
         {
-            _individuals = new IndividualsCollection(this);
+            _individuals = new IndividualsCollection();
         }
     }
 }

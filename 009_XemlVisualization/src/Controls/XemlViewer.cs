@@ -135,20 +135,6 @@ namespace Xeml.Visualization.Controls
                 BuildElements();
             }
         }
-
-        /// <summary>
-        /// Width of the margin left of the timeline; keep it equal to the time scale's
-        /// RowHeaderWidth so that both start time zero at the same x.
-        /// </summary>
-        public int RowHeaderWidth
-        {
-            get { return rowHeaderWidth; }
-            set
-            {
-                rowHeaderWidth = value;
-                Relayout();
-            }
-        }
         #endregion
 
         #region Events
