@@ -10,12 +10,12 @@ using System.Threading;
 namespace Xeml.Tests.BraneVel
 {
     /// <summary>
-    /// Starts the SQL Server stand-in (GMD catalog) and the braneVel self-host on free ports, each as a
-    /// process of its own, the host with a copy of its App.config pointed at those ports.
+    /// Starts the SQL Server stand-in and the braneVel self-host on free ports, each as a process
+    /// of its own, the host with a copy of its App.config pointed at those ports.
     /// </summary>
     public sealed class ServiceFixture : IDisposable
     {
-        readonly Process sql;
+        readonly SqlServerStandIn sql;
         readonly Process host;
         readonly string hostFolder;
 
@@ -24,15 +24,7 @@ namespace Xeml.Tests.BraneVel
         public ServiceFixture()
         {
             string tests = AppDomain.CurrentDomain.BaseDirectory;
-            string root = tests;
-            while (!File.Exists(Path.Combine(root, "Xeml.slnx")))
-                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
-            string configuration = new DirectoryInfo(tests).Parent.Name;
-            string standIn = Path.Combine(root, "stubs", "SqlServer", "bin", configuration, "net10.0", "SqlServerStandIn.dll");
-            string script = Path.Combine(root, "stubs", "SqlServer", "GMD.sql");
-
-            string sqlPort;
-            sql = Start("dotnet", string.Format("\"{0}\" --port 0 --catalog \"GMD={1}\"", standIn, script), null, out sqlPort);
+            sql = new SqlServerStandIn();
 
             int port = FreePort();
             hostFolder = Path.Combine(Path.GetTempPath(), "braneVel-host-" + port);
@@ -41,7 +33,7 @@ namespace Xeml.Tests.BraneVel
                 File.Copy(Path.Combine(tests, file), Path.Combine(hostFolder, file), true);
             string config = File.ReadAllText(Path.Combine(tests, "braneVelHost.exe.config"));
             config = Regex.Replace(config, "key=\"Port\" value=\"\\d+\"", "key=\"Port\" value=\"" + port + "\"");
-            config = Regex.Replace(config, "127\\.0\\.0\\.1,\\d+", "127.0.0.1," + sqlPort.Substring(sqlPort.LastIndexOf(':') + 1));
+            config = Regex.Replace(config, "127\\.0\\.0\\.1,\\d+", "127.0.0.1," + sql.Port);
             File.WriteAllText(Path.Combine(hostFolder, "braneVelHost.exe.config"), config);
 
             string listening;
@@ -142,11 +134,9 @@ namespace Xeml.Tests.BraneVel
 
         public void Dispose()
         {
-            foreach (Process process in new[] { host, sql })
-            {
-                if (process != null && !process.HasExited)
-                    process.Kill();
-            }
+            if (host != null && !host.HasExited)
+                host.Kill();
+            sql.Dispose();
             try { Directory.Delete(hostFolder, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
         }
     }
