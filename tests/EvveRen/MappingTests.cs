@@ -1,5 +1,4 @@
 using System;
-using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -8,8 +7,6 @@ using ComponentFactory.Krypton.Toolkit;
 using EvveRen.SampleCompiler;
 using Xeml.Document;
 using Xeml.Document.XemlEventArgs;
-using Xeml.Document.Properties;
-using Xeml.SQLDataProviders;
 using Xeml.Sampling.Contracts;
 using XemlInteractiveDesigner;
 using Xunit;
@@ -25,13 +22,7 @@ namespace Xeml.Tests.EvveRen
         public MappingTests(SqlServerStandIn server)
         {
             ProviderPlugins.Load();
-            ProviderPlugins.SeedConfigurations();
-            foreach (DataProviderConfiguration config in Settings.Default.DataProvider)
-            {
-                SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(config.ConnectionString);
-                builder.DataSource = "127.0.0.1," + server.Port;
-                config.ConnectionString = builder.ConnectionString;
-            }
+            server.SeedConfigurations();
         }
 
         private static XemlDocument Example()

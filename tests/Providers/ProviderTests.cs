@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using EnzymeLib;
 using Xeml.Document;
-using Xeml.Document.Properties;
 using Xeml.SQLDataProviders;
 using Xeml.Sampling.Contracts;
 using Xeml.Visualization;
@@ -30,13 +28,7 @@ namespace Xeml.Tests.Providers
         public ProviderTests(SqlServerStandIn server)
         {
             // The class is made before the plug-in attribute's Before runs.
-            ProviderPlugins.SeedConfigurations();
-            foreach (DataProviderConfiguration config in Settings.Default.DataProvider)
-            {
-                SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(config.ConnectionString);
-                builder.DataSource = "127.0.0.1," + server.Port;
-                config.ConnectionString = builder.ConnectionString;
-            }
+            server.SeedConfigurations();
         }
 
         private static IDataProvider Load(string configurationName, bool cancelLogin = false)
