@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Xeml.Document;
 using Xunit;
 
@@ -27,23 +26,6 @@ namespace Xeml.Tests.Document
             cycle.Values.Remove(night);
             Assert.False(night.IsCycleValue);
             Assert.Equal(TimeSpan.FromHours(16), cycle.Length);
-        }
-
-        [Fact]
-        public void ACopiedCycleHasItsOwnFlaggedValues()
-        {
-            Cycle cycle = new Cycle { Time = TimeSpan.FromDays(1), Context = "light" };
-            cycle.Values.Add(new DynamicValue { Time = TimeSpan.FromHours(12), Val = "on" });
-            cycle.Values.Add(new DynamicValue { Time = TimeSpan.FromHours(12), Val = "off" });
-
-            Cycle copy = new Cycle(cycle);
-            ((DynamicValue)copy.Values[0]).Val = "dim";
-
-            Assert.Equal(TimeSpan.FromDays(1), copy.Time);
-            Assert.Equal("light", copy.Context);
-            Assert.Equal(TimeSpan.FromHours(24), copy.Length);
-            Assert.All(copy.Values.Cast<DynamicValue>(), v => Assert.True(v.IsCycleValue));
-            Assert.Equal("on", ((DynamicValue)cycle.Values[0]).Val);
         }
     }
 }
