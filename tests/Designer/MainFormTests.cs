@@ -17,16 +17,6 @@ namespace Xeml.Tests.Designer
 {
     public class MainFormTests
     {
-        /// <summary>
-        /// The data providers are set up as the designer's start does, before a document with a
-        /// provider resource is opened.
-        /// </summary>
-        public MainFormTests()
-        {
-            ProviderPlugins.Load();
-            ProviderPlugins.SeedConfigurations();
-        }
-
         private static ToolStripMenuItem MenuItem(Form form, string name)
         {
             return form.MainMenuStrip.Items.OfType<ToolStripMenuItem>()

@@ -8,7 +8,6 @@ using EvveRen.SampleCompiler;
 using Xeml.Document;
 using Xeml.Document.XemlEventArgs;
 using Xeml.Sampling.Contracts;
-using XemlInteractiveDesigner;
 using Xunit;
 
 namespace Xeml.Tests.EvveRen
@@ -21,7 +20,6 @@ namespace Xeml.Tests.EvveRen
     {
         public MappingTests(SqlServerStandIn server)
         {
-            ProviderPlugins.Load();
             server.SeedConfigurations();
         }
 
