@@ -102,7 +102,7 @@ namespace SqlServerStandIn
             U8(1);   // state
             U8(16);  // class: an error the user can correct
             UsVarChar(message.Length > 4000 ? message.Substring(0, 4000) : message);
-            BVarChar("127.0.0.1");
+            BVarChar("SqlServerStandIn");
             BVarChar("");
             I32(1);
             End(s);
