@@ -45,6 +45,7 @@ namespace XemlInteractiveDesigner
       {
         _document = value;
         ShowDocument();
+        ShowDesign();
         if (DocumentChanged != null)
           DocumentChanged(this, EventArgs.Empty);
       }
@@ -97,7 +98,6 @@ namespace XemlInteractiveDesigner
       Text = (_document.FileName != null ? Path.GetFileName(_document.FileName) : "New document") + " - XEML Interactive Designer";
       if (_editMode == EditMode.CodeMode)
         ShowCode();
-      ShowDesign();
     }
 
     /// <summary>
