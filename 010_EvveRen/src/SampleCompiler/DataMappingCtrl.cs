@@ -31,6 +31,9 @@ namespace EvveRen.SampleCompiler
 			InitializeComponent();
 
 			sampleMappingBindingSource.DataSource = _mappings;
+			// Mono's grid raises no RowsAdded for bound rows, so the descriptions are filled
+			// whenever the bound list changes.
+			sampleMappingBindingSource.ListChanged += (s, e) => kryptonDataGridView1_RowsAdded(kryptonDataGridView1, new DataGridViewRowsAddedEventArgs(0, kryptonDataGridView1.Rows.Count));
 
 			fkmPanelCtrl1.KeyMapCtrl.KeyMapChanged += new EventHandler(KeyMapCtrl_KeyMapChanged);
 		}
@@ -125,8 +128,6 @@ namespace EvveRen.SampleCompiler
 					kryptonDataGridView1.Enabled = false;
 				}
 
-				// Mono's grid raises no RowsAdded for bound rows; the descriptions are filled here.
-				kryptonDataGridView1_RowsAdded(kryptonDataGridView1, new DataGridViewRowsAddedEventArgs(0, kryptonDataGridView1.Rows.Count));
 				kryptonDataGridView1.Refresh();
 			}//if (this._xemlDoc != null)
 		}
@@ -145,7 +146,6 @@ namespace EvveRen.SampleCompiler
 				IEnumerable<SampleMapping> sampleMaps = sm.Select(x => new SampleMapping(x, _provider.Provider.Validate(x)));
 				sampleMappingBindingSource.DataSource = sampleMaps.ToList();
 				sampleMappingBindingSource.ResetBindings(false);
-				kryptonDataGridView1_RowsAdded(kryptonDataGridView1, new DataGridViewRowsAddedEventArgs(0, kryptonDataGridView1.Rows.Count));
 				kryptonDataGridView1.Refresh();
 
 				//update the sids associated with the provider mapping dictionary
@@ -228,7 +228,6 @@ namespace EvveRen.SampleCompiler
 				sm.LookUp = Xeml.Sampling.Contracts.SidLookUpResult.Unknown;
 			}
 			sampleMappingBindingSource.ResetBindings(false);
-			kryptonDataGridView1_RowsAdded(kryptonDataGridView1, new DataGridViewRowsAddedEventArgs(0, kryptonDataGridView1.Rows.Count));
 		}
 
 		private void kryptonDataGridView1_RowLeave(object sender, DataGridViewCellEventArgs e)
@@ -400,7 +399,6 @@ namespace EvveRen.SampleCompiler
 
 			}
 			sampleMappingBindingSource.ResetBindings(false);
-			kryptonDataGridView1_RowsAdded(kryptonDataGridView1, new DataGridViewRowsAddedEventArgs(0, kryptonDataGridView1.Rows.Count));
 			kryptonDataGridView1.Refresh();
 		}
 
