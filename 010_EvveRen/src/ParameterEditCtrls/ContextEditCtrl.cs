@@ -49,11 +49,12 @@ namespace EvveRen.ParameterEditCtrls
             {
                 kryptonHeaderContext.Values.Heading = context;
                 kryptonHeaderContext.Values.Description = spec.DefaultValue(context, TimeSpan.Zero).Unit ?? "";
-                if (spec.GetEnums(context).Count > 0)
+                List<KeyValuePair<string, string>> enums = spec.GetEnums(context);
+                if (enums.Count > 0)
                 {
                     edtMode = EditMode.ComboListValue;
                     comboBoxValue.DropDownStyle = ComboBoxStyle.DropDownList;
-                    comboBoxValue.DataSource = spec.GetEnums(context);
+                    comboBoxValue.DataSource = enums;
                     comboBoxValue.DisplayMember = "Key";
                     comboBoxValue.ValueMember = "Value";
                 }
