@@ -88,9 +88,10 @@ namespace Xeml.Tests.EvveRen
         {
             XemlDocument doc = Example();
             DataMappingCtrl ctrl = new DataMappingCtrl();
+            DataProviderResource enzymeLab = EnzymeLab();
             using (EnvironmentDocument.Show(ctrl))
             {
-                ctrl.Setup(doc, EnzymeLab());
+                ctrl.Setup(doc, enzymeLab);
                 Assert.Equal(new[] { 1, 2, 3, 4, 5 }, Grid(ctrl).Rows.Cast<DataGridViewRow>().Select(r => (int)r.Cells["sampleIdDataGridViewTextBoxColumn"].Value));
                 Assert.Equal("Col-0|root", Row(ctrl, 2).Cells["Germplasm"].Value + "|" + Row(ctrl, 2).Cells["Material"].Value);
 
@@ -118,6 +119,10 @@ namespace Xeml.Tests.EvveRen
                 EnvironmentDocument.Find<ComboBox>(ctrl, "Experiment").Focus();
                 Assert.Equal(SidLookUpResult.SidError, State(ctrl, 4));
                 Assert.Equal(new[] { 2, 3, 4 }, doc.ProviderDataMappings["EnzymeLab"].Select(m => m.SampleId).OrderBy(x => x));
+
+                // Set up again with a row current, as on returning to the view: the document's keys stay.
+                ctrl.Setup(doc, enzymeLab);
+                Assert.Equal("Experiment=Diurnal 2010;Sample=1", Keys(ctrl, 3));
             }
         }
 

@@ -91,6 +91,9 @@ namespace EvveRen.SampleCompiler
 			}
 
 			//set some initial paramaters of the form
+			// The current row is left while its mapping is still bound: the new list below
+			// holds no row for RowLeave to read.
+			this.kryptonDataGridView1.CurrentCell = null;
 			this.sampleMappingBindingSource.DataSource = new List<SampleMapping>();
 
 			if (this._xemlDoc != null)
