@@ -102,16 +102,22 @@ namespace XemlInteractiveDesigner
 
     /// <summary>
     /// Hands the document to the design view: the timeline shows it, the parameter browser lists
-    /// its environment ontologies and works on its first story until another one is selected.
+    /// its environment ontologies and works on its first story until another one is selected,
+    /// the value editor starts empty and a report in front is generated anew.
     /// </summary>
     private void ShowDesign()
     {
       xemlViewer.XemlDoc = _document;
       parameterTree.Setup(_document.DocumentResources, 0);
+      parameterEdit.Dispose();
+      parameterEdit = new EvveRen.ParameterEditCtrls.ParameterEditCtrl() { Dock = DockStyle.Fill, Name = "parameterEdit" };
+      parameterSplit.Panel2.Controls.Add(parameterEdit);
       parameterEdit.Setup(_document.ObservationTime);
       TreeNode<StoryBase> first = _document.StoryBoard.Cast<TreeNode<StoryBase>>().FirstOrDefault();
       parameterTree.SetupStory(first != null ? first.Content : null, parameterTree.FilterLevel);
       reportCtrl.Setup(_document);
+      if (designTabs.SelectedTab == reportTab)
+        reportCtrl.GenerateReport();
       _observationPoint = null;
     }
 

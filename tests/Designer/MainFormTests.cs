@@ -96,14 +96,18 @@ namespace Xeml.Tests.Designer
                 int changes = 0;
                 form.DocumentChanged += delegate { changes++; };
                 TextBox code = (TextBox)form.Controls.Find("codeTextBox", true)[0];
+                TabControl tabs = (TabControl)form.Controls.Find("designTabs", true)[0];
+                tabs.SelectedTab = (TabPage)form.Controls.Find("reportTab", true)[0];
 
                 MenuItem(form, "codeModeMenuItem").PerformClick();
                 Assert.Contains("Label=\"Cold\"", code.Text);
-                code.Text = code.Text.Replace("Label=\"Cold\"", "Label=\"Frost\"");
+                code.Text = code.Text.Replace("Label=\"Cold\"", "Label=\"Frost\"").Replace("Drought and cold", "Drought and frost");
                 MenuItem(form, "designModeMenuItem").PerformClick();
                 Assert.False(code.Visible);
                 Assert.Equal(1, changes);
                 Assert.Contains("Frost", Labels(form.Document));
+                // The report in front is written for the document taken.
+                Assert.Contains("<h1>Drought and frost on Arabidopsis</h1>", File.ReadAllText(Path.Combine(Path.GetTempPath(), "XemlReport", "report.htm")));
 
                 MenuItem(form, "codeModeMenuItem").PerformClick();
                 code.Text = code.Text.Replace("<StoryBoard>", "<StoryBoard");
@@ -134,6 +138,11 @@ namespace Xeml.Tests.Designer
 
                 tree.SelectById("XEO:XEO:0000101");
                 Assert.Same(tree.Story.Variables.Find("XEO:0000101"), ((ContextEditCtrl)edit.Controls.Find("CEC_0", true)[0]).Parameter);
+
+                // Another document: the value editor shows nothing of the old one.
+                MenuItem(form, "newMenuItem").PerformClick();
+                edit = (ParameterEditCtrl)form.Controls.Find("parameterEdit", true)[0];
+                Assert.Null(((ContextEditCtrl)edit.Controls.Find("CEC_0", true)[0]).Parameter);
             }
         }
     }
