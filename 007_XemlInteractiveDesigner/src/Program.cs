@@ -16,8 +16,9 @@ namespace XemlInteractiveDesigner
       Application.EnableVisualStyles();
       Application.SetCompatibleTextRenderingDefault(false);
       MainForm form = new MainForm();
+      // Opened once the window is laid out, so the timeline takes the window's width.
       if (args.Length > 0)
-        form.OpenDocument(args[0]);
+        form.Load += (s, e) => form.OpenDocument(args[0]);
       Application.Run(form);
     }
   }
