@@ -124,6 +124,9 @@ namespace Xeml.Tests.Document
             doc.DocumentResources.Add(XeoHandler.URI, "XEO", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ontologies", "environment.obo"), false);
             doc.Save(file);
             Assert.Contains("Location=\"" + Path.Combine("..", "ontologies", "environment.obo") + "\"", File.ReadAllText(file));
+            // A file that cannot be written leaves the document its file name.
+            Assert.Throws<DirectoryNotFoundException>(() => doc.Save(Path.Combine(Path.GetDirectoryName(file), "missing", "relative.xeml")));
+            Assert.Equal(file, doc.FileName);
 
             OntologyHandlerResource ohr = XemlDocument.Load(file).DocumentResources.EnvironmentOntologyHandler.Single();
             Assert.Equal(doc.DocumentResources.EnvironmentOntologyHandler.Single().Location, ohr.Location);

@@ -97,13 +97,24 @@ namespace Xeml.Document
         }
 
         /// <summary>
-        /// Writes the document's XML text to the file, which becomes the document's FileName.
+        /// Writes the document's XML text to the file, which becomes the document's FileName;
+        /// a file that cannot be written leaves the FileName it had.
         /// </summary>
         public void Save(string fileName)
         {
+            string previous = FileName;
             FileName = Path.GetFullPath(fileName);
             RefreshXeml();
-            File.WriteAllText(FileName, _xeml);
+            try
+            {
+                File.WriteAllText(FileName, _xeml);
+            }
+            catch
+            {
+                FileName = previous;
+                RefreshXeml();
+                throw;
+            }
         }
 
         /// <summary>
