@@ -64,6 +64,9 @@ namespace EvveRen.ParameterBrowserCtrls
             populateToolStripMenuItem.Click += new EventHandler(OnPopulateParameter);
             dropToolStripMenuItem.Click += new EventHandler(OnRemoveParameter);
             treeView.AfterSelect += new TreeViewEventHandler(treeView_AfterSelect);
+            // Mono opens the context menu before NodeMouseClick, so a right click selects its node
+            // already on mouse down.
+            treeView.MouseDown += (s, e) => { if (e.Button == MouseButtons.Right) treeView.SelectedNode = treeView.GetNodeAt(e.Location) ?? treeView.SelectedNode; };
         }
 
         /// <summary>
