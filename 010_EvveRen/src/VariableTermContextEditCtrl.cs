@@ -122,7 +122,7 @@ namespace EvveRen
             numericUpDownValue.Visible = ready && edtMode == EditMode.NumericValue;
             comboBoxUnit.Visible = ready && comboBoxUnit.Items.Count > 0;
             comboBoxValue.Enabled = numericUpDownValue.Enabled = comboBoxUnit.Enabled = !readOnly;
-            string val = value != null ? value.Val : (_contextSpec != null ? _contextSpec.DefaultValue : null);
+            string val = ShownValue;
             switch (edtMode)
             {
                 case EditMode.NumericValue:
@@ -132,10 +132,10 @@ namespace EvveRen
                     break;
                 case EditMode.ComboListValue:
                 case EditMode.BooleanValue:
-                    comboBoxValue.SelectedIndex = value != null ? comboBoxValue.Items.IndexOf(value.Val) : -1;
+                    comboBoxValue.SelectedIndex = comboBoxValue.Items.IndexOf(val);
                     break;
                 default:
-                    comboBoxValue.Text = value != null ? value.Val : "";
+                    comboBoxValue.Text = val ?? "";
                     break;
             }
             if (comboBoxUnit.Items.Count > 0)
@@ -145,6 +145,14 @@ namespace EvveRen
             }
             labelState.Text = !ready ? "" : (value == null ? "No value" : "Value");
             _showing = false;
+        }
+
+        /// <summary>
+        /// The context's value, or the spec's default while the term has none for the context.
+        /// </summary>
+        private string ShownValue
+        {
+            get { return _value != null ? _value.Val : (_contextSpec != null ? _contextSpec.DefaultValue : null); }
         }
 
         #endregion
@@ -184,7 +192,7 @@ namespace EvveRen
         private void comboBoxValue_Validated(object sender, EventArgs e)
         {
             if (edtMode != EditMode.ComboValue) return;
-            if ((_value != null ? _value.Val : "") != comboBoxValue.Text)
+            if ((ShownValue ?? "") != comboBoxValue.Text)
                 StoreValue(v => v.Val = comboBoxValue.Text);
         }
 
