@@ -100,16 +100,6 @@ namespace EnzymeLib {
             _config.Database = config.Database;
             _config.WinAuthentication = config.WindowsAuthentication;
         }
-
-        /// <summary>
-        /// Asks for credentials like every database call. The caller owns the returned connection,
-        /// which is not yet opened.
-        /// </summary>
-        public IDbConnection BuildConnection() {
-            AuthenticationRequestEventArgs authArgs = GetAuthentication();
-            if (authArgs.Cancel) throw new OperationCanceledException("User aborted authentication");
-            return new SqlConnection(BuildConnectionString(authArgs));
-        }
         #endregion
 
         #region - Foreign Keys -

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Drawing;
 using Caldaza.Common.Collections;
 using Xeml.Document;
@@ -20,11 +19,6 @@ namespace Xeml.Sampling.Contracts
         /// Takes server, database and login from a saved configuration.
         /// </summary>
         void Configure(DataProviderConfiguration config);
-
-        /// <summary>
-        /// A new, unopened connection to the provider's database.
-        /// </summary>
-        IDbConnection BuildConnection();
 
         /// <summary>
         /// The names of the keys a sample mapping of this provider consists of.
