@@ -84,7 +84,7 @@ namespace EnzymeLib {
 
         /// <summary>
         /// Feeds the Config from a stored configuration. A non-empty connection string is parsed
-        /// into the configuration's server, database, login and login mode first, as the GMD
+        /// into the configuration's server, database and login mode first, as the GMD
         /// provider does.
         /// </summary>
         public void Configure(Xeml.SQLDataProviders.DataProviderConfiguration config) {
@@ -92,8 +92,6 @@ namespace EnzymeLib {
                 SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(config.ConnectionString);
                 config.Server = builder.DataSource;
                 config.Database = builder.InitialCatalog;
-                config.Username = builder.UserID;
-                config.Password = builder.Password;
                 config.WindowsAuthentication = builder.IntegratedSecurity;
             }
             _config.Server = config.Server;
