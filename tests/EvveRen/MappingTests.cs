@@ -87,12 +87,14 @@ namespace Xeml.Tests.EvveRen
         public void KeysPickedInThePanelAreWrittenToTheDocumentAndValidated()
         {
             XemlDocument doc = Example();
+            // The example has no developmental stage; sample 2's observation gets one.
+            doc.StoryBoard.Cast<TreeNode<StoryBase>>().First().Content.ObservationPoints.First().Observations.First().DevelopmentalStages.Add(new Term("PO:0007616") { Name = "flowering" });
             DataMappingCtrl ctrl = new DataMappingCtrl();
             using (EnvironmentDocument.Show(ctrl))
             {
                 ctrl.Setup(doc, EnzymeLab());
                 Assert.Equal(new[] { 1, 2, 3, 4, 5 }, Grid(ctrl).Rows.Cast<DataGridViewRow>().Select(r => (int)r.Cells["sampleIdDataGridViewTextBoxColumn"].Value));
-                Assert.Equal("Col-0|root", Row(ctrl, 2).Cells["Germplasm"].Value + "|" + Row(ctrl, 2).Cells["Material"].Value);
+                Assert.Equal("Col-0|root|flowering", Row(ctrl, 2).Cells["Germplasm"].Value + "|" + Row(ctrl, 2).Cells["Material"].Value + "|" + Row(ctrl, 2).Cells["DevelopmentalStage"].Value);
 
                 Select(ctrl, 2);
                 Pick(ctrl, "Experiment", "Diurnal 2010");
