@@ -33,15 +33,6 @@ namespace Xeml.Document
         }
 
         /// <summary>
-        /// The story holding the sample with the given id; null if there is none.
-        /// </summary>
-        public static StoryBase GetStoryBySampleId(IDocument doc, int sampleId)
-        {
-            Sample s = GetSample(doc, sampleId);
-            return s != null ? s.Collection.Story : null;
-        }
-
-        /// <summary>
         /// The germ plasms of the pools the sample's observations were made on.
         /// </summary>
         public static string GetGermDescription(Sample s)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Caldaza.Common.Collections;
-using Xeml.Document.Contracts;
 
 namespace Xeml.Document
 {
@@ -12,19 +11,8 @@ namespace Xeml.Document
     /// </summary>
     public class StoryBoard : Tree<StoryBase>
     {
-        private IDocument _owner;
-
-        /// <summary>
-        /// The document the board belongs to.
-        /// </summary>
-        public IDocument Owner
+        public StoryBoard()
         {
-            get { return _owner; }
-        }
-
-        public StoryBoard(IDocument owner)
-        {
-            _owner = owner;
             this.NodeAdded += delegate(object sender, NodeEventArgs<StoryBase> e)
             {
                 e.AddedNode.Content.StoryBoard = this;

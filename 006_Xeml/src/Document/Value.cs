@@ -22,10 +22,6 @@ namespace Xeml.Document
             }
         }
 
-        public Value()
-        {
-        }
-
         public Value(String context)
             : base(context)
         {

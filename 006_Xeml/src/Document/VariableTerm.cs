@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 
 namespace Xeml.Document
 {
@@ -19,14 +17,6 @@ namespace Xeml.Document
         public VariableTerm(String termId)
             : base(termId)
         {
-        }
-
-        /// <summary>
-        /// The contexts the values belong to, each once.
-        /// </summary>
-        public IEnumerable<String> ContextList()
-        {
-            return _values.Select(x => x.Context).Distinct();
         }
     }
 }

@@ -68,7 +68,7 @@ namespace Xeml.Document
             Id = Guid.NewGuid();
             Name = "";
             StartDate = DateTime.Today;
-            _storyBoard = new StoryBoard(this);
+            _storyBoard = new StoryBoard();
             _documentResources.XemlDocument = this;
         }
     }
