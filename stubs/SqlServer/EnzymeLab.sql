@@ -1,22 +1,15 @@
 -- A stand-in for the EnzymeLab database on SQL Server, written for this project. The SQL Server
 -- stand-in (SqlServerStandIn, this folder) loads it into SQLite at start. It holds the tables the
 -- in-build code reads (002 EnzymeLabProvider), a few rows, and each procedure that code calls,
--- written as a plain SELECT over these tables. Column types are SQL Server's; they decide the
--- type each column is sent as. Batches are separated by GO lines.
+-- written as a plain SELECT over these tables (none for QueryData, which nothing calls). Column
+-- types are SQL Server's; they decide the type each column is sent as. Batches are separated by GO
+-- lines.
 CREATE TABLE FreshWeights (Experiment_Fk nvarchar(255) NOT NULL, Sample int NOT NULL, FreshWeight float NOT NULL,
     PRIMARY KEY (Experiment_Fk, Sample));
-CREATE TABLE ProcessedData (Experiment_Fk nvarchar(255) NOT NULL, Sample int NOT NULL, Unit nvarchar(50) NOT NULL,
-    Attribute nvarchar(255) NOT NULL, Value float NOT NULL);
 
 INSERT INTO FreshWeights VALUES
     ('Enzyme profiling 2009', 1, 20.5), ('Enzyme profiling 2009', 2, 19.8), ('Enzyme profiling 2009', 3, 21.2),
     ('Diurnal 2010', 1, 18.0), ('Diurnal 2010', 2, 17.4);
-INSERT INTO ProcessedData VALUES
-    ('Enzyme profiling 2009', 1, 'nmol/min/gFW', 'AGPase', 412.5),
-    ('Enzyme profiling 2009', 1, 'nmol/min/gFW', 'Invertase', 88.25),
-    ('Enzyme profiling 2009', 2, 'nmol/min/gFW', 'AGPase', 398),
-    ('Enzyme profiling 2009', 2, 'nmol/min/gFW', 'Invertase', 91.5),
-    ('Diurnal 2010', 1, 'nmol/min/gFW', 'PGM', 1204.75);
 GO
 -- Lists the experiments (@experiment empty; those holding @sample unless it is -1), or else the
 -- sample numbers of @experiment, in one column.
@@ -26,10 +19,4 @@ SELECT DISTINCT Experiment_Fk AS Value FROM FreshWeights
 UNION ALL
 SELECT DISTINCT CAST(Sample AS nvarchar(20)) FROM FreshWeights
     WHERE @experiment <> '' AND Experiment_Fk = @experiment
-GO
--- The processed values of one sample: experiment, sample, unit, attribute name and value.
-CREATE PROCEDURE ProcessedSampleData @experiment nvarchar(255), @sample int AS
-SELECT Experiment_Fk, Sample, Unit, Attribute, Value FROM ProcessedData
-    WHERE Experiment_Fk = @experiment AND Sample = @sample
-    ORDER BY Attribute
 GO
