@@ -534,7 +534,7 @@ namespace SqlServerStandIn
 
         #region Transactions
 
-        /// <summary>Begin, commit, rollback and save of a transaction on the session's SQLite connection.</summary>
+        /// <summary>Begin, commit and rollback of a transaction on the session's SQLite connection.</summary>
         void RunTransactionRequest(byte[] msg, Tokens t)
         {
             int pos = SkipHeaders(msg);
@@ -547,14 +547,8 @@ namespace SqlServerStandIn
                 case 7: // commit
                 case 8: // rollback
                     {
-                        string name = Text(msg, pos + 1, pos + 1 + 2 * msg[pos]);
-                        pos += 1 + 2 * msg[pos];
+                        pos += 1 + 2 * msg[pos]; // name
                         bool beginAgain = pos < msg.Length && (msg[pos] & 0x01) != 0;
-                        if (request == 8 && name.Length > 0 && tx != null)
-                        {
-                            tx.Rollback(name);
-                            break;
-                        }
                         long id = txId;
                         if (tx == null)
                             throw new StandInException(request == 7 ? 3902 : 3903,
@@ -565,11 +559,6 @@ namespace SqlServerStandIn
                             Begin(t);
                         break;
                     }
-                case 9: // save
-                    if (tx == null)
-                        throw new StandInException(628, "Cannot issue SAVE TRANSACTION when there is no active transaction.");
-                    tx.Save(Text(msg, pos + 1, pos + 1 + 2 * msg[pos]));
-                    break;
                 default:
                     throw new StandInException(50000, "The stand-in does not support transaction manager request " + request + ".");
             }
