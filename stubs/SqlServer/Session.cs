@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Net.Sockets;
-using System.Numerics;
 using System.Text;
 using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
@@ -16,7 +15,6 @@ namespace SqlServerStandIn
     class Session
     {
         const byte PreLogin = 0x12, Login7 = 0x10, SqlBatch = 0x01, Rpc = 0x03, TransactionManager = 0x0E, Attention = 0x06;
-        static readonly DateTime Epoch = new DateTime(1900, 1, 1);
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
         readonly TcpClient client;
@@ -432,50 +430,28 @@ namespace SqlServerStandIn
             RunStatements(body, binds, true, t);
         }
 
-        /// <summary>Reads a parameter's TYPE_INFO and value; the value comes back as SQLite stores it.</summary>
+        /// <summary>
+        /// Reads a parameter's TYPE_INFO and value; the value comes back as SQLite stores it. Only
+        /// the types the project's calls send are read: INT, GUID, NVARCHAR and VARCHAR.
+        /// </summary>
         static object ReadValue(byte[] m, ref int pos)
         {
             byte type = m[pos++];
             switch (type)
             {
-                case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x24: case 0x6E: // INTN BITN FLTN DATETIMN GUID MONEYN
+                case 0x26: case 0x24: // INTN GUID
                     {
                         pos++;
                         int len = m[pos++];
                         byte[] b = Slice(m, ref pos, len);
                         if (len == 0) return null;
-                        switch (type)
-                        {
-                            case 0x26: return len == 1 ? b[0] : len == 2 ? BitConverter.ToInt16(b, 0) : len == 4 ? BitConverter.ToInt32(b, 0) : BitConverter.ToInt64(b, 0);
-                            case 0x68: return b[0] != 0 ? 1L : 0L;
-                            case 0x6D: return len == 4 ? BitConverter.ToSingle(b, 0) : BitConverter.ToDouble(b, 0);
-                            case 0x24: return new Guid(b).ToString("D").ToUpperInvariant();
-                            case 0x6E:
-                                long money = len == 4 ? BitConverter.ToInt32(b, 0) : ((long)BitConverter.ToInt32(b, 0) << 32) | BitConverter.ToUInt32(b, 4);
-                                return money / 10000.0;
-                            default:
-                                DateTime d = len == 4
-                                    ? Epoch.AddDays(BitConverter.ToUInt16(b, 0)).AddMinutes(BitConverter.ToUInt16(b, 2))
-                                    : Epoch.AddDays(BitConverter.ToInt32(b, 0)).AddTicks((long)Math.Round(BitConverter.ToUInt32(b, 4) * (TimeSpan.TicksPerSecond / 300.0)));
-                                return d.ToString(d.Millisecond == 0 ? "yyyy-MM-dd HH:mm:ss" : "yyyy-MM-dd HH:mm:ss.fff", Inv);
-                        }
+                        if (type == 0x24) return new Guid(b).ToString("D").ToUpperInvariant();
+                        return len == 1 ? b[0] : len == 2 ? BitConverter.ToInt16(b, 0) : len == 4 ? BitConverter.ToInt32(b, 0) : BitConverter.ToInt64(b, 0);
                     }
-                case 0x6A: case 0x6C: // DECIMALN NUMERICN
-                    {
-                        pos += 2;
-                        int scale = m[pos++];
-                        int len = m[pos++];
-                        if (len == 0) return null;
-                        byte[] b = Slice(m, ref pos, len);
-                        BigInteger unscaled = new BigInteger(new ReadOnlySpan<byte>(b, 1, len - 1), isUnsigned: true);
-                        double v = (double)unscaled / Math.Pow(10, scale);
-                        return b[0] == 0 ? -v : v;
-                    }
-                case 0xE7: case 0xA7: case 0xEF: case 0xAF: case 0xA5: case 0xAD: // NVARCHAR VARCHAR NCHAR CHAR VARBINARY BINARY
+                case 0xE7: case 0xA7: // NVARCHAR VARCHAR
                     {
                         int max = BitConverter.ToUInt16(m, pos); pos += 2;
-                        bool chars = type != 0xA5 && type != 0xAD;
-                        if (chars) pos += 5; // collation
+                        pos += 5; // collation
                         byte[] b;
                         if (max == 0xFFFF)
                         {
@@ -498,28 +474,10 @@ namespace SqlServerStandIn
                             if (len == 0xFFFF) return null;
                             b = Slice(m, ref pos, len);
                         }
-                        return Decode(type, b);
-                    }
-                case 0x63: case 0x23: case 0x22: // NTEXT TEXT IMAGE
-                    {
-                        pos += 4;
-                        if (type != 0x22) pos += 5;
-                        int len = BitConverter.ToInt32(m, pos); pos += 4;
-                        if (len == -1) return null;
-                        return Decode(type, Slice(m, ref pos, len));
+                        return type == 0xE7 ? Encoding.Unicode.GetString(b) : Encoding.Latin1.GetString(b);
                     }
             }
             throw new NotSupportedException("The stand-in does not read parameters of TDS type 0x" + type.ToString("X2") + ".");
-        }
-
-        static object Decode(byte type, byte[] b)
-        {
-            switch (type)
-            {
-                case 0xE7: case 0xEF: case 0x63: return Encoding.Unicode.GetString(b);
-                case 0xA7: case 0xAF: case 0x23: return Encoding.Latin1.GetString(b);
-                default: return b;
-            }
         }
 
         static byte[] Slice(byte[] m, ref int pos, int len)
