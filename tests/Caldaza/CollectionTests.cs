@@ -2,50 +2,38 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Caldaza.Common.Collections;
+using Xeml.Document;
 using Xunit;
 
 namespace Xeml.Tests.Caldaza
 {
     public class CollectionTests
     {
-        private class Item
-        {
-            public string Id;
-            public object Owner;
-            public Item(string id) { Id = id; }
-        }
-
-        private class ItemCollection : ObservableIdCollectionBase<Item, string>
-        {
-            protected override string GetIdentifiere(Item item) { return item.Id; }
-            protected override void SetOwner(Item item) { item.Owner = this; }
-            protected override void RemoveOwner(Item item) { item.Owner = null; }
-        }
-
+        /// <summary>ObservableIdCollectionBase through the document's TermCollection (terms keyed by TermId).</summary>
         [Fact]
         public void SharedIdsAreFoundTogetherAndEventsTellEachChange()
         {
-            ItemCollection items = new ItemCollection();
+            TermCollection items = new TermCollection();
             List<string> log = new List<string>();
-            items.ItemAdded += (s, e) => log.Add("+" + e.Item.Id);
-            items.ItemRemoved += (s, e) => log.Add("-" + e.Item.Id);
+            items.ItemAdded += (s, e) => log.Add("+" + e.Item.TermId);
+            items.ItemRemoved += (s, e) => log.Add("-" + e.Item.TermId);
             items.Cleared += (s, e) => log.Add("clear");
-            Item a1 = new Item("a"), a2 = new Item("a"), b = new Item("b");
+            Term a1 = new Term("a"), a2 = new Term("a"), b = new Term("b");
             items.Add(a1);
             items.Add(a2);
             items.Add(b);
 
-            Assert.Same(items, a2.Owner);
+            Assert.Same(items, a2.Collection);
             Assert.Same(a1, items.Find("a"));
             Assert.Equal(2, items.FindAll("a").Count);
             Assert.Equal(new[] { "a", "b" }, items.ListDistinctIdentifiers().ToArray());
-            Assert.True(items.Exists(i => i.Id == "b"));
+            Assert.True(items.Exists(i => i.TermId == "b"));
 
             items.Remove("a");
             Assert.False(items.Contains("a"));
-            Assert.Null(a1.Owner);
+            Assert.Null(a1.Collection);
             items.Clear();
-            Assert.Null(b.Owner);
+            Assert.Null(b.Collection);
             Assert.Equal(new[] { "+a", "+a", "+b", "-a", "-a", "clear" }, log.ToArray());
         }
 
