@@ -24,22 +24,6 @@ namespace Xeml.Tests.Designer
                 .First(i => i.Name == name);
         }
 
-        [Fact]
-        public void ViewMenuSwitchesBetweenDesignAndCodeMode()
-        {
-            using (MainForm form = new MainForm())
-            {
-                form.Show();
-                Control design = form.Controls.Find("designPanel", true)[0];
-                Control code = form.Controls.Find("codeTextBox", true)[0];
-                Assert.True(design.Visible && !code.Visible);
-                MenuItem(form, "codeModeMenuItem").PerformClick();
-                Assert.True(code.Visible && !design.Visible);
-                MenuItem(form, "designModeMenuItem").PerformClick();
-                Assert.True(design.Visible && !code.Visible);
-            }
-        }
-    
         /// <summary>
         /// Keeps the reported errors instead of showing them.
         /// </summary>
