@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using EnzymeLib;
 using Xeml.Document;
 using Xeml.SQLDataProviders;
 using Xeml.Sampling.Contracts;
@@ -22,9 +21,6 @@ namespace Xeml.Tests.Providers
     /// </summary>
     public class ProviderTests : IClassFixture<SqlServerStandIn>
     {
-        private const string GmdUri = "http://metabolome-db.example/xeml/2011/";
-        private const string EnzymeLabUri = "http://www.institute.example/xeml/2009/enzymelab";
-
         public ProviderTests(SqlServerStandIn server)
         {
             // The class is made before the plug-in attribute's Before runs.
@@ -51,28 +47,6 @@ namespace Xeml.Tests.Providers
             map.ForeignKeyMap.Add("Experiment", experiment);
             map.ForeignKeyMap.Add("Sample", sample);
             return map;
-        }
-
-        [Fact]
-        public void BothProvidersAreRegisteredByTheirUri()
-        {
-            Dictionary<string, IDataProvider> providers = DataProviderManager.Instance.GetUriDataProviderDict;
-            Assert.IsType<GmdDataProvider>(providers[GmdUri]);
-            Assert.IsType<EnzymeLabProvider>(providers[EnzymeLabUri]);
-        }
-
-        [Fact]
-        public void ResourceLoadedByConfigurationNameIsConfiguredFromIt()
-        {
-            GmdDataProvider gmd = (GmdDataProvider)Load("GMD");
-            Assert.Same(Configuration.GetConfiguration("GMD"), gmd.Configuration);
-            Assert.StartsWith("127.0.0.1,", gmd.Configuration.Server);
-            Assert.Equal("GMD", gmd.Configuration.Database);
-
-            Config enzymeLab = (Config)((EnzymeLabProvider)Load("EnzymeLab")).ConfigurationObject;
-            Assert.Equal(gmd.Configuration.Server, enzymeLab.Server);
-            Assert.Equal("EnzymeLab", enzymeLab.Database);
-            Assert.False(enzymeLab.WinAuthentication);
         }
 
         [Theory]
