@@ -36,10 +36,9 @@ namespace Xeml.Tests.BraneVel
             config = Regex.Replace(config, "127\\.0\\.0\\.1,\\d+", "127.0.0.1," + sql.Port);
             File.WriteAllText(Path.Combine(hostFolder, "braneVelHost.exe.config"), config);
 
-            string listening;
             try
             {
-                host = Start("mono", "braneVelHost.exe", hostFolder, out listening);
+                host = Start("mono", "braneVelHost.exe", hostFolder);
             }
             catch
             {
@@ -85,9 +84,9 @@ namespace Xeml.Tests.BraneVel
         }
 
         /// <summary>
-        /// Starts a program and waits for its "listening" line, which is handed back.
+        /// Starts a program and waits for its "listening" line.
         /// </summary>
-        static Process Start(string program, string arguments, string folder, out string listening)
+        static Process Start(string program, string arguments, string folder)
         {
             Process process = new Process();
             process.StartInfo = new ProcessStartInfo(program, arguments)
@@ -119,7 +118,6 @@ namespace Xeml.Tests.BraneVel
                     process.Kill();
                 throw new InvalidOperationException(program + " " + arguments + " did not start:\n" + output);
             }
-            listening = line;
             return process;
         }
 
