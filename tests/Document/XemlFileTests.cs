@@ -121,9 +121,9 @@ namespace Xeml.Tests.Document
             string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "saved", "relative.xeml");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             XemlDocument doc = new XemlDocument();
-            doc.DocumentResources.Add(XeoHandler.URI, "XEO", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ontologies", "environment.obo"), false);
+            doc.DocumentResources.Add(XeoHandler.URI, "XEO", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "stubs", "ontologies", "environment.obo"), false);
             doc.Save(file);
-            Assert.Contains("Location=\"" + Path.Combine("..", "ontologies", "environment.obo") + "\"", File.ReadAllText(file));
+            Assert.Contains("Location=\"" + Path.Combine("..", "stubs", "ontologies", "environment.obo") + "\"", File.ReadAllText(file));
 
             OntologyHandlerResource ohr = XemlDocument.Load(file).DocumentResources.EnvironmentOntologyHandler.Single();
             Assert.Equal(doc.DocumentResources.EnvironmentOntologyHandler.Single().Location, ohr.Location);

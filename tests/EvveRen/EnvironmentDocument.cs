@@ -16,7 +16,7 @@ namespace Xeml.Tests.EvveRen
         internal static XemlDocument Create(out Story story)
         {
             XemlDocument doc = new XemlDocument();
-            doc.DocumentResources.Add("http://xeml.example/xemlobo", "env", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ontologies", "environment.obo"), false);
+            doc.DocumentResources.Add("http://xeml.example/xemlobo", "env", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "stubs", "ontologies", "environment.obo"), false);
             story = new Story { Label = "control" };
             doc.StoryBoard.Add(story);
             return doc;

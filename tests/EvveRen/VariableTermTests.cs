@@ -21,7 +21,7 @@ namespace Xeml.Tests.EvveRen
         {
             XemlDocument doc = new XemlDocument();
             OntologyHandlerResource ohr = doc.DocumentResources.Add(PositioningOntologyHandler.URI, "XPO",
-                Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ontologies", "positioning.xml"), false);
+                Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "stubs", "ontologies", "positioning.xml"), false);
             ohr.LoadOntology();
             return ((IVariableOntologyHandler)ohr.Handler).Terms.Single(t => t.TermId == termId);
         }

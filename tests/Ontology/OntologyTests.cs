@@ -15,7 +15,7 @@ namespace Xeml.Tests.Ontology
     {
         internal static string OntologyFile(string name)
         {
-            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ontologies", name);
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "stubs", "ontologies", name);
         }
 
         private static IDynamicOntologyHandler LoadEnvironment(DocumentResources res)
