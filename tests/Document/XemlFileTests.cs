@@ -121,9 +121,9 @@ namespace Xeml.Tests.Document
             string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "saved", "relative.xeml");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             XemlDocument doc = new XemlDocument();
-            doc.DocumentResources.Add(XeoHandler.URI, "XEO", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ontologies", "environment.obo"), false);
+            doc.DocumentResources.Add(XeoHandler.URI, "XEO", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "stubs", "ontologies", "environment.obo"), false);
             doc.Save(file);
-            Assert.Contains("Location=\"" + Path.Combine("..", "ontologies", "environment.obo") + "\"", File.ReadAllText(file));
+            Assert.Contains("Location=\"" + Path.Combine("..", "stubs", "ontologies", "environment.obo") + "\"", File.ReadAllText(file));
             // A file that cannot be written leaves the document its file name.
             Assert.Throws<DirectoryNotFoundException>(() => doc.Save(Path.Combine(Path.GetDirectoryName(file), "missing", "relative.xeml")));
             Assert.Equal(file, doc.FileName);
