@@ -36,7 +36,6 @@ namespace XemlInteractiveDesigner
       this.parameterSplit = new System.Windows.Forms.SplitContainer();
       this.xemlViewer = new Xeml.Visualization.Controls.AdvancedXemlViewer();
       this.parameterTree = new EvveRen.ParameterBrowserCtrls.ParameterTreeCtrl();
-      this.parameterEdit = new EvveRen.ParameterEditCtrls.ParameterEditCtrl();
       this.reportTab = new System.Windows.Forms.TabPage();
       this.reportCtrl = new EvveRen.HtmlReportCtrl();
       this.statusStrip = new System.Windows.Forms.StatusStrip();
@@ -176,7 +175,6 @@ namespace XemlInteractiveDesigner
       this.parameterSplit.FixedPanel = System.Windows.Forms.FixedPanel.Panel1;
       this.parameterSplit.Name = "parameterSplit";
       this.parameterSplit.Panel1.Controls.Add(this.parameterTree);
-      this.parameterSplit.Panel2.Controls.Add(this.parameterEdit);
       this.parameterSplit.Size = new System.Drawing.Size(990, 330);
       this.parameterSplit.SplitterDistance = 300;
       // 
@@ -186,11 +184,6 @@ namespace XemlInteractiveDesigner
       this.parameterTree.Name = "parameterTree";
       this.parameterTree.SelectedParamTreeNodeChanged += new System.EventHandler(this.parameterTree_SelectedParamTreeNodeChanged);
       this.parameterTree.MessageEmitted += new EvveRen.ParameterBrowserCtrls.ParameterTreeCtrl.MessageEmittedEventHandler(this.parameterTree_MessageEmitted);
-      // 
-      // parameterEdit
-      // 
-      this.parameterEdit.Dock = System.Windows.Forms.DockStyle.Fill;
-      this.parameterEdit.Name = "parameterEdit";
       // 
       // statusStrip
       // 

@@ -29,8 +29,6 @@ namespace XemlInteractiveDesigner
     {
       InitializeComponent();
       xemlViewer.XemlViewer.SelectedElementChanged += xemlViewer_SelectedElementChanged;
-      DocumentChanged += (s, e) => LoginFrm.AnswerRequests(Document);
-      DocumentChanged += (s, e) => ShowMappings();
       Document = new XemlDocument();
       ShowEditMode();
     }
@@ -46,6 +44,8 @@ namespace XemlInteractiveDesigner
         _document = value;
         ShowDocument();
         ShowDesign();
+        LoginFrm.AnswerRequests(_document);
+        ShowMappings();
         if (DocumentChanged != null)
           DocumentChanged(this, EventArgs.Empty);
       }
@@ -109,7 +109,8 @@ namespace XemlInteractiveDesigner
     {
       xemlViewer.XemlDoc = _document;
       parameterTree.Setup(_document.DocumentResources, 0);
-      parameterEdit.Dispose();
+      if (parameterEdit != null)
+        parameterEdit.Dispose();
       parameterEdit = new EvveRen.ParameterEditCtrls.ParameterEditCtrl() { Dock = DockStyle.Fill, Name = "parameterEdit" };
       parameterSplit.Panel2.Controls.Add(parameterEdit);
       parameterEdit.Setup(_document.ObservationTime);
