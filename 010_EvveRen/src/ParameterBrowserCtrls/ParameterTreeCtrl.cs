@@ -66,7 +66,11 @@ namespace EvveRen.ParameterBrowserCtrls
             treeView.AfterSelect += new TreeViewEventHandler(treeView_AfterSelect);
             // Mono opens the context menu before NodeMouseClick, so a right click selects its node
             // already on mouse down.
-            treeView.MouseDown += (s, e) => { if (e.Button == MouseButtons.Right) treeView.SelectedNode = treeView.GetNodeAt(e.Location) ?? treeView.SelectedNode; };
+            treeView.MouseDown += (s, e) =>
+            {
+                TreeNode node = treeView.GetNodeAt(e.Location);
+                if (e.Button == MouseButtons.Right && node != null) treeView.SelectedNode = node;
+            };
         }
 
         /// <summary>
