@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Text;
@@ -32,8 +33,14 @@ namespace EvveRen.SampleCompiler
 
 			sampleMappingBindingSource.DataSource = _mappings;
 			// Mono's grid raises no RowsAdded for bound rows, so the descriptions are filled
-			// whenever the bound list changes.
-			sampleMappingBindingSource.ListChanged += (s, e) => kryptonDataGridView1_RowsAdded(kryptonDataGridView1, new DataGridViewRowsAddedEventArgs(0, kryptonDataGridView1.Rows.Count));
+			// when the bound list gets a row or is bound anew.
+			sampleMappingBindingSource.ListChanged += (s, e) =>
+			{
+				if (e.ListChangedType == ListChangedType.ItemAdded)
+					kryptonDataGridView1_RowsAdded(kryptonDataGridView1, new DataGridViewRowsAddedEventArgs(e.NewIndex, 1));
+				else if (e.ListChangedType == ListChangedType.Reset)
+					kryptonDataGridView1_RowsAdded(kryptonDataGridView1, new DataGridViewRowsAddedEventArgs(0, kryptonDataGridView1.Rows.Count));
+			};
 
 			fkmPanelCtrl1.KeyMapCtrl.KeyMapChanged += new EventHandler(KeyMapCtrl_KeyMapChanged);
 		}
