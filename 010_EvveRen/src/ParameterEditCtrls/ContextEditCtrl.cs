@@ -45,11 +45,14 @@ namespace EvveRen.ParameterEditCtrls
             panelColor.BackColor = color;
             comboBoxValue.DataSource = null;
             comboBoxValue.Items.Clear();
+            edtMode = EditMode.ComboValue;
+            comboBoxValue.DropDownStyle = ComboBoxStyle.DropDown;
             if (spec != null && !string.IsNullOrEmpty(context))
             {
                 kryptonHeaderContext.Values.Heading = context;
                 kryptonHeaderContext.Values.Description = spec.DefaultValue(context, TimeSpan.Zero).Unit ?? "";
                 List<KeyValuePair<string, string>> enums = spec.GetEnums(context);
+                VariableDataTypes type = spec.GetDataType(context);
                 if (enums.Count > 0)
                 {
                     edtMode = EditMode.ComboListValue;
@@ -58,7 +61,7 @@ namespace EvveRen.ParameterEditCtrls
                     comboBoxValue.DisplayMember = "Key";
                     comboBoxValue.ValueMember = "Value";
                 }
-                else if (spec.GetDataType(context) == VariableDataTypes.Number)
+                else if (type == VariableDataTypes.Number)
                 {
                     edtMode = EditMode.NumericValue;
                     decimal? min = spec.GetMin(context);
@@ -66,7 +69,7 @@ namespace EvveRen.ParameterEditCtrls
                     numericUpDownValue.Minimum = min.HasValue ? min.Value : decimal.MinValue;
                     numericUpDownValue.Maximum = max.HasValue ? max.Value : decimal.MaxValue;
                 }
-                else if (spec.GetDataType(context) == VariableDataTypes.Bool)
+                else if (type == VariableDataTypes.Bool)
                 {
                     edtMode = EditMode.BooleanValue;
                     var col = new List<KeyValuePair<bool, bool>>();
@@ -77,16 +80,9 @@ namespace EvveRen.ParameterEditCtrls
                     comboBoxValue.DisplayMember = "Key";
                     comboBoxValue.ValueMember = "Value";
                 }
-                else
-                {
-                    edtMode = EditMode.ComboValue;
-                    comboBoxValue.DropDownStyle = ComboBoxStyle.DropDown;
-                }
             }
             else
             {
-                edtMode = EditMode.ComboValue;
-                comboBoxValue.DropDownStyle = ComboBoxStyle.DropDown;
                 kryptonHeaderContext.Values.Heading = "";
                 kryptonHeaderContext.Values.Description = "";
             }
@@ -221,20 +217,16 @@ namespace EvveRen.ParameterEditCtrls
         private void StoreValue(Action<DynamicValue> write)
         {
             if (_showing || _spec == null || string.IsNullOrEmpty(_context)) return;
-            bool populated = CreateParameter();
             DynamicValue dv = CurrentValue as DynamicValue;
-            if (dv == null)
-            {
-                dv = (DynamicValue)_spec.DefaultValue(_context, _time);
-                write(dv);
-                _parameter.Values.Add(dv);
-            }
-            else
+            if (dv != null)
             {
                 write(dv);
+                ShowValue();
+                return;
             }
-            if (populated && ParameterPopulated != null) ParameterPopulated(this, new EventArgs());
-            ShowValue();
+            dv = (DynamicValue)_spec.DefaultValue(_context, _time);
+            write(dv);
+            ReplaceValue(null, dv);
         }
 
         /// <summary>
