@@ -10,7 +10,7 @@ namespace ComponentFactory.Krypton.Toolkit
     /// </summary>
     public class LabelValues
     {
-        private readonly Action _changed;
+        protected readonly Action _changed;
         private string _text = "";
         private string _extraText = "";
         private Image _image;
@@ -62,13 +62,11 @@ namespace ComponentFactory.Krypton.Toolkit
     /// </summary>
     public class ButtonValues : LabelValues
     {
-        private readonly Action _changed;
         private Color _imageTransparentColor = Color.Empty;
 
         internal ButtonValues(Action changed)
             : base(changed)
         {
-            _changed = changed;
             ImageStates = new ButtonImageStates();
         }
 

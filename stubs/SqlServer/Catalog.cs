@@ -35,8 +35,6 @@ namespace SqlServerStandIn
         static readonly Regex UnicodeLiteral = new Regex(@"\bN'");
         static readonly Regex SetOption = new Regex(@"\bSET\s+(?:NOCOUNT|FMTONLY|NO_BROWSETABLE|XACT_ABORT|ARITHABORT|QUOTED_IDENTIFIER|ANSI_\w+)\s+(?:ON|OFF)\s*;?", RegexOptions.IgnoreCase);
         static readonly Regex MaxSize = new Regex(@"(char|binary)\s*\(\s*max\s*\)", RegexOptions.IgnoreCase);
-        static readonly Regex Exec = new Regex(@"^\s*EXEC(?:UTE)?\s+(" + Ident + @"(?:\s*\.\s*" + Ident + @")*)(.*?);?\s*$",
-            RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
         public string Name;
         readonly string mainFile;
@@ -157,39 +155,6 @@ namespace SqlServerStandIn
                 }
             }
             return sql;
-        }
-
-        /// <summary>
-        /// When the whole statement is EXEC procedure args, gives the procedure's SELECT with the
-        /// arguments (positional or @name = value) put in place of its parameters.
-        /// </summary>
-        public string ExpandExec(string sql)
-        {
-            Match m = Exec.Match(sql);
-            if (!m.Success)
-                return sql;
-            Routine r = FindProcedure(m.Groups[1].Value);
-            if (r == null)
-                throw new StandInException(2812, "Could not find stored procedure '" + m.Groups[1].Value + "'.");
-            var values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            List<string> args = SplitTopLevel(m.Groups[2].Value);
-            for (int i = 0; i < args.Count; i++)
-            {
-                Match named = Regex.Match(args[i], @"^\s*(@\w+)\s*=\s*(.*?)\s*$", RegexOptions.Singleline);
-                if (named.Success)
-                    values[named.Groups[1].Value] = named.Groups[2].Value;
-                else if (i < r.Parameters.Count)
-                    values[r.Parameters[i].Key] = args[i].Trim();
-            }
-            string body = r.Body;
-            foreach (KeyValuePair<string, string> p in r.Parameters)
-            {
-                string v;
-                if (!values.TryGetValue(p.Key, out v) && (v = p.Value) == null)
-                    throw new StandInException(201, "Procedure or function '" + r.Name + "' expects parameter '" + p.Key + "', which was not supplied.");
-                body = Regex.Replace(body, Regex.Escape(p.Key) + @"\b", "(" + v.Replace("$", "$$") + ")", RegexOptions.IgnoreCase);
-            }
-            return body;
         }
 
         static string Key(string name)

@@ -94,14 +94,10 @@ namespace SqlServerStandIn
             {
                 action();
             }
-            catch (StandInException e)
-            {
-                t.Error(e.Number, e.Message);
-                t.DoneToken(doneToken, Tokens.DoneError, 0);
-            }
             catch (Exception e) when (!(e is IOException))
             {
-                t.Error(50000, e.Message);
+                StandInException known = e as StandInException;
+                t.Error(known != null ? known.Number : 50000, e.Message);
                 t.DoneToken(doneToken, Tokens.DoneError, 0);
             }
         }
@@ -229,7 +225,7 @@ namespace SqlServerStandIn
         void RunStatements(string sql, List<KeyValuePair<string, object>> binds, bool inProc, Tokens t)
         {
             byte done = inProc ? Tokens.DoneInProc : Tokens.Done;
-            sql = catalog.Translate(catalog.ExpandExec(sql));
+            sql = catalog.Translate(sql);
             if (sql.Trim().Length == 0)
             {
                 t.DoneToken(done, Tokens.DoneMore, 0, 0xC3);
@@ -290,16 +286,16 @@ namespace SqlServerStandIn
             ColType? type = FromDeclared(declared);
             if (type == null)
             {
-                bool text = false, real = false, blob = false, big = false;
+                bool any = false, text = false, real = false, blob = false, big = false;
                 foreach (object[] row in rows)
                 {
                     object v = row[i];
+                    if (v != null) any = true;
                     if (v is string) text = true;
                     else if (v is double) real = true;
                     else if (v is byte[]) blob = true;
                     else if (v is long && ((long)v > int.MaxValue || (long)v < int.MinValue)) big = true;
                 }
-                bool any = rows.Exists(row => row[i] != null);
                 type = !any || text ? ColType.NVarChar : blob ? ColType.Binary : real ? ColType.Float : big ? ColType.BigInt : ColType.Int;
             }
             c.Type = type.Value;
