@@ -23,9 +23,21 @@ namespace Caldaza.Common.Collections
 
         #region Abstract members
         protected abstract TId GetIdentifiere(TItem item);
-        protected abstract void SetOwner(TItem item);
-        protected abstract void RemoveOwner(TItem item);
         #endregion
+
+        /// <summary>
+        /// Tells an added item its owner; a collection whose items know none leaves it empty.
+        /// </summary>
+        protected virtual void SetOwner(TItem item)
+        {
+        }
+
+        /// <summary>
+        /// Takes the owner from a removed item.
+        /// </summary>
+        protected virtual void RemoveOwner(TItem item)
+        {
+        }
 
         public int Count
         {

@@ -13,13 +13,5 @@ namespace Xeml.Document
         {
             return item.Time;
         }
-
-        protected override void SetOwner(DynamicValueBase item)
-        {
-        }
-
-        protected override void RemoveOwner(DynamicValueBase item)
-        {
-        }
     }
 }

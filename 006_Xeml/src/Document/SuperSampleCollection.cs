@@ -24,13 +24,5 @@ namespace Xeml.Document
         {
             return item.Id;
         }
-
-        protected override void SetOwner(Sample item)
-        {
-        }
-
-        protected override void RemoveOwner(Sample item)
-        {
-        }
     }
 }

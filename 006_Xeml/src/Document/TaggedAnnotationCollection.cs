@@ -11,13 +11,5 @@ namespace Xeml.Document
         {
             return item.Tag;
         }
-
-        protected override void SetOwner(TaggedAnnotation item)
-        {
-        }
-
-        protected override void RemoveOwner(TaggedAnnotation item)
-        {
-        }
     }
 }

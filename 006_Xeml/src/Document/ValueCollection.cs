@@ -11,13 +11,5 @@ namespace Xeml.Document
         {
             return item.Context;
         }
-
-        protected override void SetOwner(Value item)
-        {
-        }
-
-        protected override void RemoveOwner(Value item)
-        {
-        }
     }
 }

@@ -14,7 +14,6 @@ namespace Xeml.Document.EnvironmentalOntology
     public class XeoTerm : SimpleOboTerm, IDynamicOntologyTerm
     {
         private Dictionary<string, VariableContextSpec> _contextCollection = new Dictionary<string, VariableContextSpec>();
-        private Term _prototype;
 
         public XeoTerm(string termId, string nameSpace, string nameSpaceAlias)
             : base(termId)
@@ -105,19 +104,6 @@ namespace Xeml.Document.EnvironmentalOntology
         Term IOntologyTerm.EmitDefaultObject(bool supervised)
         {
             return EmitDefaultObject(supervised);
-        }
-
-        /// <summary>
-        /// Built once and cached, like the prototype of any OBO term.
-        /// </summary>
-        public new Term Prototype
-        {
-            get
-            {
-                if (_prototype == null)
-                    _prototype = EmitDefaultObject(false);
-                return _prototype;
-            }
         }
     }
 }

@@ -12,13 +12,5 @@ namespace Xeml.Document.Ontologies
         {
             return item.TermId;
         }
-
-        protected override void SetOwner(IOntologyTerm item)
-        {
-        }
-
-        protected override void RemoveOwner(IOntologyTerm item)
-        {
-        }
     }
 }

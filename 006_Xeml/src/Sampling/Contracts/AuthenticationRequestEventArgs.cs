@@ -14,15 +14,5 @@ namespace Xeml.Sampling.Contracts
         /// Whether the provider may keep the credentials for later connections.
         /// </summary>
         public bool PersistCredentials { get; set; }
-
-        public AuthenticationRequestEventArgs()
-        {
-        }
-
-        public AuthenticationRequestEventArgs(string userName, string password)
-        {
-            this.UserName = userName;
-            this.Password = password;
-        }
     }
 }

@@ -8,7 +8,6 @@ namespace Xeml.Sampling.Contracts
         Success,
         Failed,
         Ok = Success,
-        NoSql = Failed,
-        Failure = Failed
+        NoSql = Failed
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using Caldaza.Common.Collections;
 using Xeml.Document;
 using Xeml.Document.Contracts;
 using Xeml.SQLDataProviders;
@@ -11,7 +9,7 @@ namespace Xeml.Sampling.Contracts
     /// <summary>
     /// A data source that holds measured data of the samples of a document. The document's
     /// samples are mapped to the provider's foreign keys (SidMapping), which the provider can
-    /// validate, find by itself (auto mapping) and query data for.
+    /// validate and find by itself (auto mapping).
     /// </summary>
     public interface IDataProvider : IXemlComponent
     {
@@ -40,22 +38,8 @@ namespace Xeml.Sampling.Contracts
         SidLookUpResult Validate(SidMapping sim);
 
         /// <summary>
-        /// The data of the mapped samples.
-        /// </summary>
-        KeyKeyValueCollection<string, int, object> QueryData(List<SidMapping> samples);
-
-        ConnectResult TestCredentials(string user, string password);
-
-        Image Logo { get; }
-
-        /// <summary>
         /// Raised when the provider needs a user name and password.
         /// </summary>
         event EventHandler<AuthenticationRequestEventArgs> AuthenticationRequest;
-
-        /// <summary>
-        /// Raised when the provider needs the path of the document file.
-        /// </summary>
-        event EventHandler<XemlFilePathRequestEventArgs> XemlFilePathRequest;
     }
 }

@@ -24,11 +24,8 @@ namespace Xeml.Sampling.Contracts
         Error,
         Valid = Success,
         Found = Success,
-        Mapped = Success,
         UnsupportedMapping = Error,
         InvalidMapping = Error,
-        SidError = Error,
-        Incomplete = Error,
-        Unmapped = Error
+        SidError = Error
     }
 }
