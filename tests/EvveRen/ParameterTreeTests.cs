@@ -9,8 +9,25 @@ using Xunit;
 
 namespace Xeml.Tests.EvveRen
 {
-    public class ParameterTreeTests
+    public class ParameterTreeTests : IDisposable
     {
+        private readonly Story story;
+        private readonly XemlDocument doc;
+        private readonly ParameterTreeCtrl tree = new ParameterTreeCtrl();
+        private readonly Form form;
+
+        public ParameterTreeTests()
+        {
+            doc = EnvironmentDocument.Create(out story);
+            form = EnvironmentDocument.Show(tree);
+            tree.Setup(doc.DocumentResources, 0);
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+        }
+
         private static ParamTreeNode Node(ParameterTreeCtrl tree, string name)
         {
             TreeNode[] found = EnvironmentDocument.Find<TreeView>(tree, "treeView").Nodes.Find(name, true);
@@ -26,124 +43,89 @@ namespace Xeml.Tests.EvveRen
         [Fact]
         public void TreeListsTheOntologysTermsAndMarksThoseTheStoryUses()
         {
-            Story story;
-            XemlDocument doc = EnvironmentDocument.Create(out story);
-            ParameterTreeCtrl tree = new ParameterTreeCtrl();
-            using (EnvironmentDocument.Show(tree))
-            {
-                tree.Setup(doc.DocumentResources, 0);
-                story.Variables.Add(EnvironmentDocument.Term(doc, "XEO:0000101").EmitDefaultObject(false));
-                tree.SetupStory(story, 0);
+            story.Variables.Add(EnvironmentDocument.Term(doc, "XEO:0000101").EmitDefaultObject(false));
+            tree.SetupStory(story, 0);
 
-                TreeNode root = EnvironmentDocument.Find<TreeView>(tree, "treeView").Nodes["env"];
-                Assert.Equal(new[] { "Climate(1/2)", "Light(0/1)", "Watering(0/1)" }, root.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                Assert.Equal("air temperature", Node(tree, "env:XEO:0000101").Text);
-                Assert.Equal(Color.RoyalBlue, Node(tree, "env:XEO:0000101").ForeColor);
-                Assert.Equal(Color.Silver, Node(tree, "env:XEO:0000102").ForeColor);
-                Assert.NotNull(Node(tree, "env:XEO:0000111"));
-                Assert.NotNull(Node(tree, "env:XEO:0000121"));
-            }
+            TreeNode root = EnvironmentDocument.Find<TreeView>(tree, "treeView").Nodes["env"];
+            Assert.Equal(new[] { "Climate(1/2)", "Light(0/1)", "Watering(0/1)" }, root.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Assert.Equal("air temperature", Node(tree, "env:XEO:0000101").Text);
+            Assert.Equal(Color.RoyalBlue, Node(tree, "env:XEO:0000101").ForeColor);
+            Assert.Equal(Color.Silver, Node(tree, "env:XEO:0000102").ForeColor);
+            Assert.NotNull(Node(tree, "env:XEO:0000111"));
+            Assert.NotNull(Node(tree, "env:XEO:0000121"));
         }
 
         [Fact]
         public void PopulatingATermAddsItWithDefaultsAndRemovingTakesItOut()
         {
-            Story story;
-            XemlDocument doc = EnvironmentDocument.Create(out story);
-            ParameterTreeCtrl tree = new ParameterTreeCtrl();
-            using (EnvironmentDocument.Show(tree))
-            {
-                tree.Setup(doc.DocumentResources, 0);
-                tree.SetupStory(story, 0);
-                int populated = 0, dePopulated = 0;
-                tree.ParameterPopulated += delegate { populated++; };
-                tree.ParameterDePopulated += delegate { dePopulated++; };
-                IDynamicOntologyTerm spec = EnvironmentDocument.Term(doc, "XEO:0000111");
+            tree.SetupStory(story, 0);
+            int populated = 0, dePopulated = 0;
+            tree.ParameterPopulated += delegate { populated++; };
+            tree.ParameterDePopulated += delegate { dePopulated++; };
+            IDynamicOntologyTerm spec = EnvironmentDocument.Term(doc, "XEO:0000111");
 
-                tree.SelectById("env:XEO:0000111");
-                Click(tree, "populateToolStripMenuItem");
+            tree.SelectById("env:XEO:0000111");
+            Click(tree, "populateToolStripMenuItem");
 
-                DynamicTerm term = (DynamicTerm)story.Variables.Find("XEO:0000111");
-                Assert.Equal(spec.Contexts.OrderBy(c => c), term.Values.Select(v => v.Context).OrderBy(c => c));
-                Assert.All(term.Values, v => Assert.Equal(TimeSpan.Zero, v.Time));
-                Assert.Same(term, tree.SelectedNode.Variable);
-                Assert.Contains(term, spec.SupervisedObjects);
-                Assert.Equal(1, populated);
+            DynamicTerm term = (DynamicTerm)story.Variables.Find("XEO:0000111");
+            Assert.Equal(spec.Contexts.OrderBy(c => c), term.Values.Select(v => v.Context).OrderBy(c => c));
+            Assert.All(term.Values, v => Assert.Equal(TimeSpan.Zero, v.Time));
+            Assert.Same(term, tree.SelectedNode.Variable);
+            Assert.Contains(term, spec.SupervisedObjects);
+            Assert.Equal(1, populated);
 
-                Click(tree, "dropToolStripMenuItem");
+            Click(tree, "dropToolStripMenuItem");
 
-                Assert.Null(story.Variables.Find("XEO:0000111"));
-                Assert.Null(tree.SelectedNode.Variable);
-                Assert.DoesNotContain(term, spec.SupervisedObjects);
-                Assert.Equal(1, dePopulated);
-            }
+            Assert.Null(story.Variables.Find("XEO:0000111"));
+            Assert.Null(tree.SelectedNode.Variable);
+            Assert.DoesNotContain(term, spec.SupervisedObjects);
+            Assert.Equal(1, dePopulated);
         }
 
         [Fact]
         public void DoubleClickPopulatesTheClickedTermNotTheSelectedOne()
         {
-            Story story;
-            XemlDocument doc = EnvironmentDocument.Create(out story);
-            ParameterTreeCtrl tree = new ParameterTreeCtrl();
-            using (EnvironmentDocument.Show(tree))
-            {
-                tree.Setup(doc.DocumentResources, 0);
-                tree.SetupStory(story, 0);
-                tree.SelectById("env:XEO:0000111");
-                TreeView tv = EnvironmentDocument.Find<TreeView>(tree, "treeView");
-                typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .Invoke(tv, new object[] { new TreeNodeMouseClickEventArgs(Node(tree, "env:XEO:0000121"), MouseButtons.Left, 2, 0, 0) });
+            tree.SetupStory(story, 0);
+            tree.SelectById("env:XEO:0000111");
+            TreeView tv = EnvironmentDocument.Find<TreeView>(tree, "treeView");
+            typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(tv, new object[] { new TreeNodeMouseClickEventArgs(Node(tree, "env:XEO:0000121"), MouseButtons.Left, 2, 0, 0) });
 
-                Assert.Same(story.Variables.Find("XEO:0000121"), Node(tree, "env:XEO:0000121").Variable);
-                Assert.Null(Node(tree, "env:XEO:0000111").Variable);
-            }
+            Assert.Same(story.Variables.Find("XEO:0000121"), Node(tree, "env:XEO:0000121").Variable);
+            Assert.Null(Node(tree, "env:XEO:0000111").Variable);
         }
 
         [Fact]
         public void PopulatingInASplitStartsTheDefaultsAtTheSplit()
         {
-            Story story;
-            XemlDocument doc = EnvironmentDocument.Create(out story);
             StorySplit split = new StorySplit { Label = "drought", TimePoint = TimeSpan.FromDays(2) };
             doc.StoryBoard.Add(doc.StoryBoard.FindNode(story), split);
-            ParameterTreeCtrl tree = new ParameterTreeCtrl();
-            using (EnvironmentDocument.Show(tree))
-            {
-                tree.Setup(doc.DocumentResources, 0);
-                tree.SetupStory(split, 0);
-                tree.SelectById("env:XEO:0000121");
-                Click(tree, "populateToolStripMenuItem");
+            tree.SetupStory(split, 0);
+            tree.SelectById("env:XEO:0000121");
+            Click(tree, "populateToolStripMenuItem");
 
-                DynamicTerm term = (DynamicTerm)split.Variables.Find("XEO:0000121");
-                Assert.All(term.Values, v => Assert.Equal(TimeSpan.FromDays(2), v.Time));
-                Assert.Empty(story.Variables);
-            }
+            DynamicTerm term = (DynamicTerm)split.Variables.Find("XEO:0000121");
+            Assert.All(term.Values, v => Assert.Equal(TimeSpan.FromDays(2), v.Time));
+            Assert.Empty(story.Variables);
         }
 
         [Fact]
         public void ImportanceFilterHidesTermsBelowTheLevelAndShowsThemAgain()
         {
-            Story story;
-            XemlDocument doc = EnvironmentDocument.Create(out story);
-            ParameterTreeCtrl tree = new ParameterTreeCtrl();
-            using (EnvironmentDocument.Show(tree))
-            {
-                tree.Setup(doc.DocumentResources, 0);
-                ComboBox filter = EnvironmentDocument.Find<ComboBox>(tree, "comboBoxImportanceFilter");
-                // RecommendationLevel in the stub ontology: 101 and 111 level 3, 102 level 2, 121 level 1.
-                string[] all = { "env:XEO:0000101", "env:XEO:0000102", "env:XEO:0000111", "env:XEO:0000121" };
+            ComboBox filter = EnvironmentDocument.Find<ComboBox>(tree, "comboBoxImportanceFilter");
+            // RecommendationLevel in the stub ontology: 101 and 111 level 3, 102 level 2, 121 level 1.
+            string[] all = { "env:XEO:0000101", "env:XEO:0000102", "env:XEO:0000111", "env:XEO:0000121" };
 
-                filter.SelectedIndex = 2;
-                Assert.Equal(new[] { "env:XEO:0000101", "env:XEO:0000111" }, all.Where(n => Node(tree, n) != null));
-                Assert.Null(Node(tree, "env.Watering"));
+            filter.SelectedIndex = 2;
+            Assert.Equal(new[] { "env:XEO:0000101", "env:XEO:0000111" }, all.Where(n => Node(tree, n) != null));
+            Assert.Null(Node(tree, "env.Watering"));
 
-                filter.SelectedIndex = 1;
-                Assert.Equal(new[] { "env:XEO:0000101", "env:XEO:0000102", "env:XEO:0000111" }, all.Where(n => Node(tree, n) != null));
+            filter.SelectedIndex = 1;
+            Assert.Equal(new[] { "env:XEO:0000101", "env:XEO:0000102", "env:XEO:0000111" }, all.Where(n => Node(tree, n) != null));
 
-                filter.SelectedIndex = 0;
-                Assert.Equal(all, all.Where(n => Node(tree, n) != null));
-                Assert.Equal("Watering(0/1)", Node(tree, "env.Watering").Text);
-            }
+            filter.SelectedIndex = 0;
+            Assert.Equal(all, all.Where(n => Node(tree, n) != null));
+            Assert.Equal("Watering(0/1)", Node(tree, "env.Watering").Text);
         }
     }
 }
