@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Caldaza.Common.Collections;
 using EvveRen.ParameterBrowserCtrls;
@@ -12,6 +11,7 @@ using Xeml.Visualization;
 using Xeml.Visualization.Controls;
 using XemlInteractiveDesigner;
 using Xunit;
+using static Xeml.Tests.EvveRen.EnvironmentDocument;
 
 namespace Xeml.Tests.Designer
 {
@@ -79,9 +79,9 @@ namespace Xeml.Tests.Designer
                 XemlDocument opened = form.Document;
                 int changes = 0;
                 form.DocumentChanged += delegate { changes++; };
-                TextBox code = (TextBox)form.Controls.Find("codeTextBox", true)[0];
-                TabControl tabs = (TabControl)form.Controls.Find("designTabs", true)[0];
-                tabs.SelectedTab = (TabPage)form.Controls.Find("reportTab", true)[0];
+                TextBox code = Find<TextBox>(form, "codeTextBox");
+                TabControl tabs = Find<TabControl>(form, "designTabs");
+                tabs.SelectedTab = Find<TabPage>(form, "reportTab");
 
                 MenuItem(form, "codeModeMenuItem").PerformClick();
                 Assert.Contains("Label=\"Cold\"", code.Text);
@@ -110,23 +110,22 @@ namespace Xeml.Tests.Designer
             {
                 form.Show();
                 form.OpenDocument(Example);
-                ParameterTreeCtrl tree = (ParameterTreeCtrl)form.Controls.Find("parameterTree", true)[0];
-                ParameterEditCtrl edit = (ParameterEditCtrl)form.Controls.Find("parameterEdit", true)[0];
-                XemlViewer viewer = ((AdvancedXemlViewer)form.Controls.Find("xemlViewer", true)[0]).XemlViewer;
+                ParameterTreeCtrl tree = Find<ParameterTreeCtrl>(form, "parameterTree");
+                ParameterEditCtrl edit = Find<ParameterEditCtrl>(form, "parameterEdit");
+                XemlViewer viewer = Find<AdvancedXemlViewer>(form, "xemlViewer").XemlViewer;
                 Assert.Equal("Control", tree.Story.Label);
 
                 VisStory cold = viewer.VisualElements.OfType<VisStory>().First(v => v.Story.Content.Label == "Cold");
-                typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(viewer,
-                    new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)cold.X + 20, (int)(cold.Y + cold.Size.Height / 2), 0) });
+                MouseDown(viewer, (int)cold.X + 20, (int)(cold.Y + cold.Size.Height / 2));
                 Assert.Equal("Cold", tree.Story.Label);
 
                 tree.SelectById("XEO:XEO:0000101");
-                Assert.Same(tree.Story.Variables.Find("XEO:0000101"), ((ContextEditCtrl)edit.Controls.Find("CEC_0", true)[0]).Parameter);
+                Assert.Same(tree.Story.Variables.Find("XEO:0000101"), Find<ContextEditCtrl>(edit, "CEC_0").Parameter);
 
                 // Another document: the value editor shows nothing of the old one.
                 MenuItem(form, "newMenuItem").PerformClick();
-                edit = (ParameterEditCtrl)form.Controls.Find("parameterEdit", true)[0];
-                Assert.Null(((ContextEditCtrl)edit.Controls.Find("CEC_0", true)[0]).Parameter);
+                edit = Find<ParameterEditCtrl>(form, "parameterEdit");
+                Assert.Null(Find<ContextEditCtrl>(edit, "CEC_0").Parameter);
             }
         }
     }

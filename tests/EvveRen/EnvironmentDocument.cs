@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xeml.Document;
 using Xeml.Document.Contracts;
@@ -41,6 +42,13 @@ namespace Xeml.Tests.EvveRen
         internal static T Find<T>(Control ctrl, string name) where T : Control
         {
             return (T)ctrl.Controls.Find(name, true)[0];
+        }
+
+        /// <summary>Presses the left mouse button on the control at the given point.</summary>
+        internal static void MouseDown(Control ctrl, int x, int y)
+        {
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(ctrl, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xeml.Document;
 using Xeml.SQLDataProviders;
@@ -11,6 +10,7 @@ using Xeml.Visualization;
 using Xeml.Visualization.Controls;
 using XemlInteractiveDesigner;
 using Xunit;
+using static Xeml.Tests.EvveRen.EnvironmentDocument;
 
 namespace Xeml.Tests.Providers
 {
@@ -115,11 +115,11 @@ namespace Xeml.Tests.Providers
                 timer.Stop();
                 if (user != null)
                 {
-                    frm.Controls.Find("userNameTextBox", true)[0].Text = user;
-                    frm.Controls.Find("passwordTextBox", true)[0].Text = "xeml";
-                    ((CheckBox)frm.Controls.Find("keepCheckBox", true)[0]).Checked = true;
+                    Find<TextBox>(frm, "userNameTextBox").Text = user;
+                    Find<TextBox>(frm, "passwordTextBox").Text = "xeml";
+                    Find<CheckBox>(frm, "keepCheckBox").Checked = true;
                 }
-                ((Button)frm.Controls.Find(user != null ? "okButton" : "cancelButton", true)[0]).PerformClick();
+                Find<Button>(frm, user != null ? "okButton" : "cancelButton").PerformClick();
             };
             timer.Start();
             return timer;
@@ -164,20 +164,19 @@ namespace Xeml.Tests.Providers
             {
                 form.Show();
                 form.OpenDocument(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "examples", "drought-and-cold.xeml"));
-                TabControl tabs = (TabControl)form.Controls.Find("designTabs", true)[0];
+                TabControl tabs = Find<TabControl>(form, "designTabs");
 
                 tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == "Report");
                 Assert.Contains("Ana", File.ReadAllText(Path.Combine(Path.GetTempPath(), "XemlReport", "report.htm")));
 
                 using (AnswerPrompt("xeml"))
                     tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == "Mapping: GMD");
-                DataGridView grid = (DataGridView)tabs.SelectedTab.Controls.Find("kryptonDataGridView1", true)[0];
+                DataGridView grid = Find<DataGridView>(tabs.SelectedTab, "kryptonDataGridView1");
                 Assert.Equal(5, grid.Rows.Count);
 
-                XemlViewer viewer = ((AdvancedXemlViewer)form.Controls.Find("xemlViewer", true)[0]).XemlViewer;
+                XemlViewer viewer = Find<AdvancedXemlViewer>(form, "xemlViewer").XemlViewer;
                 VisObserverPoint vop = viewer.VisualElements.OfType<VisObserverPoint>().First(v => v.ObservationPoint.Id == 2);
-                typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(viewer,
-                    new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)vop.X, (int)vop.Y - 3, 0) });
+                MouseDown(viewer, (int)vop.X, (int)vop.Y - 3);
                 Assert.Equal(new[] { 3 }, grid.Rows.Cast<DataGridViewRow>().Where(r => r.Visible).Select(r => ((global::EvveRen.SampleMapping)r.DataBoundItem).SampleId));
             }
         }
