@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 
 namespace Xeml.Tests.BraneVel
 {
@@ -18,8 +17,7 @@ namespace Xeml.Tests.BraneVel
         readonly SqlServerStandIn sql;
         readonly Process host;
         readonly string hostFolder;
-
-        public string BaseAddress { get; private set; }
+        readonly string baseAddress;
 
         public ServiceFixture()
         {
@@ -38,14 +36,14 @@ namespace Xeml.Tests.BraneVel
 
             try
             {
-                host = Start("mono", "braneVelHost.exe", hostFolder);
+                host = SqlServerStandIn.Start("mono", "braneVelHost.exe", hostFolder, out _);
             }
             catch
             {
                 Dispose();
                 throw;
             }
-            BaseAddress = "http://127.0.0.1:" + port + "/braneVel/";
+            baseAddress = "http://127.0.0.1:" + port + "/braneVel/";
         }
 
         /// <summary>
@@ -53,7 +51,7 @@ namespace Xeml.Tests.BraneVel
         /// </summary>
         public HttpStatusCode Send(string method, string path, string contentType, string body, out string reply, string soapAction = null)
         {
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(BaseAddress + path);
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(baseAddress + path);
             request.Method = method;
             request.Proxy = null;
             request.Timeout = 30000;
@@ -81,44 +79,6 @@ namespace Xeml.Tests.BraneVel
                 reply = reader.ReadToEnd();
                 return response.StatusCode;
             }
-        }
-
-        /// <summary>
-        /// Starts a program and waits for its "listening" line.
-        /// </summary>
-        static Process Start(string program, string arguments, string folder)
-        {
-            Process process = new Process();
-            process.StartInfo = new ProcessStartInfo(program, arguments)
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-                WorkingDirectory = folder ?? Environment.CurrentDirectory
-            };
-            string line = null;
-            StringBuilder output = new StringBuilder();
-            ManualResetEvent ready = new ManualResetEvent(false);
-            process.OutputDataReceived += (s, e) =>
-            {
-                output.AppendLine(e.Data);
-                if (e.Data == null || e.Data.StartsWith("listening"))
-                {
-                    line = line ?? e.Data;
-                    ready.Set();
-                }
-            };
-            process.ErrorDataReceived += (s, e) => output.AppendLine(e.Data);
-            process.Start();
-            process.BeginOutputReadLine();
-            process.BeginErrorReadLine();
-            if (!ready.WaitOne(60000) || line == null)
-            {
-                if (!process.HasExited)
-                    process.Kill();
-                throw new InvalidOperationException(program + " " + arguments + " did not start:\n" + output);
-            }
-            return process;
         }
 
         static int FreePort()
