@@ -16,7 +16,8 @@ namespace Xeml.Tests.EvveRen
     /// The mapping view on the example document with the EnzymeLab provider (keys Experiment and
     /// Sample, validated against its FreshWeights rows) through the SQL Server stand-in.
     /// </summary>
-    public class MappingTests : IClassFixture<SqlServerStandIn>
+    [Collection(SqlServerCollection.Name)]
+    public class MappingTests
     {
         public MappingTests(SqlServerStandIn server)
         {

@@ -19,7 +19,8 @@ namespace Xeml.Tests.Providers
     /// Server stand-in. The configurations are the ones the designer's App.config seeds (the tests'
     /// config is that file), pointed at the stand-in's port of this run.
     /// </summary>
-    public class ProviderTests : IClassFixture<SqlServerStandIn>
+    [Collection(SqlServerCollection.Name)]
+    public class ProviderTests
     {
         public ProviderTests(SqlServerStandIn server)
         {
