@@ -86,7 +86,8 @@ namespace Xeml.Visualization.Controls
         }
 
         /// <summary>
-        /// Gets or sets whether the mouse is over the ruler.
+        /// A flag kept for the designer code, which sets it; the ruler itself neither sets nor reads
+        /// it.
         /// </summary>
         public bool MouseIsOver
         {
@@ -202,18 +203,6 @@ namespace Xeml.Visualization.Controls
                 TimeSpan t = pxMapper.MapPoint(x - TimeOrigin);
                 if (t > TimeSpan.Zero) pxMapper.SplitRegion(t);
             }
-        }
-
-        protected override void OnMouseEnter(EventArgs e)
-        {
-            base.OnMouseEnter(e);
-            MouseIsOver = true;
-        }
-
-        protected override void OnMouseLeave(EventArgs e)
-        {
-            base.OnMouseLeave(e);
-            MouseIsOver = false;
         }
         #endregion
 
