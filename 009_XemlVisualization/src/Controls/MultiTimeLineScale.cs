@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Caldaza.Common;
 
 namespace Xeml.Visualization.Controls
 {
@@ -56,11 +55,11 @@ namespace Xeml.Visualization.Controls
                 if (pxMapper != null)
                 {
                     pxMapper.SplittingChanged -= OnMapperChanged;
-                    pxMapper.LengthChanged -= OnMapperLengthChanged;
+                    pxMapper.LengthChanged -= OnMapperChanged;
                 }
                 pxMapper = value;
                 pxMapper.SplittingChanged += OnMapperChanged;
-                pxMapper.LengthChanged += OnMapperLengthChanged;
+                pxMapper.LengthChanged += OnMapperChanged;
                 OnMapperChanged(this, EventArgs.Empty);
             }
         }
@@ -133,11 +132,6 @@ namespace Xeml.Visualization.Controls
             int width = pxMapper.Regions.Count > 0 ? pxMapper.Regions.Last.Value.EndPx : 0;
             AutoScrollMinSize = new Size(TimeOrigin + width + XOffset, RowHeight * RowCount);
             Invalidate();
-        }
-
-        private void OnMapperLengthChanged(object sender, PropertyHasChangedEventArgs<TimeSpan> e)
-        {
-            OnMapperChanged(sender, e);
         }
         #endregion
 

@@ -50,7 +50,7 @@ namespace Xeml.Visualization.Controls
                 | ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.Selectable, true);
             pxMapper = new TimeRegionPixelMapper();
             pxMapper.SplittingChanged += OnMapperChanged;
-            pxMapper.LengthChanged += OnMapperLengthChanged;
+            pxMapper.LengthChanged += OnMapperChanged;
         }
 
         #region Public Properties
@@ -397,11 +397,6 @@ namespace Xeml.Visualization.Controls
         }
 
         private void OnMapperChanged(object sender, EventArgs e)
-        {
-            Relayout();
-        }
-
-        private void OnMapperLengthChanged(object sender, PropertyHasChangedEventArgs<TimeSpan> e)
         {
             Relayout();
         }
