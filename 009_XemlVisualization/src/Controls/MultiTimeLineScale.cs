@@ -129,8 +129,7 @@ namespace Xeml.Visualization.Controls
                 s.XOffset = TimeOrigin;
                 sliders.Add(s);
             }
-            int width = pxMapper.Regions.Count > 0 ? pxMapper.Regions.Last.Value.EndPx : 0;
-            AutoScrollMinSize = new Size(TimeOrigin + width + XOffset, RowHeight * RowCount);
+            AutoScrollMinSize = new Size(TimeOrigin + XemlViewer.TimelineWidthOf(pxMapper) + XOffset, RowHeight * RowCount);
             Invalidate();
         }
         #endregion

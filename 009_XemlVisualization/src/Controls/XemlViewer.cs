@@ -184,9 +184,13 @@ namespace Xeml.Visualization.Controls
             get { return rowHeaderWidth + XOffset; }
         }
 
-        private int TimelineWidth
+        /// <summary>
+        /// Width of a mapper's timeline in pixels: the end of its last region, 0 without regions.
+        /// The time scale uses it too.
+        /// </summary>
+        internal static int TimelineWidthOf(TimeRegionPixelMapper mapper)
         {
-            get { return pxMapper.Regions.Count > 0 ? pxMapper.Regions.Last.Value.EndPx : 0; }
+            return mapper.Regions.Count > 0 ? mapper.Regions.Last.Value.EndPx : 0;
         }
 
         /// <summary>
@@ -196,7 +200,7 @@ namespace Xeml.Visualization.Controls
         {
             int px = pxMapper.MapPoint(t);
             if (px < 0)
-                px = t <= TimeSpan.Zero ? 0 : TimelineWidth;
+                px = t <= TimeSpan.Zero ? 0 : TimelineWidthOf(pxMapper);
             return TimeOrigin + px;
         }
 
@@ -340,7 +344,7 @@ namespace Xeml.Visualization.Controls
             float x = XOf(el.Time);
             VisStory vs = el as VisStory;
             if (vs != null)
-                vs.Size = new SizeF(Math.Max(TimeOrigin + TimelineWidth - x, 1), vs.Size.Height);
+                vs.Size = new SizeF(Math.Max(TimeOrigin + TimelineWidthOf(pxMapper) - x, 1), vs.Size.Height);
             el.X = x;
         }
 
@@ -354,7 +358,7 @@ namespace Xeml.Visualization.Controls
 
         private void UpdateScrollSize()
         {
-            AutoScrollMinSize = new Size(TimeOrigin + TimelineWidth + XOffset, TopMargin + rowCount * storyAreaHeight);
+            AutoScrollMinSize = new Size(TimeOrigin + TimelineWidthOf(pxMapper) + XOffset, TopMargin + rowCount * storyAreaHeight);
         }
 
         private static object ContentOf(VisualTimeElement el)
