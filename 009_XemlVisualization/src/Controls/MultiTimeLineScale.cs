@@ -76,7 +76,8 @@ namespace Xeml.Visualization.Controls
         }
 
         /// <summary>
-        /// Gets or sets whether a mouse button is down on the ruler (a region's end is dragged).
+        /// A flag kept for the designer code, which sets it; the ruler itself neither sets nor reads
+        /// it (a region's end is dragged while there is an active slider).
         /// </summary>
         public bool MouseIsDown
         {
@@ -156,7 +157,6 @@ namespace Xeml.Visualization.Controls
             {
                 // the drag starts from the line itself
                 activeSlider.X = TimeOrigin + activeSlider.Region.EndPx;
-                MouseIsDown = true;
             }
         }
 
@@ -164,7 +164,7 @@ namespace Xeml.Visualization.Controls
         {
             base.OnMouseMove(e);
             int x = e.X - AutoScrollPosition.X;
-            if (MouseIsDown && activeSlider != null)
+            if (activeSlider != null)
             {
                 activeSlider.X = x;
                 Invalidate();
@@ -178,7 +178,6 @@ namespace Xeml.Visualization.Controls
             base.OnMouseUp(e);
             Slider s = activeSlider;
             activeSlider = null;
-            MouseIsDown = false;
             if (s != null && s.X != TimeOrigin + s.Region.EndPx)
                 s.ApplyChange();
             Invalidate();
@@ -235,7 +234,7 @@ namespace Xeml.Visualization.Controls
                 foreach (Slider s in sliders)
                     g.DrawPath(line, s.Line);
             }
-            if (activeSlider != null && MouseIsDown)
+            if (activeSlider != null)
             {
                 using (Brush preview = new SolidBrush(Color.FromArgb(80, Color.Red)))
                     g.FillRectangle(preview, activeSlider.PreviewZoomArea);
