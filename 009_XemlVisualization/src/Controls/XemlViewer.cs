@@ -421,12 +421,11 @@ namespace Xeml.Visualization.Controls
         }
 
         /// <summary>
-        /// Selects the element at the point (a split dot selects its story) and deselects the
+        /// Selects the element hit at the point (a split dot selects its story) and deselects the
         /// others.
         /// </summary>
-        private void SelectAt(int x, int y)
+        private void SelectAt(VisualTimeElement hit, int x, int y)
         {
-            VisualTimeElement hit = HitTest(x, y);
             VisualTimeElement top = hit is VisSplitDot ? ((VisSplitDot)hit).VisualStory : hit;
             foreach (VisualTimeElement el in elements)
             {
@@ -493,8 +492,8 @@ namespace Xeml.Visualization.Controls
             if (e.Button != MouseButtons.Left) return;
             int x = e.X - AutoScrollPosition.X;
             int y = e.Y - AutoScrollPosition.Y;
-            SelectAt(x, y);
             VisualTimeElement hit = HitTest(x, y);
+            SelectAt(hit, x, y);
             if (hit != null) StartDrag(hit);
         }
 
