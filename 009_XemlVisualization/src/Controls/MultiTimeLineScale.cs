@@ -255,13 +255,12 @@ namespace Xeml.Visualization.Controls
             {
                 int x = TimeOrigin + steps[i];
                 g.DrawLine(tick, x, top + RowHeight / 2, x, top + RowHeight - 1);
-                TimeSpan t = pxMapper.MapPoint(steps[i]);
-                string label;
-                if (row == 2) label = t.Hours + unit;
-                else if (row == 3) label = t.Minutes + unit;
-                else label = i + unit;
                 if (x >= freeFrom)
                 {
+                    string label;
+                    if (row == 2) label = pxMapper.MapPoint(steps[i]).Hours + unit;
+                    else if (row == 3) label = pxMapper.MapPoint(steps[i]).Minutes + unit;
+                    else label = i + unit;
                     g.DrawString(label, Font, Brushes.Black, x, top);
                     freeFrom = x + g.MeasureString(label, Font).Width + 2;
                 }
