@@ -165,6 +165,15 @@ namespace Xeml.Visualization.Controls
             this.originalTime = currentTime;
         }
 
+        /// <summary>
+        /// Stops listening to the regions and to the time object; called when the editor is let go.
+        /// </summary>
+        internal void Detach()
+        {
+            pxMapper.Regions.Changed -= Regions_Changed;
+            timeObject.TimePointHasChanged -= timeObject_TimePointHasChanged;
+        }
+
 
         private int FindNextPixel(int oldPx, int newPx)
         {

@@ -480,6 +480,7 @@ namespace Xeml.Visualization.Controls
             if (timeEditor == null) return;
             timeEditor.AcceptChange();
             timeEditor.TimeChanged -= OnTimeEditorTimeChanged;
+            timeEditor.Detach();
             timeEditor = null;
             draggedElement = null;
             Invalidate();
