@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Caldaza.Common;
 
 namespace Xeml.Visualization.Controls
 {
@@ -56,11 +55,11 @@ namespace Xeml.Visualization.Controls
                 if (pxMapper != null)
                 {
                     pxMapper.SplittingChanged -= OnMapperChanged;
-                    pxMapper.LengthChanged -= OnMapperLengthChanged;
+                    pxMapper.LengthChanged -= OnMapperChanged;
                 }
                 pxMapper = value;
                 pxMapper.SplittingChanged += OnMapperChanged;
-                pxMapper.LengthChanged += OnMapperLengthChanged;
+                pxMapper.LengthChanged += OnMapperChanged;
                 OnMapperChanged(this, EventArgs.Empty);
             }
         }
@@ -77,7 +76,8 @@ namespace Xeml.Visualization.Controls
         }
 
         /// <summary>
-        /// Gets or sets whether a mouse button is down on the ruler (a region's end is dragged).
+        /// A flag kept for the designer code, which sets it; the ruler itself neither sets nor reads
+        /// it (a region's end is dragged while there is an active slider).
         /// </summary>
         public bool MouseIsDown
         {
@@ -86,7 +86,8 @@ namespace Xeml.Visualization.Controls
         }
 
         /// <summary>
-        /// Gets or sets whether the mouse is over the ruler.
+        /// A flag kept for the designer code, which sets it; the ruler itself neither sets nor reads
+        /// it.
         /// </summary>
         public bool MouseIsOver
         {
@@ -129,14 +130,8 @@ namespace Xeml.Visualization.Controls
                 s.XOffset = TimeOrigin;
                 sliders.Add(s);
             }
-            int width = pxMapper.Regions.Count > 0 ? pxMapper.Regions.Last.Value.EndPx : 0;
-            AutoScrollMinSize = new Size(TimeOrigin + width + XOffset, RowHeight * RowCount);
+            AutoScrollMinSize = new Size(TimeOrigin + XemlViewer.TimelineWidthOf(pxMapper) + XOffset, RowHeight * RowCount);
             Invalidate();
-        }
-
-        private void OnMapperLengthChanged(object sender, PropertyHasChangedEventArgs<TimeSpan> e)
-        {
-            OnMapperChanged(sender, e);
         }
         #endregion
 
@@ -162,7 +157,6 @@ namespace Xeml.Visualization.Controls
             {
                 // the drag starts from the line itself
                 activeSlider.X = TimeOrigin + activeSlider.Region.EndPx;
-                MouseIsDown = true;
             }
         }
 
@@ -170,7 +164,7 @@ namespace Xeml.Visualization.Controls
         {
             base.OnMouseMove(e);
             int x = e.X - AutoScrollPosition.X;
-            if (MouseIsDown && activeSlider != null)
+            if (activeSlider != null)
             {
                 activeSlider.X = x;
                 Invalidate();
@@ -184,7 +178,6 @@ namespace Xeml.Visualization.Controls
             base.OnMouseUp(e);
             Slider s = activeSlider;
             activeSlider = null;
-            MouseIsDown = false;
             if (s != null && s.X != TimeOrigin + s.Region.EndPx)
                 s.ApplyChange();
             Invalidate();
@@ -202,18 +195,6 @@ namespace Xeml.Visualization.Controls
                 TimeSpan t = pxMapper.MapPoint(x - TimeOrigin);
                 if (t > TimeSpan.Zero) pxMapper.SplitRegion(t);
             }
-        }
-
-        protected override void OnMouseEnter(EventArgs e)
-        {
-            base.OnMouseEnter(e);
-            MouseIsOver = true;
-        }
-
-        protected override void OnMouseLeave(EventArgs e)
-        {
-            base.OnMouseLeave(e);
-            MouseIsOver = false;
         }
         #endregion
 
@@ -253,7 +234,7 @@ namespace Xeml.Visualization.Controls
                 foreach (Slider s in sliders)
                     g.DrawPath(line, s.Line);
             }
-            if (activeSlider != null && MouseIsDown)
+            if (activeSlider != null)
             {
                 using (Brush preview = new SolidBrush(Color.FromArgb(80, Color.Red)))
                     g.FillRectangle(preview, activeSlider.PreviewZoomArea);
@@ -274,13 +255,12 @@ namespace Xeml.Visualization.Controls
             {
                 int x = TimeOrigin + steps[i];
                 g.DrawLine(tick, x, top + RowHeight / 2, x, top + RowHeight - 1);
-                TimeSpan t = pxMapper.MapPoint(steps[i]);
-                string label;
-                if (row == 2) label = t.Hours + unit;
-                else if (row == 3) label = t.Minutes + unit;
-                else label = i + unit;
                 if (x >= freeFrom)
                 {
+                    string label;
+                    if (row == 2) label = pxMapper.MapPoint(steps[i]).Hours + unit;
+                    else if (row == 3) label = pxMapper.MapPoint(steps[i]).Minutes + unit;
+                    else label = i + unit;
                     g.DrawString(label, Font, Brushes.Black, x, top);
                     freeFrom = x + g.MeasureString(label, Font).Width + 2;
                 }

@@ -50,7 +50,7 @@ namespace Xeml.Visualization.Controls
                 | ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.Selectable, true);
             pxMapper = new TimeRegionPixelMapper();
             pxMapper.SplittingChanged += OnMapperChanged;
-            pxMapper.LengthChanged += OnMapperLengthChanged;
+            pxMapper.LengthChanged += OnMapperChanged;
         }
 
         #region Public Properties
@@ -184,9 +184,13 @@ namespace Xeml.Visualization.Controls
             get { return rowHeaderWidth + XOffset; }
         }
 
-        private int TimelineWidth
+        /// <summary>
+        /// Width of a mapper's timeline in pixels: the end of its last region, 0 without regions.
+        /// The time scale uses it too.
+        /// </summary>
+        internal static int TimelineWidthOf(TimeRegionPixelMapper mapper)
         {
-            get { return pxMapper.Regions.Count > 0 ? pxMapper.Regions.Last.Value.EndPx : 0; }
+            return mapper.Regions.Count > 0 ? mapper.Regions.Last.Value.EndPx : 0;
         }
 
         /// <summary>
@@ -196,7 +200,7 @@ namespace Xeml.Visualization.Controls
         {
             int px = pxMapper.MapPoint(t);
             if (px < 0)
-                px = t <= TimeSpan.Zero ? 0 : TimelineWidth;
+                px = t <= TimeSpan.Zero ? 0 : TimelineWidthOf(pxMapper);
             return TimeOrigin + px;
         }
 
@@ -340,7 +344,7 @@ namespace Xeml.Visualization.Controls
             float x = XOf(el.Time);
             VisStory vs = el as VisStory;
             if (vs != null)
-                vs.Size = new SizeF(Math.Max(TimeOrigin + TimelineWidth - x, 1), vs.Size.Height);
+                vs.Size = new SizeF(Math.Max(TimeOrigin + TimelineWidthOf(pxMapper) - x, 1), vs.Size.Height);
             el.X = x;
         }
 
@@ -354,7 +358,7 @@ namespace Xeml.Visualization.Controls
 
         private void UpdateScrollSize()
         {
-            AutoScrollMinSize = new Size(TimeOrigin + TimelineWidth + XOffset, TopMargin + rowCount * storyAreaHeight);
+            AutoScrollMinSize = new Size(TimeOrigin + TimelineWidthOf(pxMapper) + XOffset, TopMargin + rowCount * storyAreaHeight);
         }
 
         private static object ContentOf(VisualTimeElement el)
@@ -400,11 +404,6 @@ namespace Xeml.Visualization.Controls
         {
             Relayout();
         }
-
-        private void OnMapperLengthChanged(object sender, PropertyHasChangedEventArgs<TimeSpan> e)
-        {
-            Relayout();
-        }
         #endregion
 
         #region Selection and dragging
@@ -422,12 +421,11 @@ namespace Xeml.Visualization.Controls
         }
 
         /// <summary>
-        /// Selects the element at the point (a split dot selects its story) and deselects the
+        /// Selects the element hit at the point (a split dot selects its story) and deselects the
         /// others.
         /// </summary>
-        private void SelectAt(int x, int y)
+        private void SelectAt(VisualTimeElement hit, int x, int y)
         {
-            VisualTimeElement hit = HitTest(x, y);
             VisualTimeElement top = hit is VisSplitDot ? ((VisSplitDot)hit).VisualStory : hit;
             foreach (VisualTimeElement el in elements)
             {
@@ -482,6 +480,7 @@ namespace Xeml.Visualization.Controls
             if (timeEditor == null) return;
             timeEditor.AcceptChange();
             timeEditor.TimeChanged -= OnTimeEditorTimeChanged;
+            timeEditor.Detach();
             timeEditor = null;
             draggedElement = null;
             Invalidate();
@@ -494,8 +493,8 @@ namespace Xeml.Visualization.Controls
             if (e.Button != MouseButtons.Left) return;
             int x = e.X - AutoScrollPosition.X;
             int y = e.Y - AutoScrollPosition.Y;
-            SelectAt(x, y);
             VisualTimeElement hit = HitTest(x, y);
+            SelectAt(hit, x, y);
             if (hit != null) StartDrag(hit);
         }
 
