@@ -24,7 +24,7 @@ namespace XemlUtilities.ISA
             // always appears in the Term Source columns that later rows point to by acronym.
             OntologyBase ontology = OntologyBase.GetOrCreateOntology("OBI");
             Term obi_measurement_metabolite_profiling = OntologyBase.GetOrCreateTermName("OBI", "metabolite profiling");
-            obi_measurement_metabolite_profiling.AccessionNr = "366";
+            obi_measurement_metabolite_profiling.AccessionNr = "OBI_0000366";
             Term obi_technology_mass_spectrometer = OntologyBase.GetOrCreateTermName("OBI", "mass spectrometry");
             obi_technology_mass_spectrometer.AccessionNr = "OBI_0000470";
             Term obi_environmental_intervention_design = OntologyBase.GetOrCreateTermName("OBI", "intervention design");
@@ -71,10 +71,9 @@ namespace XemlUtilities.ISA
             // Each Single call throws unless the document table holds exactly one row.
             sw.WriteLine("Study Identifier\t{0}", IsaExporter.Encapsulate(xds.Document.Single().XemlId.ToString()));
             sw.WriteLine("Study Title\t{0}", IsaExporter.Encapsulate(xds.Document.Single().Name));
-            // Line breaks would split the row in the tab-separated output, so each
-            // Environment.NewLine becomes a space. A lone "\n" that differs from
-            // Environment.NewLine is kept.
-            sw.WriteLine("Study Description\t{0}", IsaExporter.Encapsulate(xds.Document.Single().IsDescriptionNull() ? String.Empty : xds.Document.Single().Description.Replace(Environment.NewLine, " ")));
+            // Line breaks would split the row in the tab-separated output, so each "\r\n", and
+            // each lone "\r" or "\n" as XML loading leaves them, becomes a space.
+            sw.WriteLine("Study Description\t{0}", IsaExporter.Encapsulate(xds.Document.Single().IsDescriptionNull() ? String.Empty : xds.Document.Single().Description.Replace("\r\n", " ").Replace('\r', ' ').Replace('\n', ' ')));
             // The invariant culture fixes the digits and calendar, so the date reads the same on
             // any machine locale, for example 2011-03-05.
             sw.WriteLine("Study Submission Date\t{0}", IsaExporter.Encapsulate(xds.Document.Single().StartDate.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture)));

@@ -156,7 +156,8 @@ namespace XemlUtilities.ISA.Ontology
         }
         public static OntologyBase GetOrCreateOntology(string acronym)
         {
-            if (!OntologyBase.Ontologies.ContainsKey(acronym))
+            // The registry holds "XEO_Positioning" under "XPO", so that is the key looked for.
+            if (!OntologyBase.Ontologies.ContainsKey(acronym == "XEO_Positioning" ? "XPO" : acronym))
             {
                 var ontology = new OntologyBase() { Acronym = acronym };
 
@@ -186,16 +187,20 @@ namespace XemlUtilities.ISA.Ontology
 
         }
         /// <summary>
-        /// Always builds and appends a new term and never reuses one with the same accession
-        /// number, so repeated calls add duplicates.
+        /// Returns the ontology's term with this accession number; only when there is none is a
+        /// new term built and appended, so repeated calls add no duplicates.
         /// </summary>
         public static Term GetOrCreateTerm(string ontologyAcronym, string termAccessionNr)
         {
             OntologyBase ontology = OntologyBase.GetOrCreateOntology(ontologyAcronym);
-            Term term = new Term(ontology);
-            term.AccessionNr = termAccessionNr;
+            Term term = ontology.GetTerms().FirstOrDefault(x => x.AccessionNr == termAccessionNr);
+            if (term == null)
+            {
+                term = new Term(ontology);
+                term.AccessionNr = termAccessionNr;
 
-            ontology.AddTerm(term);
+                ontology.AddTerm(term);
+            }
             return term;
 
         }

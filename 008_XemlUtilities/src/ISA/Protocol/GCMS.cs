@@ -34,7 +34,7 @@ namespace XemlUtilities.ISA.Protocol
 --set @xemlId = '10b38aaf-b977-4950-85b8-f4775f66658d';
 
 select distinct
-ISNULL(isaP.alt_name, gcP.name) as protocol, pTerm.termId as protocol_accession, pOntology.name as protocol_ontology,
+ISNULL(isaP.alt_name, gcP.name) as protocol, pTerm.termId as protocol_accession, pOntology.acronym as protocol_ontology,
 ISNULL(isaParam.alt_name, tTerm.name) as parameter, isaParam.id, tTerm.termId parameter_accession, tOntology.acronym parameter_ontology,
 ISNULL(vTerm.name, pd.[value freetext]) AS value, vTerm.termId value_accession, vOntology.acronym value_ontology,
 isaP.id
@@ -85,10 +85,10 @@ ORDER BY isaP.id";
                             if (protocol == null || protocol.Name != protocolName)
                             {
                                 protocol = new GcMs(protocolName);
-                                // The protocol's accession is read from the columns of its first
-                                // parameter row, not from protocol_accession; a DBNull in any
-                                // column makes the cast fail and the term is left unset.
-                                try { protocol.AccessionNr = XemlUtilities.ISA.Ontology.OntologyBase.GetOrCreateTerm((string)reader["parameter_ontology"], (string)reader["parameter_accession"], (string)reader["parameter"]); }
+                                // The protocol's accession is read from the protocol columns of
+                                // its first row; a DBNull in any of them makes the cast fail and
+                                // the term is left unset.
+                                try { protocol.AccessionNr = XemlUtilities.ISA.Ontology.OntologyBase.GetOrCreateTerm((string)reader["protocol_ontology"], (string)reader["protocol_accession"]); }
                                 catch (System.Data.SqlTypes.SqlNullValueException) { }
                                 catch (System.InvalidCastException) { }
                             }
