@@ -127,8 +127,8 @@ namespace XemlUtilities.DataSet
 				}
 				catch (MySqlException ex)
 				{
-					// 1022 == mysql duplicated key
-					if (!throwOnDuplicate && ex.Number == 1022) {
+					// 1022 and 1062 == mysql duplicated key
+					if (!throwOnDuplicate && (ex.Number == 1022 || ex.Number == 1062)) {
 						// With throwOnDuplicate false, a duplicate key gets its own message; every
 						// other MySQL error, and a duplicate when throwOnDuplicate is true, falls
 						// to the generic message. All errors are still rethrown.
@@ -288,9 +288,10 @@ namespace XemlUtilities.DataSet
 				}
 				catch (MySqlException ex)
 				{
-					// Error 1022 is reported as a duplicate experiment name, naming the schema and
-					// the document name, so the user knows to rename or delete the old experiment.
-					if (ex.Number == 1022)
+					// Errors 1022 and 1062 are reported as a duplicate experiment name, naming the
+					// schema and the document name, so the user knows to rename or delete the old
+					// experiment.
+					if (ex.Number == 1022 || ex.Number == 1062)
 					{
 						throw new Exception(string.Format("The XEML store does not allow duplicated document names in table {0}.Document! There is already an experiment with the name '{1}'. Change the experiment name or delete the old experiment from the XEML store before reattempting to upload this experiment.", xemlSchemaName, row.Name), ex);
 					}

@@ -41,7 +41,8 @@ namespace XemlUtilities.ISA.Protocol
 					INNER JOIN xeml.Document AS [document]
 					INNER JOIN xeml.SampleMapping AS s on document.Id = s.FK_Document on GC_Chromatogram.name = s.Value
 					WHERE document.XemlId = @xemlId
-					and s.SubKey = 'Chromatogram';
+					and s.SubKey = 'Chromatogram'
+					ORDER BY attribute;
     			";
                 cmd.CommandType = CommandType.Text;
                 cmd.Parameters.AddWithValue("@xemlId", xemlId);
@@ -64,9 +65,9 @@ namespace XemlUtilities.ISA.Protocol
                             if (MetaboliteExtraction.mappings.ContainsKey(attribute))
                             {
                                 attribute = MetaboliteExtraction.mappings[attribute];
-                                // A new protocol starts whenever the mapped name changes; since
-                                // the query has no ORDER BY, rows of one attribute split across
-                                // runs produce several protocols with the same name.
+                                // A new protocol starts whenever the mapped name changes; the
+                                // query orders the rows by attribute, so each attribute's rows
+                                // come in one run and give one protocol.
                                 if (combinedProtocol == null || combinedProtocol.Name != attribute)
                                 {
                                     combinedProtocol = new MetaboliteExtraction();
