@@ -62,14 +62,14 @@ namespace XemlDataProvider
             _connProps.Add(wausProp);
 
             // Handlers are attached only after all five properties are added and named, so no
-            // rebuild runs against a half-filled list during construction. Note that the
-            // constructor itself never calls BuildConnectionString, so the string stays null until
-            // a property changes or the method is called directly.
+            // rebuild runs against a half-filled list during construction. The string is then
+            // built once from the defaults, so QueryData finds it set.
             serverProp.ValueChanged += OnPropChanged;
             databaseProp.ValueChanged += OnPropChanged;
             userProp.ValueChanged += OnPropChanged;
             pwdProp.ValueChanged += OnPropChanged;
             wausProp.ValueChanged += OnPropChanged;
+            BuildConnectionString();
 
             #endregion
         }
@@ -114,10 +114,10 @@ namespace XemlDataProvider
                     string[] connStrFrags = _connString.Split(";".ToCharArray());
                     foreach (string frag in connStrFrags)
                     {
-                        // Matches any fragment whose key or value contains "pwd" in any case, so a
-                        // value such as a user name with those letters can also be taken as the
-                        // password.
-                        if (frag.ToLower().Contains("PWD".ToLower()))
+                        // Matches any fragment whose key or value contains "pwd" or "password"
+                        // (the key the builder writes) in any case, so a value such as a user name
+                        // with those letters can also be taken as the password.
+                        if (frag.ToLower().Contains("PWD".ToLower()) || frag.ToLower().Contains("password"))
                         {
                             String[] vals = frag.Split("=".ToCharArray());
                             if (vals.Length > 1) password = vals[1];

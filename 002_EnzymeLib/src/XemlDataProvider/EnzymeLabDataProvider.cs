@@ -223,12 +223,11 @@ namespace XemlDataProvider {
             if (!int.TryParse(sim.ForeignKeyMap["Sample"], out result))
                 return SidLookUpResult.Incomplete;
 
-            var authArgs = CheckAuthentication();
-            // A cancelled authentication counts as Unmapped, not Incomplete.
-            if (authArgs.Cancel)
-                return SidLookUpResult.Unmapped;
-
-            using (var conn = new SqlConnection()) {
+            bool userCancel;
+            using (var conn = BuildConnection(out userCancel)) {
+                // A cancelled authentication counts as Unmapped, not Incomplete.
+                if (userCancel)
+                    return SidLookUpResult.Unmapped;
                 SqlCommand cmd = new SqlCommand();
                 cmd.CommandType = CommandType.Text;
                 cmd.Connection = conn;
@@ -258,8 +257,13 @@ namespace XemlDataProvider {
         }
 
         public ConnectResult TestConnection(string user, string passwd) {
-            string connectionString = "Todo";
-            SqlConnection connection1 = new SqlConnection(connectionString);
+            // With Windows authentication user and password are not used.
+            var sb = new SqlConnectionStringBuilder(ConnectionString());
+            if (!sb.IntegratedSecurity) {
+                sb.UserID = user;
+                sb.Password = passwd;
+            }
+            SqlConnection connection1 = new SqlConnection(sb.ConnectionString);
             ConnectResult ret;
             try {
                 connection1.Open();
@@ -281,10 +285,12 @@ namespace XemlDataProvider {
         /// </summary>
         public KeyKeyValueCollection<string, int, object> QueryData(List<SidMapping> samples) {
             KeyKeyValueCollection<string, int, object> ret = new KeyKeyValueCollection<string, int, object>();
-            var authArgs = CheckAuthentication();
-            string connectionString = "Todo";
-
-            using (var conn = new SqlConnection(connectionString)) {
+            bool userCancel;
+            using (var conn = BuildConnection(out userCancel)) {
+                // A cancelled authentication returns the empty collection without opening the
+                // connection.
+                if (userCancel)
+                    return ret;
                 conn.Open();
                 SqlCommand cmd = new SqlCommand();
                 cmd.CommandType = CommandType.StoredProcedure;
