@@ -60,8 +60,7 @@ namespace braneVel
 
         public bool CompletedSynchronously
         {
-            // Always true, even though the query runs asynchronously.
-            get { return true; }
+            get { return originalState.CompletedSynchronously; }
         }
 
         public bool IsCompleted

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -40,6 +41,15 @@ namespace Xeml.Tests.BraneVel
             Assert.Equal("http://profiles.example/profile/default.aspx?XemlId=e0000000-0000-4000-8000-000000000002",
                 (string)experiments[1].Element(Contract + "URL"));
             Assert.Equal("true", (string)experiments[1].Element(Contract + "Description").Attribute(XNamespace.Get("http://www.w3.org/2001/XMLSchema-instance") + "nil"));
+        }
+
+        [Fact]
+        public void GetXemlExperimentsAsyncRunsTheQueryAsynchronously()
+        {
+            IAsyncResult result = Experiment.GetXemlExperimentsAsync(null, null, service.ConnectionString);
+
+            Assert.False(result.CompletedSynchronously);
+            Assert.Equal(new[] { "Drought stress 2010", "Cold acclimation 2011" }, Experiment.GetXemlExperimentsCallback(result).Select(e => e.Name));
         }
 
         [Fact]

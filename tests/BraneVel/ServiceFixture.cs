@@ -47,6 +47,14 @@ namespace Xeml.Tests.BraneVel
         }
 
         /// <summary>
+        /// The stand-in's GMD catalog, as the host's settings name it.
+        /// </summary>
+        public string ConnectionString
+        {
+            get { return "Data Source=127.0.0.1," + sql.Port + ";Initial Catalog=GMD;User ID=braneVel;Password=braneVel"; }
+        }
+
+        /// <summary>
         /// Sends one request; the status and body of an error reply are returned like any other.
         /// </summary>
         public HttpStatusCode Send(string method, string path, string contentType, string body, out string reply, string soapAction = null)
