@@ -16,19 +16,21 @@ namespace braneVel
         public XemlTree() { }
         public XemlTree(SqlDataReader reader)
         {
-            // Columns 0, 1 and 4 are read as smallint and column 3 as float; GetInt16 and
-            // GetDouble throw on NULL or on any other SQL type.
+            // The query's columns are BranchId, ObservationPointId, ParentStoryId, Label and
+            // TimeOfSet. Columns 0, 1 and 2 are read as smallint and column 4 as float; GetInt16
+            // and GetDouble throw on any other SQL type. A story row has no observation point and
+            // a top-level story no parent, so those two stay null.
             Id = reader.GetInt16(0);
-            ParentStoryId = reader.GetInt16(1);
-            Label = reader.GetString(2);
-            TimePoint = reader.GetDouble(3);
-            AnnotationId = reader.GetInt16(4);
+            AnnotationId = reader.IsDBNull(1) ? (short?)null : reader.GetInt16(1);
+            ParentStoryId = reader.IsDBNull(2) ? (short?)null : reader.GetInt16(2);
+            Label = reader.GetString(3);
+            TimePoint = reader.GetDouble(4);
         }
         [DataMember]
         public short Id { get; private set; }
 
         [DataMember]
-        public short ParentStoryId { get; private set; }
+        public short? ParentStoryId { get; private set; }
 
         [DataMember]
         public string Label { get; private set; }
@@ -37,7 +39,7 @@ namespace braneVel
         public double TimePoint { get; private set; }
 
         [DataMember]
-        public short AnnotationId { get; private set; }
+        public short? AnnotationId { get; private set; }
 
 
         #region DataSelect
