@@ -522,14 +522,15 @@ WHERE        Vial.FK_chromatogram in (Select distinct FK_chromatogram from tf.In
             #endregion
 
             //write column header
-            txtw.WriteLine(string.Join("\t", this.Columns.Cast<DataColumn>().Where(x => isColumnOfType(x, ColumnType.Header)).Select(x => x.ColumnName).ToArray()));
+            // Header and sample column names, in the table's column order like the data below.
+            txtw.WriteLine(string.Join("\t", this.Columns.Cast<DataColumn>().Select(x => x.ColumnName).ToArray()));
 
             //write data
             foreach (DataRow r in this.Rows)
             {
-                // Values are written in the table's column order with invariant culture formatting
-                // through the writer.
-                txtw.WriteLine(string.Join("\t", r.ItemArray));
+                // Values are written in the table's column order, formatted with the writer's
+                // (invariant) culture.
+                txtw.WriteLine(string.Join("\t", r.ItemArray.Select(x => Convert.ToString(x, txtw.FormatProvider)).ToArray()));
             }
 
             txtw.Flush();

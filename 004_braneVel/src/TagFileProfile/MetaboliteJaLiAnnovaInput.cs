@@ -82,6 +82,7 @@ INSERT @IS(chromatogram, value)
 			inner join tf.InternalStandards s on i.FK_TagList = s.FK_TagList and a.FK_Analyte = s.FK_Analyte
 		where a.FK_TagList = @taglist
 			and s.QISTD = 1
+			and s.enabled = 1
 			and a.[Is Quantitative Cluster] = 1
 		group by i.FK_chromatogram
 
@@ -90,9 +91,10 @@ INSERT @AvgAnnotated(chromatogram, value)
 	select i.FK_chromatogram as chromatogram, SUM(i.value) / @MST_AnzahlKorrekt as avgValue 
 	from tf.IntensityValue i
 	    inner join tf.MSTAnnotation a on i.FK_MST = a.FK_MST and i.FK_TagList = a.FK_TagList
-	where a.FK_Analyte not in (Select FK_Analyte from tf.InternalStandards where FK_TagList = @taglist)
+	where a.FK_Analyte not in (Select FK_Analyte from tf.InternalStandards where FK_TagList = @taglist and enabled = 1)
 		AND a.FK_Analyte IS NOT NULL
 		AND a.FK_TagList = @taglist
+		AND a.[Is Quantitative Cluster] = 1
 	group by i.FK_chromatogram
 
 SELECT c.id as chromatogram
@@ -122,7 +124,7 @@ WHERE        (t.[Is Quantitative Cluster] = 1) AND (t.FK_TagList = @taglist)
 SELECT        i.FK_chromatogram AS chromatogram, a.FK_Analyte as analyte, SUM(i.value) AS value
 FROM            tf.IntensityValue AS i INNER JOIN
                          tf.MSTAnnotation AS a ON i.FK_MST = a.FK_MST AND i.FK_TagList = a.FK_TagList 
-WHERE        (i.FK_TagList = @taglist) AND (a.[Is Quantitative Cluster] = 1)
+WHERE        (i.FK_TagList = @taglist) AND (a.[Is Quantitative Cluster] = 1) AND (a.FK_Analyte IS NOT NULL)
 GROUP BY i.FK_chromatogram, a.FK_Analyte
 ";
                     cmd.CommandType = System.Data.CommandType.Text;

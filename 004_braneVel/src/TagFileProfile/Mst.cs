@@ -107,14 +107,17 @@ SELECT     FK_MST,  FK_chromatogram, i.value
         }
 
         /// <summary>
-        /// Cells are written from several threads at once with load notifications suspended; each
-        /// MST and chromatogram pair must appear only once and have a mapped column.
+        /// Items are taken by several threads at once with load notifications suspended; the row
+        /// edits are serialised by a lock on the table, which is not safe for concurrent writes.
+        /// Each MST and chromatogram pair must appear only once and have a mapped column.
         /// </summary>
         private void LoadProfile(SqlDataReader reader) {
             base.BeginLoadData();
             System.Threading.Tasks.Parallel.ForEach<MstProfileItem>(GetProfileItems(reader), currentitem => {
-                var row = Rows.Find(currentitem.MST);
-                row[this._columnmapping[currentitem.chromatogram]] = currentitem.value;
+                lock (this) {
+                    var row = Rows.Find(currentitem.MST);
+                    row[this._columnmapping[currentitem.chromatogram]] = currentitem.value;
+                }
             });
             base.EndLoadData();
         }

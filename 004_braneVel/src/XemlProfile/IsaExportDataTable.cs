@@ -75,8 +75,8 @@ namespace braneVel.XemlProfile
                     Guid MetaboliteId = currentrow.Field<Guid>(GmdIdColumn);
                     List<MetaboliteObservationValue> rawdata = (from x in MetaboliteRawData where x.MetaboliteId == MetaboliteId select x).ToList();
 
-                    // BeginEdit and EndEdit are serialised across the parallel row workers; the
-                    // cell writes between them are not.
+                    // BeginEdit, the cell writes and EndEdit are serialised across the parallel row
+                    // workers, since the table is not safe for concurrent writes.
                     lock (sync)
                     {
                         currentrow.BeginEdit();
@@ -84,28 +84,31 @@ namespace braneVel.XemlProfile
 
 
                     MetaboliteObservationValue tmp = null;
-                    // Each row's metabolite came from MetaboliteDescriptions in Setup, so this
-                    // lookup finds it.
-                    if(!string.IsNullOrEmpty(MetaboliteDescriptions[MetaboliteId].InChI))
+                    lock (sync)
                     {
-                        currentrow[InChIColumn]=MetaboliteDescriptions[MetaboliteId].InChI;
-                    }
-                    if (!string.IsNullOrEmpty(MetaboliteDescriptions[MetaboliteId].ChEBI))
-                    {
-                        currentrow[ChEBIColumn] = MetaboliteDescriptions[MetaboliteId].ChEBI;
-                    }
-
-
-                    foreach (var colum in _ChromatogramColums)
-                    {
-                        // SingleOrDefault throws when one metabolite has two values for the same
-                        // chromatogram.
-                        tmp = rawdata.SingleOrDefault(x => (x.ChromatogramId == colum.Key));
-                        if (tmp != null)
+                        // Each row's metabolite came from MetaboliteDescriptions in Setup, so this
+                        // lookup finds it.
+                        if(!string.IsNullOrEmpty(MetaboliteDescriptions[MetaboliteId].InChI))
                         {
-                            currentrow[colum.Value] = tmp.value;
+                            currentrow[InChIColumn]=MetaboliteDescriptions[MetaboliteId].InChI;
                         }
-                        else { currentrow[colum.Value] = float.NaN; }
+                        if (!string.IsNullOrEmpty(MetaboliteDescriptions[MetaboliteId].ChEBI))
+                        {
+                            currentrow[ChEBIColumn] = MetaboliteDescriptions[MetaboliteId].ChEBI;
+                        }
+
+
+                        foreach (var colum in _ChromatogramColums)
+                        {
+                            // SingleOrDefault throws when one metabolite has two values for the same
+                            // chromatogram.
+                            tmp = rawdata.SingleOrDefault(x => (x.ChromatogramId == colum.Key));
+                            if (tmp != null)
+                            {
+                                currentrow[colum.Value] = tmp.value;
+                            }
+                            else { currentrow[colum.Value] = float.NaN; }
+                        }
                     }
 
 

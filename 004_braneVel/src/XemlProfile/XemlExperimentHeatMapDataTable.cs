@@ -303,38 +303,41 @@ namespace braneVel.XemlProfile {
 		protected override void DoDataVisualistion(ShowingValuesRelativeToEnum ShowingValuesRelativeTo, int ShowingValuesRelativeToReplicaGroup) {
 			BeginEdit();
 			// Each row is written by one worker only, and every worker writes only its own row's
-			// cells. BeginEdit has already been called on all rows.
+			// cells; the writes are serialised by a lock on the table, which is not safe for
+			// concurrent writes. BeginEdit has already been called on all rows.
 			Parallel.ForEach(Rows.Cast<DataRow>(), currentrow => {
 				var values = GetNormalisedMetaboliteValues(currentrow.Field<Guid>(MetaboliteIdColumn), ShowingValuesRelativeTo, ShowingValuesRelativeToReplicaGroup).ToList();
 				List<MetaboliteObservationValue> refValues = null;
-				foreach (var col in _ReplicaGroupColums) {
-					refValues = values.Where(x => ChromatogramReplicaGroupMapping[x.ChromatogramId] == col.Key).ToList();
-					// A replica group with no observation for this metabolite gets NaN, not zero.
-					if (refValues.Count() > 0) {
-						switch (ShowingValuesRelativeTo) {
-							case ShowingValuesRelativeToEnum.None:
-							case ShowingValuesRelativeToEnum.Average:
-							case ShowingValuesRelativeToEnum.ReplicaGroup:
-								// With Average or ReplicaGroup normalisation the already
-								// normalised values are averaged. With Median the cell takes their
-								// median.
-								currentrow[col.Value] = Convert.ToSingle(refValues.Average(x => x.value));
-								break;
-							case ShowingValuesRelativeToEnum.Median:
-								currentrow[col.Value] = Convert.ToSingle(refValues.Median(x => x.value));
-								break;
-							default:
-								throw new ArgumentOutOfRangeException("ShowingValuesRelativeTo");
+				lock (this) {
+					foreach (var col in _ReplicaGroupColums) {
+						refValues = values.Where(x => ChromatogramReplicaGroupMapping[x.ChromatogramId] == col.Key).ToList();
+						// A replica group with no observation for this metabolite gets NaN, not zero.
+						if (refValues.Count() > 0) {
+							switch (ShowingValuesRelativeTo) {
+								case ShowingValuesRelativeToEnum.None:
+								case ShowingValuesRelativeToEnum.Average:
+								case ShowingValuesRelativeToEnum.ReplicaGroup:
+									// With Average or ReplicaGroup normalisation the already
+									// normalised values are averaged. With Median the cell takes their
+									// median.
+									currentrow[col.Value] = Convert.ToSingle(refValues.Average(x => x.value));
+									break;
+								case ShowingValuesRelativeToEnum.Median:
+									currentrow[col.Value] = Convert.ToSingle(refValues.Median(x => x.value));
+									break;
+								default:
+									throw new ArgumentOutOfRangeException("ShowingValuesRelativeTo");
+							}
+						}
+						else {
+							currentrow[col.Value] = float.NaN;
 						}
 					}
-					else {
-						currentrow[col.Value] = float.NaN;
-					}
+					// Variance and ANOVA use the normalised values of all groups together. An empty
+					// list gives NaN in both columns.
+					currentrow[VarianceColumn] = Convert.ToSingle(DoVariance(values));
+					currentrow[AnovaColumn] = Convert.ToSingle(DoAnova(values));
 				}
-				// Variance and ANOVA use the normalised values of all groups together. An empty
-				// list gives NaN in both columns.
-				currentrow[VarianceColumn] = Convert.ToSingle(DoVariance(values));
-				currentrow[AnovaColumn] = Convert.ToSingle(DoAnova(values));
 			});
 			EndEdit();
 			// Sorting runs after EndEdit, and AcceptChanges runs after the sort, so both the new

@@ -112,7 +112,7 @@ namespace braneVel.XemlProfile
         {
             try
             {
-                GmdXeml.GetXemlSampleHistoryAsyncParams state = (GmdXeml.GetXemlSampleHistoryAsyncParams)result.AsyncState;
+                MapManProfileServiceAsyncState state = (MapManProfileServiceAsyncState)result.AsyncState;
                 using (SqlCommand cmd = state.cmd)
                 {
 
