@@ -171,7 +171,7 @@ namespace Caldaza.Common.Collections
                 throw new ArgumentException("Parent is not a member of this tree", "parent");
 
             // A node can be added only once; a node still carrying a Tree reference is rejected,
-            // even if it was added to this same tree before.
+            // while a node removed from a tree can be added again.
             if (node.Tree != null)
                 throw new ArgumentException("Node is already a member of another tree", "node");
 
@@ -190,11 +190,11 @@ namespace Caldaza.Common.Collections
         /// The virtual root can be used to reset this tree without creating a new tree instance.</param>
         public void Remove(TreeNode<NodeType> remove)
         {
-            // Removing the virtual root only detaches it from the tree; its children stay in place
-            // and Add then rejects it as a parent.
+            // Removing the virtual root resets the tree: every node below it is removed and the
+            // virtual root stays, so Add still accepts it as a parent.
             if (IsVirtualRoot(remove))
             {
-                remove.Tree = null;
+                Clear();
             }
             else
             {
@@ -207,11 +207,12 @@ namespace Caldaza.Common.Collections
                 }
 
                 // Sub nodes are detached from the node but not from each other's lists, so their
-                // parents lose them one by one; Tree is left set on every removed node.
+                // parents lose them one by one; every removed node then leaves the tree.
                 foreach (TreeNode<NodeType> subNode in remove.SubNodes(false))
                 {
                     Remove(subNode);
                 }
+                remove.Tree = null;
             }
         }
         #region NodeAdded Event
