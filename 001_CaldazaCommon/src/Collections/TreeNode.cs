@@ -5,8 +5,8 @@ using System.Collections.ObjectModel;
 namespace Caldaza.Common.Collections
 {
     /// <summary>
-    /// Node of a Tree; Tree and Parent are assigned only by Tree.Add, so nodes attached through
-    /// their own Add have no tree.
+    /// Node of a Tree; Add gives the added node its Parent and, with all nodes below it, the Tree
+    /// of the node it is added to.
     /// </summary>
     public class TreeNode<NodeType>
     {
@@ -290,6 +290,12 @@ namespace Caldaza.Common.Collections
         public void Add(TreeNode<NodeType> node)
         {
             // No duplicate or cycle check is made; the same node can be added twice.
+            node.Parent = this;
+            node.Tree = this.Tree;
+            foreach (TreeNode<NodeType> subNode in node.SubNodes(true))
+            {
+                subNode.Tree = this.Tree;
+            }
             _subNodes.Add(node);
             OnNodeAdded(node);
         }
