@@ -55,5 +55,34 @@ namespace Xeml.Tests.Caldaza
             Assert.Equal(2, root.SubNodes(true).Count);
             Assert.Throws<ArgumentException>(() => tree.IndexOf("missing"));
         }
+
+        [Fact]
+        public void TreeNodesLeaveAndJoinTreesWithTheirSubNodes()
+        {
+            Tree<string> tree = new Tree<string>();
+            TreeNode<string> root = tree.Add("root");
+            TreeNode<string> child = tree.Add(root, "child");
+            tree.Remove(child);
+            tree.Add(root, child);
+            Assert.Same(root, child.Root);
+
+            root.Add("leaf");
+            TreeNode<string> leaf = tree.FindNode("leaf");
+            Assert.Equal(1, leaf.Level);
+            tree.Remove(leaf);
+            Assert.Equal(1, root.SubNodeCount);
+
+            TreeNode<string> prebuilt = new TreeNode<string>("prebuilt");
+            prebuilt.Add("inner");
+            tree.Add(prebuilt);
+            Assert.Same(prebuilt, tree.FindNode("inner").Root);
+
+            tree.Remove(tree.VirtualRoot);
+            Assert.Equal(0, tree.Count);
+            tree.Add(root);
+            tree.Add(root, (string)null);
+            tree.Add("second");
+            Assert.Equal("second", tree.FindNode("second").Content);
+        }
     }
 }

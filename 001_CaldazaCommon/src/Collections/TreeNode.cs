@@ -225,9 +225,9 @@ namespace Caldaza.Common.Collections
             TreeNode<NodeType> result = null;
             foreach (TreeNode<NodeType> child in _subNodes)
             {
-                // Content.Equals is called on each child, so a child with null content throws
-                // NullReferenceException.
-                if (child.Content.Equals(content))
+                // Compared through object.Equals, so a child with null content is passed over
+                // (or matches a null search content).
+                if (Equals(child.Content, content))
                 {
                     result = child;
                     break;
