@@ -41,8 +41,7 @@ namespace Caldaza.Common
         {
             get 
             {
-                // WORKAROUND
-                 return _alphaChannel = 255;
+                return _alphaChannel;
             }
                 
             // Caps values at 255 only; negative values are stored unchanged.

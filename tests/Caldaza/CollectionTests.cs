@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Drawing;
+using Caldaza.Common;
 using Caldaza.Common.Collections;
 using Xeml.Document;
 using Xunit;
@@ -83,6 +85,13 @@ namespace Xeml.Tests.Caldaza
             tree.Add(root, (string)null);
             tree.Add("second");
             Assert.Equal("second", tree.FindNode("second").Content);
+        }
+
+        [Fact]
+        public void ColorMappingKeepsItsAlphaChannel()
+        {
+            ColorMapping cm = new ColorMapping { Min = 0, Max = 100, MinColor = Color.Black, MaxColor = Color.White, AlphaChannel = 128 };
+            Assert.Equal(128, ColorMapper.MapValue(50, cm).A);
         }
     }
 }
