@@ -451,6 +451,7 @@ namespace TimeSpanPicker
 				else if(key == Keys.Delete)				//Delete, Back	- Remove the value in the selected box
 				{
 					number[activeBox-1] = 0;
+					CkeckMinMax();
 					Refresh();
 					OnValueChanged();
 				}
@@ -462,6 +463,7 @@ namespace TimeSpanPicker
 					{
 						activeBox--;
 					}
+					CkeckMinMax();
 					Refresh();
 					OnValueChanged();
 				}

@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using System.Windows.Forms;
 using Caldaza.Common;
 using Caldaza.Common.Controls;
 using Xunit;
@@ -50,6 +52,26 @@ namespace Xeml.Tests.Caldaza
             Assert.Equal(TimeSpan.FromHours(4), picker.Value);
             picker.Value = TimeSpan.FromHours(-1);
             Assert.Equal(TimeSpan.Zero, picker.Value);
+
+            // Delete and Backspace clear the days field only down to Min.
+            box.Min = picker.Max = TimeSpan.FromDays(1);
+            picker.Min = TimeSpan.FromHours(20);
+            foreach (Keys key in new[] { Keys.Delete, Keys.Back })
+            {
+                box.Value = new TimeSpan(1, 5, 0, 0);
+                Press(box, key);
+                Assert.Equal(TimeSpan.FromDays(1), box.Value);
+                picker.Value = new TimeSpan(1, 0, 0, 0);
+                Press(picker, key);
+                Assert.Equal(TimeSpan.FromHours(20), picker.Value);
+            }
+        }
+
+        /// <summary>Gives the control the focus (its days field) and presses the key.</summary>
+        private static void Press(Control ctrl, Keys key)
+        {
+            typeof(Control).GetMethod("OnGotFocus", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ctrl, new object[] { EventArgs.Empty });
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ctrl, new object[] { new KeyEventArgs(key) });
         }
     }
 }

@@ -412,6 +412,7 @@ namespace Caldaza.Common.Controls
                 else if (key == Keys.Delete)
                 {
                     number[activeBox - 1] = 0;
+                    CkeckMinMax();
                     this.Refresh();
                     OnValueChanged();
                 }
@@ -422,6 +423,7 @@ namespace Caldaza.Common.Controls
                     {
                         activeBox--;
                     }
+                    CkeckMinMax();
                     this.Refresh();
                     OnValueChanged();
                 }
