@@ -695,7 +695,7 @@ namespace TimeSpanPicker
 					number[2] = toInt.Minutes;
 					number[3] = toInt.Seconds;
 					OnValueChanged();
-					oldValue = value;
+					oldValue = Value;
 					this.Refresh();
 				}
 			}

@@ -657,7 +657,7 @@ namespace Caldaza.Common.Controls
                     number[2] = tb.Minutes;
                     number[3] = tb.Seconds;
                     this.OnValueChanged();
-                    oldValue = value;
+                    oldValue = Value;
                     this.Refresh();
                 }
             }
