@@ -266,7 +266,8 @@ namespace TimeSpanPicker
 			if (box==1)
 			{
 				// Days stop at 0. Smaller parts wrap to their maximum and borrow one from the next
-				// larger part.
+				// larger part; with only zeros above them there is nothing to borrow and they stop
+				// at 0 too.
 				if(number[box-1] > 0)
 				{
 					number[box-1] -= 1;
@@ -279,7 +280,7 @@ namespace TimeSpanPicker
 				{
 					number[box-1] -= 1;
 				}
-				else 
+				else if (number[0] > 0)
 				{
 					number[box-1] = 23;
 					SubOneFromBox(box-1);
@@ -292,7 +293,7 @@ namespace TimeSpanPicker
 				{
 					number[box-1] -= 1;
 				}
-				else 
+				else if (number[0] + number[1] > 0)
 				{
 					number[box-1] = 59;
 					SubOneFromBox(box-1);
@@ -305,7 +306,7 @@ namespace TimeSpanPicker
 				{
 					number[box-1] -= 1;
 				}
-				else 
+				else if (number[0] + number[1] + number[2] > 0)
 				{
 					number[box-1] = 59;
 					SubOneFromBox(box-1);

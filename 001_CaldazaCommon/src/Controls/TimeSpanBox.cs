@@ -228,7 +228,8 @@ namespace Caldaza.Common.Controls
 
         /// <summary>
         /// Mirrors AddOneToBox: underflow sets hours to 23, or minutes or seconds to 59, and
-        /// borrows one from the box to the left. Days stop at 0.
+        /// borrows one from the box to the left. Days stop at 0, and so does a field with only
+        /// zeros to its left.
         /// </summary>
         private void SubOneFromBox(int box)
         {
@@ -246,7 +247,7 @@ namespace Caldaza.Common.Controls
                 {
                     number[box - 1]--;
                 }
-                else
+                else if (number[0] > 0)
                 {
                     number[box - 1] = 23;
                     SubOneFromBox(box - 1);
@@ -259,7 +260,7 @@ namespace Caldaza.Common.Controls
                 {
                     number[box - 1]--;
                 }
-                else
+                else if (number[0] + number[1] > 0)
                 {
                     number[box - 1] = 59;
                     SubOneFromBox(box - 1);
@@ -272,7 +273,7 @@ namespace Caldaza.Common.Controls
                 {
                     number[box - 1]--;
                 }
-                else
+                else if (number[0] + number[1] + number[2] > 0)
                 {
                     number[box - 1] = 59;
                     SubOneFromBox(box - 1);
