@@ -40,11 +40,13 @@ namespace Caldaza.Common.Graphic
         {
             // One surround color applies to every path point, so the fill fades evenly from the
             // center out to the outline.
-            PathGradientBrush pgb = new PathGradientBrush(gp.PathPoints);
-            Color[] surroundColors = { surroundingColor };
-            pgb.CenterColor = centerColor;
-            pgb.SurroundColors = surroundColors;
-            g.FillPath(pgb, gp);
+            using (PathGradientBrush pgb = new PathGradientBrush(gp.PathPoints))
+            {
+                Color[] surroundColors = { surroundingColor };
+                pgb.CenterColor = centerColor;
+                pgb.SurroundColors = surroundColors;
+                g.FillPath(pgb, gp);
+            }
         }
         public static void DrawGlassRectangle(Graphics g, RectangleF rect,
             Color glassColor, int coloringStrange, float topQuantil, bool border)
@@ -75,8 +77,11 @@ namespace Caldaza.Common.Graphic
                     linerReflection.SetSigmaBellShape(1);
 
                     //We first draw a distinct background.
-                    g.FillRectangle(new SolidBrush(
-                        Color.FromArgb(coloringStrange, glassColor)), rect);
+                    using (Brush background = new SolidBrush(
+                        Color.FromArgb(coloringStrange, glassColor)))
+                    {
+                        g.FillRectangle(background, rect);
+                    }
                     //We then draw the glassy reflection:
                     g.FillRectangle(linerReflection, rf);
                     // Only the top and bottom edges are drawn; the sides stay open.
