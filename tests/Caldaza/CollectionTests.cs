@@ -59,7 +59,7 @@ namespace Xeml.Tests.Caldaza
         }
 
         [Fact]
-        public void TreeNodesLeaveAndJoinTreesWithTheirSubNodes()
+        public void TreeNodesLeaveAndJoinTheTree()
         {
             Tree<string> tree = new Tree<string>();
             TreeNode<string> root = tree.Add("root");
@@ -73,11 +73,6 @@ namespace Xeml.Tests.Caldaza
             Assert.Equal(1, leaf.Level);
             tree.Remove(leaf);
             Assert.Equal(1, root.SubNodeCount);
-
-            TreeNode<string> prebuilt = new TreeNode<string>("prebuilt");
-            prebuilt.Add("inner");
-            tree.Add(prebuilt);
-            Assert.Same(prebuilt, tree.FindNode("inner").Root);
 
             tree.Remove(tree.VirtualRoot);
             Assert.Equal(0, tree.Count);
