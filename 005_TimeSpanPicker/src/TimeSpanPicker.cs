@@ -266,7 +266,8 @@ namespace TimeSpanPicker
 			if (box==1)
 			{
 				// Days stop at 0. Smaller parts wrap to their maximum and borrow one from the next
-				// larger part.
+				// larger part; with only zeros above them there is nothing to borrow and they stop
+				// at 0 too.
 				if(number[box-1] > 0)
 				{
 					number[box-1] -= 1;
@@ -279,7 +280,7 @@ namespace TimeSpanPicker
 				{
 					number[box-1] -= 1;
 				}
-				else 
+				else if (number[0] > 0)
 				{
 					number[box-1] = 23;
 					SubOneFromBox(box-1);
@@ -292,7 +293,7 @@ namespace TimeSpanPicker
 				{
 					number[box-1] -= 1;
 				}
-				else 
+				else if (number[0] + number[1] > 0)
 				{
 					number[box-1] = 59;
 					SubOneFromBox(box-1);
@@ -305,7 +306,7 @@ namespace TimeSpanPicker
 				{
 					number[box-1] -= 1;
 				}
-				else 
+				else if (number[0] + number[1] + number[2] > 0)
 				{
 					number[box-1] = 59;
 					SubOneFromBox(box-1);
@@ -451,6 +452,7 @@ namespace TimeSpanPicker
 				else if(key == Keys.Delete)				//Delete, Back	- Remove the value in the selected box
 				{
 					number[activeBox-1] = 0;
+					CkeckMinMax();
 					Refresh();
 					OnValueChanged();
 				}
@@ -462,6 +464,7 @@ namespace TimeSpanPicker
 					{
 						activeBox--;
 					}
+					CkeckMinMax();
 					Refresh();
 					OnValueChanged();
 				}
@@ -693,7 +696,7 @@ namespace TimeSpanPicker
 					number[2] = toInt.Minutes;
 					number[3] = toInt.Seconds;
 					OnValueChanged();
-					oldValue = value;
+					oldValue = Value;
 					this.Refresh();
 				}
 			}

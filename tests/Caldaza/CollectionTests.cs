@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Drawing;
+using Caldaza.Common;
 using Caldaza.Common.Collections;
 using Xeml.Document;
 using Xunit;
@@ -54,6 +56,37 @@ namespace Xeml.Tests.Caldaza
                 tree.Cast<TreeNode<string>>().Select(n => n.Content).ToArray());
             Assert.Equal(2, root.SubNodes(true).Count);
             Assert.Throws<ArgumentException>(() => tree.IndexOf("missing"));
+        }
+
+        [Fact]
+        public void TreeNodesLeaveAndJoinTheTree()
+        {
+            Tree<string> tree = new Tree<string>();
+            TreeNode<string> root = tree.Add("root");
+            TreeNode<string> child = tree.Add(root, "child");
+            tree.Remove(child);
+            tree.Add(root, child);
+            Assert.Same(root, child.Root);
+
+            root.Add("leaf");
+            TreeNode<string> leaf = tree.FindNode("leaf");
+            Assert.Equal(1, leaf.Level);
+            tree.Remove(leaf);
+            Assert.Equal(1, root.SubNodeCount);
+
+            tree.Remove(tree.VirtualRoot);
+            Assert.Equal(0, tree.Count);
+            tree.Add(root);
+            tree.Add(root, (string)null);
+            tree.Add("second");
+            Assert.Equal("second", tree.FindNode("second").Content);
+        }
+
+        [Fact]
+        public void ColorMappingKeepsItsAlphaChannel()
+        {
+            ColorMapping cm = new ColorMapping { Min = 0, Max = 100, MinColor = Color.Black, MaxColor = Color.White, AlphaChannel = 128 };
+            Assert.Equal(128, ColorMapper.MapValue(50, cm).A);
         }
     }
 }

@@ -5,8 +5,8 @@ using System.Collections.ObjectModel;
 namespace Caldaza.Common.Collections
 {
     /// <summary>
-    /// Node of a Tree; Tree and Parent are assigned only by Tree.Add, so nodes attached through
-    /// their own Add have no tree.
+    /// Node of a Tree; Add gives the added node its Parent and, with all nodes below it, the Tree
+    /// of the node it is added to.
     /// </summary>
     public class TreeNode<NodeType>
     {
@@ -225,9 +225,9 @@ namespace Caldaza.Common.Collections
             TreeNode<NodeType> result = null;
             foreach (TreeNode<NodeType> child in _subNodes)
             {
-                // Content.Equals is called on each child, so a child with null content throws
-                // NullReferenceException.
-                if (child.Content.Equals(content))
+                // Compared through object.Equals, so a child with null content is passed over
+                // (or matches a null search content).
+                if (Equals(child.Content, content))
                 {
                     result = child;
                     break;
@@ -290,6 +290,12 @@ namespace Caldaza.Common.Collections
         public void Add(TreeNode<NodeType> node)
         {
             // No duplicate or cycle check is made; the same node can be added twice.
+            node.Parent = this;
+            node.Tree = this.Tree;
+            foreach (TreeNode<NodeType> subNode in node.SubNodes(true))
+            {
+                subNode.Tree = this.Tree;
+            }
             _subNodes.Add(node);
             OnNodeAdded(node);
         }
