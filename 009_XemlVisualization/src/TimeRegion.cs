@@ -92,10 +92,10 @@ namespace Xeml.Visualization
                 int oldres = _minPerPixel;
                 // Physical width becomes logic pixels, then minutes per logic pixel with integer
                 // division. Example: a 1440 minute region at 720 px with logic size 2 gives 360
-                // logic px, so 4 minutes per pixel. There is no clamp, and the event fires even
-                // when nothing changed.
-                int pxLength = value / _logicPxSize;
-                this._minPerPixel = (int)_length.TotalMinutes / pxLength;
+                // logic px, so 4 minutes per pixel. Both are clamped to at least 1, and the event
+                // fires even when nothing changed.
+                int pxLength = Math.Max(value / _logicPxSize, 1);
+                this._minPerPixel = Math.Max((int)_length.TotalMinutes / pxLength, 1);
                 OnResolutionChanged(oldres, _minPerPixel);
             }
         }

@@ -29,11 +29,12 @@ namespace Xeml.Visualization
             {
                 if (value != _logicPxSize)
                 {
+                    int oldSize = _logicPxSize;
                     // Clamped to at least 1 so LogicPixelAddressOf never divides by zero.
                     _logicPxSize = Math.Max(1, value);
-                    // Each change multiplies the current resolution rather than the initial 60, so
-                    // factors accumulate: from 60, setting 2 and then 3 gives 360, not 180.
-                    _standardResolution *= _logicPxSize;
+                    // The resolution is scaled by the new size over the old one, so it stays the
+                    // resolution at size 1 times the size: from 60, setting 2 and then 3 gives 180.
+                    _standardResolution = _standardResolution * _logicPxSize / oldSize;
                     foreach (var region in regions)
                     {
                         region.LogicPixelSize = _logicPxSize;

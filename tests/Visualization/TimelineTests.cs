@@ -95,6 +95,30 @@ namespace Xeml.Tests.Visualization
         }
 
         [Fact]
+        public void ZoomAndLogicPixelSizeKeepTheResolutionInRange()
+        {
+            TimeRegionPixelMapper m = FourDaysSplitAtDayOne();
+            TimeRegion day = m.Regions.First.Value;
+
+            // 2000 px for 1440 minutes: one minute per pixel
+            day.PxLength = 2000;
+            Assert.Equal(1, day.MinutesPerPixel);
+            Assert.Equal(1440, m.MapPoint(TimeSpan.FromDays(1)));
+
+            // two pixels per logic pixel doubles the standard 60 minutes, back and forth
+            m.LogicPxSize = 2;
+            m.LogicPxSize = 1;
+            m.LogicPxSize = 2;
+            Assert.Equal(120, day.MinutesPerPixel);
+            Assert.Equal(24, day.PxLength);
+
+            // narrower than one logic pixel: the day is one logic pixel
+            day.PxLength = 1;
+            Assert.Equal(1440, day.MinutesPerPixel);
+            Assert.Equal(2, day.PxLength);
+        }
+
+        [Fact]
         public void ScaleSliderZoomsOneRegionAndDoubleClickSplitsAndMerges()
         {
             TestScale scale = new TestScale();
