@@ -132,14 +132,18 @@ namespace Xeml.Visualization
             item._collection = null;
             item.ResolutionChanged -= OnItemResolutionChanged;
             item.LengthHasChanged -= OnItemLengthChanged;
+            if (RegionRemoved != null)
+                RegionRemoved(this, new RegionRemovedEventArgs(item));
             OnChanged();
         }
 
         public new void Clear()
         {
-            // Handlers are detached before base.Clear, while the items can still be enumerated.
+            // Handlers and back-references are dropped before base.Clear, while the items can
+            // still be enumerated. As after Remove, a cleared region's StartPx and EndPx return -1.
             foreach (TimeRegion tr in this)
             {
+                tr._collection = null;
                 tr.ResolutionChanged -= OnItemResolutionChanged;
                 tr.LengthHasChanged -= OnItemLengthChanged;
             }

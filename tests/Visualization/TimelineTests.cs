@@ -87,11 +87,19 @@ namespace Xeml.Tests.Visualization
             Assert.Equal(48 + 72, m.MapPoint(TimeSpan.FromDays(4)));
 
             // merging keeps the 120 px of both: 4 days at 48 minutes per pixel
+            List<TimeRegion> removed = new List<TimeRegion>();
+            m.Regions.RegionRemoved += (s, e) => removed.Add(e.TimeRegion);
+            TimeRegion firstDay = m.Regions.First.Value;
             m.UnSplitRegion(TimeSpan.FromDays(1));
             TimeRegion merged = m.Regions.Single();
+            Assert.Same(firstDay, removed.Single());
             Assert.Equal(TimeSpan.FromDays(4), merged.Length);
             Assert.Equal(120, merged.PxLength);
             Assert.Equal(60, m.MapPoint(TimeSpan.FromDays(2)));
+
+            // a region cleared away belongs to no list any more
+            m.Clear();
+            Assert.Equal(-1, merged.StartPx);
         }
 
         [Fact]
