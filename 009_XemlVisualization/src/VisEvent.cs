@@ -47,7 +47,7 @@ namespace Xeml.Visualization
             this.y = y;
             // Assigned through the property after x and y, so this is where the shape is first
             // built, using the final position.
-            this.Size = new SizeF(16, 20);
+            this.Size = size;
             // Relays the document's time changes as XLocationUpdateNeeded, with the same event
             // arguments.
             this._event.TimePointHasChanged += _event_TimePointHasChanged;
