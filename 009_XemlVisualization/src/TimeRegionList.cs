@@ -167,6 +167,8 @@ namespace Xeml.Visualization
         public long StartPxOf(TimeRegion tr)
         {
             LinkedListNode<TimeRegion> node = this.Find(tr);
+            // -1 for a region not in this list, as its StartPx gives.
+            if (node == null) return -1;
             long px = 0;
             // Adds up the PxLength of every earlier region.
             while (node.Previous != null)

@@ -100,6 +100,7 @@ namespace Xeml.Tests.Visualization
             // a region cleared away belongs to no list any more
             m.Clear();
             Assert.Equal(-1, merged.StartPx);
+            Assert.Equal(-1, m.Regions.StartPxOf(merged));
         }
 
         [Fact]
