@@ -132,14 +132,18 @@ namespace Xeml.Visualization
             item._collection = null;
             item.ResolutionChanged -= OnItemResolutionChanged;
             item.LengthHasChanged -= OnItemLengthChanged;
+            if (RegionRemoved != null)
+                RegionRemoved(this, new RegionRemovedEventArgs(item));
             OnChanged();
         }
 
         public new void Clear()
         {
-            // Handlers are detached before base.Clear, while the items can still be enumerated.
+            // Handlers and back-references are dropped before base.Clear, while the items can
+            // still be enumerated. As after Remove, a cleared region's StartPx and EndPx return -1.
             foreach (TimeRegion tr in this)
             {
+                tr._collection = null;
                 tr.ResolutionChanged -= OnItemResolutionChanged;
                 tr.LengthHasChanged -= OnItemLengthChanged;
             }
@@ -163,6 +167,8 @@ namespace Xeml.Visualization
         public long StartPxOf(TimeRegion tr)
         {
             LinkedListNode<TimeRegion> node = this.Find(tr);
+            // -1 for a region not in this list, as its StartPx gives.
+            if (node == null) return -1;
             long px = 0;
             // Adds up the PxLength of every earlier region.
             while (node.Previous != null)

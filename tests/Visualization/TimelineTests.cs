@@ -87,11 +87,44 @@ namespace Xeml.Tests.Visualization
             Assert.Equal(48 + 72, m.MapPoint(TimeSpan.FromDays(4)));
 
             // merging keeps the 120 px of both: 4 days at 48 minutes per pixel
+            List<TimeRegion> removed = new List<TimeRegion>();
+            m.Regions.RegionRemoved += (s, e) => removed.Add(e.TimeRegion);
+            TimeRegion firstDay = m.Regions.First.Value;
             m.UnSplitRegion(TimeSpan.FromDays(1));
             TimeRegion merged = m.Regions.Single();
+            Assert.Same(firstDay, removed.Single());
             Assert.Equal(TimeSpan.FromDays(4), merged.Length);
             Assert.Equal(120, merged.PxLength);
             Assert.Equal(60, m.MapPoint(TimeSpan.FromDays(2)));
+
+            // a region cleared away belongs to no list any more
+            m.Clear();
+            Assert.Equal(-1, merged.StartPx);
+            Assert.Equal(-1, m.Regions.StartPxOf(merged));
+        }
+
+        [Fact]
+        public void ZoomAndLogicPixelSizeKeepTheResolutionInRange()
+        {
+            TimeRegionPixelMapper m = FourDaysSplitAtDayOne();
+            TimeRegion day = m.Regions.First.Value;
+
+            // 2000 px for 1440 minutes: one minute per pixel
+            day.PxLength = 2000;
+            Assert.Equal(1, day.MinutesPerPixel);
+            Assert.Equal(1440, m.MapPoint(TimeSpan.FromDays(1)));
+
+            // two pixels per logic pixel doubles the standard 60 minutes, back and forth
+            m.LogicPxSize = 2;
+            m.LogicPxSize = 1;
+            m.LogicPxSize = 2;
+            Assert.Equal(120, day.MinutesPerPixel);
+            Assert.Equal(24, day.PxLength);
+
+            // narrower than one logic pixel: the day is one logic pixel
+            day.PxLength = 1;
+            Assert.Equal(1440, day.MinutesPerPixel);
+            Assert.Equal(2, day.PxLength);
         }
 
         [Fact]
