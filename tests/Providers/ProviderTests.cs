@@ -22,10 +22,13 @@ namespace Xeml.Tests.Providers
     [Collection(SqlServerCollection.Name)]
     public class ProviderTests
     {
+        private readonly SqlServerStandIn server;
+
         public ProviderTests(SqlServerStandIn server)
         {
             // The class is made before the plug-in attribute's Before runs.
             server.SeedConfigurations();
+            this.server = server;
         }
 
         private static IDataProvider Load(string configurationName, bool cancelLogin = false)
@@ -79,6 +82,22 @@ namespace Xeml.Tests.Providers
             Assert.Equal(SidLookUpResult.UnsupportedMapping, gmd.Validate(gmdMap));
             gmdMap.ForeignKeyMap.Add("Chromatogram", "100101_Leaf_01");
             Assert.Equal(SidLookUpResult.Valid, gmd.Validate(gmdMap));
+        }
+
+        [Fact]
+        public void ManagerMakesAProviderWithTheNamedConfigurationAndConfigurationsCopyWhole()
+        {
+            // ProviderBase, abstract, is passed over when the manager looks for providers.
+            IDataProvider gmd = DataProviderManager.Instance.CreateProvider(new GmdDataProvider().Uri, "GMD");
+            DataProviderConfiguration config = ((GmdDataProvider)gmd).Configuration;
+            Assert.Equal("GMD", config.Name);
+            Assert.Equal("127.0.0.1," + server.Port, config.Server);
+
+            DataProviderConfiguration original = new DataProviderConfiguration(gmd.Uri) { Port = 1433 };
+            original.SampleMappingQueries.Add(new KeyValue { Key = "chromatogram", Value = "select name from GC_Chromatogram" });
+            DataProviderConfiguration copy = new DataProviderConfiguration(original);
+            Assert.Equal(1433u, copy.Port);
+            Assert.Equal("select name from GC_Chromatogram", copy.SampleMappingQueries.Single().Value);
         }
 
         [Fact]
@@ -181,5 +200,12 @@ namespace Xeml.Tests.Providers
                 Assert.Equal(new[] { 3 }, grid.Rows.Cast<DataGridViewRow>().Where(r => r.Visible).Select(r => ((global::EvveRen.SampleMapping)r.DataBoundItem).SampleId));
             }
         }
+    }
+
+    /// <summary>
+    /// A base for providers: abstract, so the provider manager cannot make one.
+    /// </summary>
+    public abstract class ProviderBase : GmdDataProvider
+    {
     }
 }

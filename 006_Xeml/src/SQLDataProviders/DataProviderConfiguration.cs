@@ -61,6 +61,8 @@ namespace Xeml.SQLDataProviders
             this.Server = that.Server;
             this.Username = that.Username;
             this.WindowsAuthentication = that.WindowsAuthentication;
+            this.Port = that.Port;
+            this.SampleMappingQueries = that.SampleMappingQueries.ConvertAll(x => new KeyValue { Key = x.Key, Value = x.Value });
         }
 
         string _connectionString;

@@ -141,9 +141,9 @@ namespace Xeml.SQLDataProviders
         /// </summary>
         private void Init()
         {
-            // retrieve all types implementing IDataProvider
+            // retrieve all concrete types implementing IDataProvider
             IEnumerable<object> providerInstances = from x in AppDomain.CurrentDomain.GetAssemblies().SelectMany(x => x.GetTypes())
-                                     where typeof(IDataProvider).IsAssignableFrom(x) && !x.IsInterface
+                                     where typeof(IDataProvider).IsAssignableFrom(x) && !x.IsInterface && !x.IsAbstract
                                      select Activator.CreateInstance(x);
 
             // instantiate all accepted classes
@@ -245,9 +245,10 @@ namespace Xeml.SQLDataProviders
         public IDataProvider CreateProvider(string providerUri, string configurationName)
         {
             // Creation errors propagate unchanged; Configure is only reached with a fresh copy, so
-            // the template is never configured.
+            // the template is never configured. A name no configuration is saved under gives a
+            // blank configuration of the provider.
             IDataProvider result = CreateProvider(providerUri);
-            DataProviderConfiguration dpc = new DataProviderConfiguration(configurationName);
+            DataProviderConfiguration dpc = Configuration.GetConfiguration(configurationName) ?? new DataProviderConfiguration(providerUri);
             result.Configure(dpc);
 
             return result;
