@@ -1,8 +1,7 @@
 -- A stand-in for the GMD database on SQL Server, written for this project. The SQL Server
 -- stand-in (SqlServerStandIn, this folder) loads it into SQLite at start. It holds the tables the
 -- in-build code reads (006 GmdDataProvider, 004 braneVel), a few rows, and each procedure and
--- table-valued function that code calls, written as a plain SELECT over these tables (none for
--- QueryData, which nothing calls).
+-- table-valued function that code calls, written as a plain SELECT over these tables.
 -- Column types are SQL Server's; they decide the type each column is sent as. Guids are upper-case
 -- text. Batches are separated by GO lines.
 CREATE SCHEMA tf
@@ -82,6 +81,17 @@ INSERT INTO xeml.ReplicaGroup VALUES
     (1, 2, 102, 'drought', 'dry', 20, '%'),
     (2, 1, 201, 'cold', '4 degrees', NULL, NULL);
 INSERT INTO xeml.ReplicaGroupMapping VALUES (1, 1, 1, 101), (1, 1, 2, 101), (1, 1, 3, 102), (2, 1, 1, 201);
+GO
+-- The processed values of one sample (a chromatogram name): name and value per analyte.
+CREATE PROCEDURE ProcessedSampleData @sample varchar(255) AS
+SELECT n.name AS Name, avg(i.value) AS Value
+    FROM GC_Chromatogram c
+    INNER JOIN tf.IntensityValue i ON i.FK_chromatogram = c.id
+    INNER JOIN tf.MSTAnnotation a ON a.FK_TagList = i.FK_TagList AND a.FK_MST = i.FK_MST
+    INNER JOIN Analyte n ON n.id = a.FK_Analyte
+    WHERE c.name = @sample
+    GROUP BY n.name
+    ORDER BY n.name
 GO
 -- One row per experiment document, with its counts of observation points and samples.
 CREATE FUNCTION xeml.GetExperimentDescriptions() RETURNS TABLE AS RETURN

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Caldaza.Common.Collections;
 using Xeml.Document;
 using Xeml.SQLDataProviders;
 using Xeml.Sampling.Contracts;
@@ -82,6 +84,38 @@ namespace Xeml.Tests.Providers
             Assert.Equal(SidLookUpResult.UnsupportedMapping, gmd.Validate(gmdMap));
             gmdMap.ForeignKeyMap.Add("Chromatogram", "100101_Leaf_01");
             Assert.Equal(SidLookUpResult.Valid, gmd.Validate(gmdMap));
+        }
+
+        [Fact]
+        public void GmdQueriesTheDataOfTheMappedChromatograms()
+        {
+            GmdDataProvider gmd = (GmdDataProvider)Load("GMD");
+            SidMapping map = new SidMapping(7);
+            map.ForeignKeyMap.Add("Experiment", "Drought_2010");
+            map.ForeignKeyMap.Add("Chromatogram", "100101_Leaf_02");
+
+            KeyKeyValueCollection<string, int, object> data = gmd.QueryData(new List<SidMapping> { map });
+            Assert.Equal(new[] { "Glucose (1MEOX) (5TMS)", "Proline (2TMS)" }, data.FirstLevelKeys().OrderBy(x => x));
+            Assert.Equal(2.5, data["Glucose (1MEOX) (5TMS)", 7]);
+        }
+
+        [Fact]
+        public void GmdKeepsTheLoginForItsLaterConnectionsAndAsksAgainWhenTheServerRefusesIt()
+        {
+            // The login is answered without keeping it in the configuration.
+            GmdDataProvider gmd = (GmdDataProvider)Load("GMD");
+            Assert.NotEmpty(gmd.FilterKeyValues("Experiment", null));
+            Assert.Equal("xeml", new SqlConnectionStringBuilder(gmd.ConnectionString()).UserID);
+            Assert.Equal("", gmd.Configuration.Username);
+
+            // The server refuses a login to a catalog it does not have; the next call asks again
+            // (and that prompt is cancelled).
+            GmdDataProvider refused = new GmdDataProvider("Data Source=127.0.0.1," + server.Port + ";Initial Catalog=NoSuchCatalog");
+            int prompts = 0;
+            refused.AuthenticationRequest += (s, e) => { e.Cancel = ++prompts > 1; e.UserName = "xeml"; e.Password = "xeml"; };
+            Assert.Throws<SqlException>(() => refused.FilterKeyValues("Experiment", null).ToList());
+            Assert.Empty(refused.FilterKeyValues("Experiment", null));
+            Assert.Equal(2, prompts);
         }
 
         [Fact]

@@ -29,6 +29,10 @@ namespace Xeml.SQLDataProviders
 
         private bool isAuthenticated = false;
 
+        // The credentials entered at the prompt; later connections use them whether or not they
+        // were kept in the configuration.
+        private string _userName, _password;
+
         #region Constructor
         public GmdDataProvider() : base() { }
 
@@ -182,9 +186,10 @@ namespace Xeml.SQLDataProviders
         }
 
         /// <summary>
-        /// Returns name, SampleId and value triples. Mappings without a "Sample" key are skipped,
-        /// so an empty or unmapped list gives an empty result. When the credential prompt is
-        /// cancelled, an empty result is returned instead of an error.
+        /// Returns name, SampleId and value triples of each mapping's chromatogram. Mappings
+        /// without a "Chromatogram" key are skipped, so an empty or unmapped list gives an empty
+        /// result. When the credential prompt is cancelled, an empty result is returned instead of
+        /// an error.
         /// </summary>
         public KeyKeyValueCollection<string, int, object> QueryData(List<SidMapping> samples)
         {
@@ -205,9 +210,9 @@ namespace Xeml.SQLDataProviders
                     {
                         foreach (SidMapping sim in samples)
                         {
-                            if (sim.ForeignKeyMap.ContainsKey("Sample"))
+                            if (sim.ForeignKeyMap.ContainsKey("Chromatogram"))
                             {
-                                cmd.Parameters["@sample"].Value = sim.ForeignKeyMap["Sample"];
+                                cmd.Parameters["@sample"].Value = sim.ForeignKeyMap["Chromatogram"];
                                 using (SqlDataReader reader = cmd.ExecuteReader())
                                 {
                                     while (reader.Read())
@@ -311,13 +316,12 @@ namespace Xeml.SQLDataProviders
             connectString.InitialCatalog = _config.Database;
             connectString.IntegratedSecurity = _config.WindowsAuthentication;
 
-            // Once authenticated, later calls use the stored config credentials. If the user
-            // declined PersistCredentials, those may be empty or stale, because the entered values
-            // were applied only to this one connection string.
+            // Once authenticated, later calls use the credentials entered at the prompt, also
+            // when the user declined PersistCredentials.
             if (isAuthenticated)
             {
-                connectString.UserID = _config.Username;
-                connectString.Password = _config.Password;
+                connectString.UserID = _userName;
+                connectString.Password = _password;
                 success = true;
             }
             else
@@ -340,12 +344,12 @@ namespace Xeml.SQLDataProviders
                             _config.Password = e.Password;
                         }
 
-                        connectString.UserID = e.UserName;
-                        connectString.Password = e.Password;
+                        connectString.UserID = _userName = e.UserName;
+                        connectString.Password = _password = e.Password;
 
-                        // Marked authenticated before any connection is tried, so wrong
-                        // credentials are not prompted for again.
-                        isAuthenticated = true;
+                        // Marked authenticated only when the server accepts the login; a refused
+                        // login throws its SqlException here and is prompted for again next time.
+                        isAuthenticated = TestCredentials(connectString.ConnectionString);
                         success = true;
                     }
                 }
