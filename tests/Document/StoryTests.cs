@@ -19,6 +19,18 @@ namespace Xeml.Tests.Document
         }
 
         [Fact]
+        public void AnObservationPointReportsANewTimePointUnderThatPropertysName()
+        {
+            ObservationPoint op = new ObservationPoint();
+            List<string> changed = new List<string>();
+            op.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            op.TimePoint = TimeSpan.FromHours(3);
+            op.TimePoint = TimeSpan.FromHours(3);
+            Assert.Equal(new[] { "TimePoint" }, changed);
+        }
+
+        [Fact]
         public void SplitInheritsParentValuesUpToItsTimeAndOwnValuesOverride()
         {
             XemlDocument doc = new XemlDocument();

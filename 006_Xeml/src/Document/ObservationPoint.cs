@@ -166,10 +166,9 @@ namespace Xeml.Document
                 if (oldVal != this._timePoint)
                 {
                     Debug.WriteLine("ObservationPoint: TimpointChanged old=" + oldVal.ToString() + " new=" + this._timePoint.ToString());
-                    // TimePointHasChanged always fires before PropertyChanged, and PropertyChanged
-                    // is raised with the name "Time".
+                    // TimePointHasChanged always fires before PropertyChanged.
                     OnTimePointChanged(oldVal, this._timePoint);
-                    OnPropertyChanged("Time");
+                    OnPropertyChanged("TimePoint");
                 }
 
             }

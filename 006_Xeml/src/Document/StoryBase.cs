@@ -104,9 +104,7 @@ namespace Xeml.Document
             _variables.CollectionChanged += delegate
             {
 
-                // Changes to the variables collection are reported under the name "Parameters", so
-                // listeners must watch that name and not "Variables".
-                OnPropertyChanged("Parameters");
+                OnPropertyChanged("Variables");
             };
             _samples.CollectionChanged += delegate
             {
