@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Xeml.Document;
 using Xunit;
 
@@ -19,6 +20,8 @@ namespace Xeml.Tests.Document
             SidMapping c = new SidMapping(1) { ForeignKeyMap = "Experiment=E12" };
             Assert.Equal(a, b);
             Assert.NotEqual(a, c);
+            Assert.Equal(a.GetHashCode(), b.GetHashCode());
+            Assert.Single(new HashSet<SidMapping> { a, b });
 
             DataMappings mappings = new DataMappings();
             mappings.Add(a);

@@ -87,9 +87,16 @@ namespace Xeml.Document
 
         #region Overrides
 
+        /// <summary>
+        /// Built from the key/value pairs in any order, so mappings that are Equal hash alike.
+        /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            int hash = 0;
+            if (_keyMap != null)
+                foreach (ForeignKeyValue fkv in _keyMap)
+                    hash ^= (fkv.Key ?? "").GetHashCode() * 31 + (fkv.Value ?? "").GetHashCode();
+            return hash;
         }
 
         /// <summary>
@@ -102,6 +109,9 @@ namespace Xeml.Document
             {
                 SidMapping compath = obj as SidMapping;
                 string key;
+                // A missing map equals only another missing map.
+                if (_keyMap == null || compath.ForeignKeyMap == null)
+                    return _keyMap == compath.ForeignKeyMap;
                 // Every key here must exist in the other map with the same value.
                 foreach (string k in _keyMap.Keys)
                 {
