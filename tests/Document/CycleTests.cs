@@ -16,6 +16,7 @@ namespace Xeml.Tests.Document
             cycle.PropertyChanged += (s, e) => { if (e.PropertyName == "Length") lengthChanges++; };
 
             Assert.Equal(TimeSpan.Zero, cycle.Length);
+            Assert.Equal(";", (string)(ValueBase)cycle);
             cycle.Values.Add(day);
             cycle.Values.Add(night);
 

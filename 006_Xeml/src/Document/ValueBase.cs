@@ -72,6 +72,7 @@ namespace Xeml.Document
         {
             _unit = vb.Unit;
             _context = vb.Context;
+            _label = vb.Label;
         }
 
 
@@ -109,9 +110,12 @@ namespace Xeml.Document
                     sb.AppendFormat("{0}/",dv.Time.OptimizedStringRepresentation(TimeSpanParseOption.OmitMinusSign));
                     sb1.AppendFormat("{0}/", dv.Val);
                 }
-                // Drops the trailing slash, which assumes the cycle held at least one value.
-                sb.Remove(sb.Length - 1, 1);
-                sb1.Remove(sb1.Length - 1, 1);
+                // Drops the trailing slash; a cycle without values gives ";".
+                if (sb.Length > 0)
+                {
+                    sb.Remove(sb.Length - 1, 1);
+                    sb1.Remove(sb1.Length - 1, 1);
+                }
                 sb.Append(";");
                 sb.Append(sb1);
                 return sb.ToString();
