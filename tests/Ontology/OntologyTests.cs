@@ -127,6 +127,14 @@ namespace Xeml.Tests.Ontology
             IVariableOntologyTerm table = posHandler.Terms.First();
             Assert.Equal(new[] { "x", "y" }, table.Contexts);
             Assert.Equal("XPO", table.NameSpaceAlias);
+
+            // An alias other than the file's namespace is kept, and a load with it again keeps the terms.
+            var posAlias = (PositioningOntologyHandler)new DocumentResources().Add(PositioningOntologyHandler.URI, "POS", OntologyFile("positioning.xml"), false).Handler;
+            IVariableOntologyTerm first = posAlias.Terms.First();
+            Assert.Equal("XPO", posAlias.NameSpace);
+            Assert.Equal("POS", first.NameSpaceAlias);
+            posAlias.Load("POS");
+            Assert.Same(first, posAlias.Terms.First());
         }
 
         [Fact]
@@ -144,6 +152,28 @@ namespace Xeml.Tests.Ontology
                 Assert.Equal("drought", drought.Name);
                 Assert.Equal(new[] { "Quantity", "ResponseRange", "FreeText" }, drought.Contexts);
                 Assert.Equal("5", ((DynamicValue)drought.DefaultValue("ResponseRange", TimeSpan.Zero)).Val);
+            }
+            finally
+            {
+                File.Delete(obo);
+            }
+        }
+
+        [Fact]
+        public void EveryRootOfAPlainOboFileKeepsItsChildren()
+        {
+            string obo = Path.GetTempFileName();
+            File.WriteAllText(obo, "[Term]\nid: G:1\nname: stress\n\n[Term]\nid: G:2\nname: drought\nis_a: G:1\n\n" +
+                "[Term]\nid: G:3\nname: heat\n\n[Term]\nid: G:4\nname: hot day\nis_a: G:3\n\n" +
+                "[Term]\nid: G:5\nname: cold\n\n[Term]\nid: G:6\nname: frost\nis_a: G:5\n");
+            try
+            {
+                DocumentResources res = new DocumentResources();
+                res.Add("http://unknown.example/ontology", "GEN", obo, false);
+                var handler = (IDynamicOntologyHandler)res.EnvironmentOntologyHandler.Single().Handler;
+
+                Assert.Equal(new[] { "drought", "frost", "hot day" }, handler.Terms.Select(x => x.Name).OrderBy(x => x));
+                Assert.Equal(new[] { "cold", "heat", "stress" }, handler.Nodes.Select(x => x.Label).OrderBy(x => x));
             }
             finally
             {

@@ -106,6 +106,8 @@ namespace Xeml.Document.Ontologies{
       foreach (KeyValuePair<string, string> kv in _oboTagValuePairs) {
         m.Annotations.Add(new TaggedAnnotation(kv.Key, kv.Value));
       }
+      if (supervised)
+        Supervise(m);
       
       return m;
     }

@@ -40,11 +40,11 @@ namespace Xeml.Document.Ontology
         {
             get
             {
-                return _alias;
+                return _nameSpace;
             }
             private set
             {
-                _alias = value;
+                _nameSpace = value;
             }
         }
         public bool AutoValidation
@@ -145,6 +145,8 @@ namespace Xeml.Document.Ontology
                 // Loaded is set only after parsing and hierarchy building succeed; if the download
                 // or parse throws, the state keeps its previous value.
                 _ontologyLoadState = OntologyLoadState.Loaded;
+                if (OnLoaded != null)
+                    OnLoaded(this, EventArgs.Empty);
                 Debug.WriteLine("PositioningOntologyHandler. End ontology load:" + _instanceLocation);
             }
         }
@@ -584,6 +586,11 @@ namespace Xeml.Document.Ontology
         }
 
         private string _alias = "";
+
+        /// <summary>
+        /// The NameSpace attribute of the loaded document; the alias stays the one Load was given.
+        /// </summary>
+        private string _nameSpace;
 
         /// <summary>
         /// The copy is a fresh, unloaded handler; no alias, location or terms are carried over.

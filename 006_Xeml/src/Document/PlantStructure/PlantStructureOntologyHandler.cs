@@ -163,6 +163,8 @@ namespace Xeml.Document.PlantStructure
                     _reloadNeeded = false;
 
                     _ontologyLoadState = OntologyLoadState.Loaded;
+                    if (OnLoaded != null)
+                        OnLoaded(this, EventArgs.Empty);
                    
                 }
                 catch (Exception e)

@@ -75,6 +75,8 @@ namespace Xeml.Document.Ontologies.OBO
                 XeoOntologyTerms.Insert(0,currentSpecialCasedTag.Id);
                 currentSpecialCasedTag.HeaderClass = OboTermClass.EnvironmentVariable;
             }
+            // Sorted, as the BinarySearch below needs, whatever order the roots came in.
+            XeoOntologyTerms.Sort();
 
             int indexPos = 0;
             bool iterationCompleted = true;

@@ -323,6 +323,8 @@ namespace Xeml.Document.Ontologies.OBO
                     Parallel.ForEach(collection, x => x.Clear());
                     collection.Clear();
                     collection.TrimExcess();
+                    if (OnLoaded != null)
+                        OnLoaded(this, EventArgs.Empty);
 
                 }
                 catch (Exception e)
