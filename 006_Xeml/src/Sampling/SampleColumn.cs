@@ -306,8 +306,10 @@ namespace Xeml.Sampling
 
             foreach (Partition p in s.Partitions)
             {
-                // This reads each partition's observation without a null check, unlike the
-                // germplasm and individual extractors.
+                // Partitions with no observation add nothing, as in the germplasm and individual
+                // extractors.
+                if (p.Collection.Observation == null)
+                    continue;
                 foreach (Term term in p.Collection.Observation.DevelopmentalStages)
                 {
                     if (!devList.Contains(term.Name))
