@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Caldaza.Common.Collections;
 using Xeml.Document;
 using Xeml.SQLDataProviders;
 using Xeml.Sampling.Contracts;
@@ -22,10 +24,13 @@ namespace Xeml.Tests.Providers
     [Collection(SqlServerCollection.Name)]
     public class ProviderTests
     {
+        private readonly SqlServerStandIn server;
+
         public ProviderTests(SqlServerStandIn server)
         {
             // The class is made before the plug-in attribute's Before runs.
             server.SeedConfigurations();
+            this.server = server;
         }
 
         private static IDataProvider Load(string configurationName, bool cancelLogin = false)
@@ -79,6 +84,54 @@ namespace Xeml.Tests.Providers
             Assert.Equal(SidLookUpResult.UnsupportedMapping, gmd.Validate(gmdMap));
             gmdMap.ForeignKeyMap.Add("Chromatogram", "100101_Leaf_01");
             Assert.Equal(SidLookUpResult.Valid, gmd.Validate(gmdMap));
+        }
+
+        [Fact]
+        public void GmdQueriesTheDataOfTheMappedChromatograms()
+        {
+            GmdDataProvider gmd = (GmdDataProvider)Load("GMD");
+            SidMapping map = new SidMapping(7);
+            map.ForeignKeyMap.Add("Experiment", "Drought_2010");
+            map.ForeignKeyMap.Add("Chromatogram", "100101_Leaf_02");
+
+            KeyKeyValueCollection<string, int, object> data = gmd.QueryData(new List<SidMapping> { map });
+            Assert.Equal(new[] { "Glucose (1MEOX) (5TMS)", "Proline (2TMS)" }, data.FirstLevelKeys().OrderBy(x => x));
+            Assert.Equal(2.5, data["Glucose (1MEOX) (5TMS)", 7]);
+        }
+
+        [Fact]
+        public void GmdKeepsTheLoginForItsLaterConnectionsAndAsksAgainWhenTheServerRefusesIt()
+        {
+            // The login is answered without keeping it in the configuration.
+            GmdDataProvider gmd = (GmdDataProvider)Load("GMD");
+            Assert.NotEmpty(gmd.FilterKeyValues("Experiment", null));
+            Assert.Equal("xeml", new SqlConnectionStringBuilder(gmd.ConnectionString()).UserID);
+            Assert.Equal("", gmd.Configuration.Username);
+
+            // The server refuses a login to a catalog it does not have; the next call asks again
+            // (and that prompt is cancelled).
+            GmdDataProvider refused = new GmdDataProvider("Data Source=127.0.0.1," + server.Port + ";Initial Catalog=NoSuchCatalog");
+            int prompts = 0;
+            refused.AuthenticationRequest += (s, e) => { e.Cancel = ++prompts > 1; e.UserName = "xeml"; e.Password = "xeml"; };
+            Assert.Throws<SqlException>(() => refused.FilterKeyValues("Experiment", null).ToList());
+            Assert.Empty(refused.FilterKeyValues("Experiment", null));
+            Assert.Equal(2, prompts);
+        }
+
+        [Fact]
+        public void ManagerMakesAProviderWithTheNamedConfigurationAndConfigurationsCopyWhole()
+        {
+            // ProviderBase, abstract, is passed over when the manager looks for providers.
+            IDataProvider gmd = DataProviderManager.Instance.CreateProvider(new GmdDataProvider().Uri, "GMD");
+            DataProviderConfiguration config = ((GmdDataProvider)gmd).Configuration;
+            Assert.Equal("GMD", config.Name);
+            Assert.Equal("127.0.0.1," + server.Port, config.Server);
+
+            DataProviderConfiguration original = new DataProviderConfiguration(gmd.Uri) { Port = 1433 };
+            original.SampleMappingQueries.Add(new KeyValue { Key = "chromatogram", Value = "select name from GC_Chromatogram" });
+            DataProviderConfiguration copy = new DataProviderConfiguration(original);
+            Assert.Equal(1433u, copy.Port);
+            Assert.Equal("select name from GC_Chromatogram", copy.SampleMappingQueries.Single().Value);
         }
 
         [Fact]
@@ -181,5 +234,12 @@ namespace Xeml.Tests.Providers
                 Assert.Equal(new[] { 3 }, grid.Rows.Cast<DataGridViewRow>().Where(r => r.Visible).Select(r => ((global::EvveRen.SampleMapping)r.DataBoundItem).SampleId));
             }
         }
+    }
+
+    /// <summary>
+    /// A base for providers: abstract, so the provider manager cannot make one.
+    /// </summary>
+    public abstract class ProviderBase : GmdDataProvider
+    {
     }
 }
