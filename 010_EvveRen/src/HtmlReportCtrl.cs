@@ -405,9 +405,9 @@ namespace EvveRen
             // The search for a slash starts at index 50, or at the last character for shorter
             // strings. For example, a 70-character URL with its first later slash at index 55
             // becomes the first 55 characters, then a line break, then "/..." . If there is no
-            // slash at or after that index, the URL is returned encoded and unbroken. For an empty
-            // URL the start index is -1, which IndexOf rejects with ArgumentOutOfRangeException.
-            int split = url.IndexOf('/', Math.Min(50, url.Length - 1));
+            // slash at or after that index, the URL is returned encoded and unbroken. An empty URL
+            // starts the search at 0 and is returned as it is.
+            int split = url.IndexOf('/', Math.Max(0, Math.Min(50, url.Length - 1)));
             if (split > 0)
                 return Html(url.Substring(0, split)) + "<br/>" + Html(url.Substring(split));
             else

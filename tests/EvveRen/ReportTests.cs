@@ -67,6 +67,11 @@ namespace Xeml.Tests.EvveRen
             // Day 14 of the control story and of its drought split share one row.
             Assert.Equal(new[] { "Date|Time|Duration|#Individuals", "Saturday, March 9, 2024|8:00:00 AM|00:10:00|1", "Monday, March 11, 2024|8:00:00 AM|00:20:00|2", "Monday, March 18, 2024|8:00:00 AM|00:20:00|2" },
                 Table(html, "Observation schedule"));
+
+            // An ontology whose location is empty is listed with an empty cell.
+            doc.DocumentResources.OrganismStructureOntologyHandler[0].Location = "";
+            report.GenerateReport();
+            Assert.Equal("PS|plant_structure|", Table(File.ReadAllText(Path.Combine(Folder, "report.htm")), "Ontologies")[2]);
         }
 
         [Fact]
