@@ -127,5 +127,20 @@ namespace Xeml.Tests.EvveRen
             Assert.Equal(all, all.Where(n => Node(tree, n) != null));
             Assert.Equal("Watering(0/1)", Node(tree, "env.Watering").Text);
         }
+
+        [Fact]
+        public void ATermOfLevelZeroIsListedAsOneOfLevelOne()
+        {
+            EnvironmentDocument.Term(doc, "XEO:0000121").Attributes.Find("RecommendationLevel").Value = "0";
+            tree.Setup(doc.DocumentResources, 0);
+            // Level 1 and below: the font's base size.
+            Assert.Equal(8.25f, Node(tree, "env:XEO:0000121").NodeFont.Size);
+
+            ComboBox filter = EnvironmentDocument.Find<ComboBox>(tree, "comboBoxImportanceFilter");
+            filter.SelectedIndex = 1;
+            Assert.Null(Node(tree, "env:XEO:0000121"));
+            filter.SelectedIndex = 0;
+            Assert.NotNull(Node(tree, "env:XEO:0000121"));
+        }
     }
 }

@@ -86,15 +86,15 @@ namespace EvveRen.ParameterBrowserCtrls
                 this.ImageIndex = 1;
                 this.SelectedImageIndex = 1;
                 // RecommendationLevel grows the font by log base 1.2 of its value: level 1 gives
-                // 8.25pt, level 6 gives about 18.1pt. A level of 0 or below makes the log infinite
-                // or NaN, which the Font constructor does not accept.
+                // 8.25pt, level 6 gives about 18.1pt. A level of 0 or below counts as level 1, since
+                // its log would be infinite or NaN, which the Font constructor does not accept.
                 if (_ontologyTerm.Attributes.Exists(x => x.Name == "RecommendationLevel"))
                 {
                     int recVal;
                     TermAttribute ta = _ontologyTerm.Attributes.Find("RecommendationLevel");
                     if (int.TryParse(ta.Value, out recVal))
                     {
-                        this.NodeFont = new Font("Segoe UI", 8.25f + (float)Math.Log(recVal, 1.2));
+                        this.NodeFont = new Font("Segoe UI", 8.25f + (float)Math.Log(Math.Max(recVal, 1), 1.2));
                     }
                 }
                 // Silver marks a term that comes from the ontology but is not yet filled in.

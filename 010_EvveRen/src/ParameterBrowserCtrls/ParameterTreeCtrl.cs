@@ -419,8 +419,9 @@ namespace EvveRen.ParameterBrowserCtrls
 
         /// <summary>
         /// Detaches the terms whose RecommendationLevel is below the chosen importance level and
-        /// puts back those at or above it. A term without the attribute counts as level 1, so only
-        /// "All" shows it. An ontology without a root node in the tree is skipped.
+        /// puts back those at or above it. A term without the attribute, or of a level of 0 or
+        /// below, counts as level 1, so only "All" shows it. An ontology without a root node in
+        /// the tree is skipped.
         /// </summary>
         private void FilterOut(OntologyHandlerResource ohr)
         {
@@ -433,7 +434,7 @@ namespace EvveRen.ParameterBrowserCtrls
                 TermAttribute ta = term.Attributes.Find("RecommendationLevel");
                 if (ta != null) int.TryParse(ta.Value, out level);
                 string name = term.Prototype.NameSpaceAlias + ":" + term.TermId;
-                if (level < importanceLevel)
+                if (Math.Max(level, 1) < importanceLevel)
                 {
                     ParamTreeNode tn = FindNode(pn.Nodes, name);
                     if (tn != null) FilterOutNode(tn, pn);
