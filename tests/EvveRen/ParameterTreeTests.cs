@@ -83,6 +83,24 @@ namespace Xeml.Tests.EvveRen
         }
 
         [Fact]
+        public void WithoutAStoryTheMenuShowsTheHintAndInfoOnlyOnATerm()
+        {
+            TreeView tv = EnvironmentDocument.Find<TreeView>(tree, "treeView");
+            tv.SelectedNode = Node(tree, "env.Climate");
+            ContextMenuStrip menu = tv.ContextMenuStrip;
+            menu.Show(tv, 0, 0);
+            Assert.True(menu.Items["selectAStoryFirstToolStripMenuItem"].Available);
+            Assert.False(menu.Items["infoToolStripMenuItem"].Available);
+            menu.Close();
+
+            tv.SelectedNode = Node(tree, "env:XEO:0000101");
+            menu.Show(tv, 0, 0);
+            Assert.True(menu.Items["infoToolStripMenuItem"].Available);
+            Assert.False(menu.Items["populateToolStripMenuItem"].Available);
+            menu.Close();
+        }
+
+        [Fact]
         public void DoubleClickPopulatesTheClickedTermNotTheSelectedOne()
         {
             tree.SetupStory(story, 0);

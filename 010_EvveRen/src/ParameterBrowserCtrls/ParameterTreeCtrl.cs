@@ -154,7 +154,8 @@ namespace EvveRen.ParameterBrowserCtrls
         }
 
         /// <summary>
-        /// Without a story, only the "Select a story first" hint is shown. On a term node,
+        /// Without a story, the "Select a story first" hint is shown in place of both actions, and
+        /// Info only on a term node. On a term node,
         /// Initialise is bold and enabled only when the term is unused, and Remove is enabled only
         /// when it is used. On folders, both actions, Info and the separators are hidden.
         /// </summary>
@@ -165,6 +166,9 @@ namespace EvveRen.ParameterBrowserCtrls
                 selectAStoryFirstToolStripMenuItem.Visible = true;
                 dropToolStripMenuItem.Visible = false;
                 populateToolStripMenuItem.Visible = false;
+                bool onTerm = SelectedNode != null && SelectedNode.VariableSupervisor != null;
+                infoToolStripMenuItem.Visible = onTerm;
+                toolStripSeparator2.Visible = onTerm;
             }
             else
             {
