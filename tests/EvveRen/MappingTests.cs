@@ -164,6 +164,14 @@ namespace Xeml.Tests.EvveRen
                 Assert.Equal(SidLookUpResult.Valid, State(ctrl, 4));
                 ctrl.Setup(doc, EnzymeLab());
                 Assert.Equal(ButtonEnabled.True, header.ButtonSpecs.Single(b => b.Text == "AutoMap").Enabled);
+
+                // A provider that did not load: its mappings in the document are shown, unvalidated.
+                DataProviderResource unknown = new DataProviderResource() { FriendlyName = "GMD" };
+                unknown.LoadComponent("urn:no-such-provider");
+                ctrl.Setup(doc, unknown);
+                Assert.Equal(ButtonEnabled.False, header.ButtonSpecs.Single(b => b.Text == "AutoMap").Enabled);
+                Assert.Equal("Experiment=DroughtCold2024;Chromatogram=DC_004", Keys(ctrl, 4));
+                Assert.Equal(SidLookUpResult.Keep, State(ctrl, 4));
             }
         }
 

@@ -121,14 +121,16 @@ namespace EvveRen.SampleCompiler
 					}
 
 					// Rows are ordered by sample id. A sample takes the document's existing
-					// mapping for its id and is validated; otherwise it starts with an empty one.
+					// mapping for its id and is validated by a loaded provider; otherwise it starts
+					// with an empty one.
 					foreach (SampleMapping sm in samples.OrderBy(x => x.Id).Select(x => new SampleMapping(new SidMapping(x.Id))))
 					{
 						SidMapping map = mapSids.FirstOrDefault(x => x.SampleId == sm.SampleId);
 						if (map != null)
 						{
 							sm.SidMapping = map;
-							sm.LookUp = this._provider.Provider.Validate(map);
+							if (this._provider.ComponentState == ComponentLoadState.Loaded)
+								sm.LookUp = this._provider.Provider.Validate(map);
 						}
 						sampleMappingBindingSource.Add(sm);
 					}
