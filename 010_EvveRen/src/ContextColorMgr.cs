@@ -9,6 +9,8 @@ namespace EvveRen
         private static readonly ContextColorMgr instance = new ContextColorMgr();
         private Dictionary<string, Color> colorMapping;
         private Color[] contextColors = new Color[]{Color.Blue, Color.Green, Color.Orange, Color.Yellow, Color.Red};
+        // One generator for all names: generators made in quick succession share their clock seed.
+        private Random rnd = new Random();
 
         /// <summary>
         /// The four standard names take Blue, Green, Orange and Yellow in this order.
@@ -43,7 +45,6 @@ namespace EvveRen
                 // random colour.
                 if (colorMapping.Count + 1 > contextColors.Length)
                 {
-                    Random rnd = new Random();
                     // Next excludes its upper bound, so each channel falls between 0 and 254.
                     int first = rnd.Next(0, 255);
                     int second = rnd.Next(0, 255);

@@ -78,7 +78,7 @@ namespace EvveRen
             {
                 string context = contexts[i];
                 contextCtrlPool[i].SetupSpec(supvis, context, supvis.Prototype.NameSpaceAlias, ContextColorMgr.Instance.Map(context));
-                if (p != null)
+                if (vt != null)
                 {
                     contextCtrlPool[i].Term = vt;
                     contextCtrlPool[i].SetupValue(vt.Values.Find(context), false);
