@@ -157,13 +157,16 @@ namespace EvveRen.ParameterBrowserCtrls
 
         /// <summary>
         /// Both fonts derive from the current NodeFont, so the font size set from the
-        /// recommendation level is kept and only the weight changes.
+        /// recommendation level is kept and only the weight changes. The fonts of the previous
+        /// call are released once the node no longer shows them.
         /// </summary>
         private void SetLabel()
         {
+            Font oldBold = _boldFont, oldRegular = _regularFont;
             _boldFont = new Font(this.NodeFont, FontStyle.Bold);
             _regularFont = new Font(this.NodeFont, FontStyle.Regular);
             if (poulatedPrams > 0) this.NodeFont = _boldFont; else this.NodeFont = _regularFont;
+            if (oldBold != null) { oldBold.Dispose(); oldRegular.Dispose(); }
             // Example label: "Light(2/5)" means two of five children are filled in.
             this.Text = displayName + "(" + this.poulatedPrams.ToString() + "/" + this.allSpecs.ToString() + ")";
         }

@@ -40,6 +40,7 @@ namespace EvveRen.ParameterEditCtrls
             {
                 ctrl.DropMe -= DropEntry;
                 Controls.Remove(ctrl);
+                ctrl.Dispose();
             }
             ctrls.Clear();
             cycle = c;

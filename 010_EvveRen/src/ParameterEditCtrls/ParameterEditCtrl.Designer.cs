@@ -17,6 +17,13 @@ namespace EvveRen.ParameterEditCtrls
             {
                 components.Dispose();
             }
+            // The story may outlive this view; its variables stop calling back here.
+            if (disposing && this._story != null)
+            {
+                this._story.Variables.ItemAdded -= Parameters_ItemAdded;
+                this._story.Variables.ItemRemoved -= Parameters_ItemRemoved;
+                this._story.Variables.Cleared -= Parameters_Cleared;
+            }
             base.Dispose(disposing);
         }
 
