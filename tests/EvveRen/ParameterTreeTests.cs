@@ -83,6 +83,24 @@ namespace Xeml.Tests.EvveRen
         }
 
         [Fact]
+        public void WithoutAStoryTheMenuShowsTheHintAndInfoOnlyOnATerm()
+        {
+            TreeView tv = EnvironmentDocument.Find<TreeView>(tree, "treeView");
+            tv.SelectedNode = Node(tree, "env.Climate");
+            ContextMenuStrip menu = tv.ContextMenuStrip;
+            menu.Show(tv, 0, 0);
+            Assert.True(menu.Items["selectAStoryFirstToolStripMenuItem"].Available);
+            Assert.False(menu.Items["infoToolStripMenuItem"].Available);
+            menu.Close();
+
+            tv.SelectedNode = Node(tree, "env:XEO:0000101");
+            menu.Show(tv, 0, 0);
+            Assert.True(menu.Items["infoToolStripMenuItem"].Available);
+            Assert.False(menu.Items["populateToolStripMenuItem"].Available);
+            menu.Close();
+        }
+
+        [Fact]
         public void DoubleClickPopulatesTheClickedTermNotTheSelectedOne()
         {
             tree.SetupStory(story, 0);
@@ -126,6 +144,21 @@ namespace Xeml.Tests.EvveRen
             filter.SelectedIndex = 0;
             Assert.Equal(all, all.Where(n => Node(tree, n) != null));
             Assert.Equal("Watering(0/1)", Node(tree, "env.Watering").Text);
+        }
+
+        [Fact]
+        public void ATermOfLevelZeroIsListedAsOneOfLevelOne()
+        {
+            EnvironmentDocument.Term(doc, "XEO:0000121").Attributes.Find("RecommendationLevel").Value = "0";
+            tree.Setup(doc.DocumentResources, 0);
+            // Level 1 and below: the font's base size.
+            Assert.Equal(8.25f, Node(tree, "env:XEO:0000121").NodeFont.Size);
+
+            ComboBox filter = EnvironmentDocument.Find<ComboBox>(tree, "comboBoxImportanceFilter");
+            filter.SelectedIndex = 1;
+            Assert.Null(Node(tree, "env:XEO:0000121"));
+            filter.SelectedIndex = 0;
+            Assert.NotNull(Node(tree, "env:XEO:0000121"));
         }
     }
 }

@@ -154,7 +154,8 @@ namespace EvveRen.ParameterBrowserCtrls
         }
 
         /// <summary>
-        /// Without a story, only the "Select a story first" hint is shown. On a term node,
+        /// Without a story, the "Select a story first" hint is shown in place of both actions, and
+        /// Info only on a term node. On a term node,
         /// Initialise is bold and enabled only when the term is unused, and Remove is enabled only
         /// when it is used. On folders, both actions, Info and the separators are hidden.
         /// </summary>
@@ -165,6 +166,9 @@ namespace EvveRen.ParameterBrowserCtrls
                 selectAStoryFirstToolStripMenuItem.Visible = true;
                 dropToolStripMenuItem.Visible = false;
                 populateToolStripMenuItem.Visible = false;
+                bool onTerm = SelectedNode != null && SelectedNode.VariableSupervisor != null;
+                infoToolStripMenuItem.Visible = onTerm;
+                toolStripSeparator2.Visible = onTerm;
             }
             else
             {
@@ -419,8 +423,9 @@ namespace EvveRen.ParameterBrowserCtrls
 
         /// <summary>
         /// Detaches the terms whose RecommendationLevel is below the chosen importance level and
-        /// puts back those at or above it. A term without the attribute counts as level 1, so only
-        /// "All" shows it. An ontology without a root node in the tree is skipped.
+        /// puts back those at or above it. A term without the attribute, or of a level of 0 or
+        /// below, counts as level 1, so only "All" shows it. An ontology without a root node in
+        /// the tree is skipped.
         /// </summary>
         private void FilterOut(OntologyHandlerResource ohr)
         {
@@ -433,7 +438,7 @@ namespace EvveRen.ParameterBrowserCtrls
                 TermAttribute ta = term.Attributes.Find("RecommendationLevel");
                 if (ta != null) int.TryParse(ta.Value, out level);
                 string name = term.Prototype.NameSpaceAlias + ":" + term.TermId;
-                if (level < importanceLevel)
+                if (Math.Max(level, 1) < importanceLevel)
                 {
                     ParamTreeNode tn = FindNode(pn.Nodes, name);
                     if (tn != null) FilterOutNode(tn, pn);
