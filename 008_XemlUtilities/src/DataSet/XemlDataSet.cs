@@ -153,7 +153,8 @@ namespace XemlUtilities.DataSet
             // The provider is chosen by the connection's full type name, so no reference to the
             // MySQL assembly is needed. Any other connection type falls back to the MS SQL
             // variant.
-            switch (dataProvider.BuildConnection().GetType().FullName)
+            using (IDbConnection typeProbe = dataProvider.BuildConnection())
+            switch (typeProbe.GetType().FullName)
             {
                 case "System.Data.SqlClient.SqlConnection":
                     xemlDataSet = new MSSQLXemlDataSet(dataProvider);
@@ -179,7 +180,8 @@ namespace XemlUtilities.DataSet
         public static XemlDataSet GetInstance(XemlDocument xemlDocument, IDataProvider dataProvider)
         {
             XemlDataSet xemlDataSet = null;
-            switch (dataProvider.BuildConnection().GetType().FullName)
+            using (IDbConnection typeProbe = dataProvider.BuildConnection())
+            switch (typeProbe.GetType().FullName)
             {
                 case "System.Data.SqlClient.SqlConnection":
                     xemlDataSet = new MSSQLXemlDataSet(xemlDocument, dataProvider);

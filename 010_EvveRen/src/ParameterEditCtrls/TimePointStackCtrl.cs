@@ -272,6 +272,9 @@ namespace EvveRen.ParameterEditCtrls
 
             flowLayoutPanel1.Controls.Clear();
 
+            foreach (var item in ctrls)
+                item.Dispose();
+
             ctrls.Clear();
 
             flowLayoutPanel1.ResumeLayout();
