@@ -260,7 +260,7 @@ namespace EvveRen.ParameterEditCtrls
             foreach (var item in ctrls)
             {
                 // Handlers are detached so the removed pickers no longer raise events on this
-                // stack.
+                // stack, and each picker is then released.
                 item.DropMe -= OnDropPoint;
                 item.GotSelected -= OnPointSelected;
 
@@ -268,12 +268,11 @@ namespace EvveRen.ParameterEditCtrls
                 {
                     item.AddPoint -= OnAddPoint;
                 }
+
+                item.Dispose();
             }
 
             flowLayoutPanel1.Controls.Clear();
-
-            foreach (var item in ctrls)
-                item.Dispose();
 
             ctrls.Clear();
 
