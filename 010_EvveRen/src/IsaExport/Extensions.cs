@@ -6,7 +6,7 @@ using System.IO;
 
 namespace EvveRen.IsaExport {
 
-	static class Extentions {
+	static class Extensions {
 
 		/// <summary>
 		/// Returns an empty string when the value has no Description attribute, or when the lookup
