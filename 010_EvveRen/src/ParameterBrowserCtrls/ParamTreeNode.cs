@@ -72,7 +72,7 @@ namespace EvveRen.ParameterBrowserCtrls
                 }
             }
         }
-        int poulatedPrams = 0;
+        int populatedParams = 0;
         int allSpecs = 0;
         public ParamTreeNode()
         {
@@ -165,10 +165,10 @@ namespace EvveRen.ParameterBrowserCtrls
             Font oldBold = _boldFont, oldRegular = _regularFont;
             _boldFont = new Font(this.NodeFont, FontStyle.Bold);
             _regularFont = new Font(this.NodeFont, FontStyle.Regular);
-            if (poulatedPrams > 0) this.NodeFont = _boldFont; else this.NodeFont = _regularFont;
+            if (populatedParams > 0) this.NodeFont = _boldFont; else this.NodeFont = _regularFont;
             if (oldBold != null) { oldBold.Dispose(); oldRegular.Dispose(); }
             // Example label: "Light(2/5)" means two of five children are filled in.
-            this.Text = displayName + "(" + this.poulatedPrams.ToString() + "/" + this.allSpecs.ToString() + ")";
+            this.Text = displayName + "(" + this.populatedParams.ToString() + "/" + this.allSpecs.ToString() + ")";
         }
 
         /// <summary>
@@ -189,7 +189,7 @@ namespace EvveRen.ParameterBrowserCtrls
         /// </summary>
         void ptn_ParameterDePopulated(object sender, EventArgs e)
         {
-            poulatedPrams--;
+            populatedParams--;
             SetLabel();
             if (_parameterDePopulated != null)
             {
@@ -199,7 +199,7 @@ namespace EvveRen.ParameterBrowserCtrls
 
         void ptn_ParameterPopulated(object sender, EventArgs e)
         {
-            poulatedPrams++;
+            populatedParams++;
             SetLabel();
             if (_parameterPopulated != null)
             {

@@ -138,14 +138,14 @@ namespace EvveRen.ParameterBrowserCtrls
         {
             var dyn = node.VariableSupervisor;
             DynamicTerm termToBeAdded = null;
-            TimeSpan sPilt = TimeSpan.Zero;
+            TimeSpan splitTime = TimeSpan.Zero;
             termToBeAdded = (DynamicTerm)dyn.EmitDefaultObject(true);
             if (story is StorySplit)
             {
-                sPilt = (story as StorySplit).TimePoint;
+                splitTime = (story as StorySplit).TimePoint;
                 foreach (DynamicValueBase val in termToBeAdded.Values)
                 {
-                    val.Time = sPilt;
+                    val.Time = splitTime;
                 }
             }
             story.Variables.Add(termToBeAdded);

@@ -24,7 +24,7 @@ namespace EvveRen.ParameterEditCtrls
             }
         }
 
-        private System.Drawing.Color _orginalBackColor;
+        private System.Drawing.Color _originalBackColor;
 
         private bool _activated;
         public bool Activated
@@ -35,7 +35,7 @@ namespace EvveRen.ParameterEditCtrls
                 _activated = value;
                 if (_activated)
                 {
-                    kryptonButtonTime.StateCommon.Back.Color1 = _orginalBackColor;
+                    kryptonButtonTime.StateCommon.Back.Color1 = _originalBackColor;
                 }
                 else
                 {
@@ -90,7 +90,7 @@ namespace EvveRen.ParameterEditCtrls
             SetLabel();
             timeSpanBox1.KeyPress += new KeyPressEventHandler(timeSpanPicker1_KeyPress);
             // This is kept so Activated can restore the colour after it has been grayed out.
-            _orginalBackColor = kryptonButtonTime.StateCommon.Back.Color1;
+            _originalBackColor = kryptonButtonTime.StateCommon.Back.Color1;
         }
 
         void timeSpanPicker1_KeyPress(object sender, KeyPressEventArgs e)
