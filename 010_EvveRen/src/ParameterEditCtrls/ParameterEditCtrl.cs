@@ -23,8 +23,8 @@ namespace EvveRen.ParameterEditCtrls
     new EventHandler<Caldaza.Common.PropertyHasChangedEventArgs<TimeSpan>>(OnTimePointStackCtrl_PointSelected);
             this.timePointStackCtrl1.PointChanged += 
     new EventHandler<Caldaza.Common.PropertyHasChangedEventArgs<TimeSpan>>(OnTimePointStackCtrl_PointChanged);
-            this.timePointStackCtrl1.PointDroped += 
-    new EventHandler<Caldaza.Common.PropertyHasChangedEventArgs<TimeSpan>>(OnTimePointStackCtrl_PointDroped);
+            this.timePointStackCtrl1.PointDropped += 
+    new EventHandler<Caldaza.Common.PropertyHasChangedEventArgs<TimeSpan>>(OnTimePointStackCtrl_PointDropped);
         }
 
         /// <summary>
@@ -145,7 +145,7 @@ namespace EvveRen.ParameterEditCtrls
             this.timePointStackCtrl1.Populate(this._story, pt);
         }
 
-        void OnTimePointStackCtrl_PointDroped(object sender, Caldaza.Common.PropertyHasChangedEventArgs<TimeSpan> e)
+        void OnTimePointStackCtrl_PointDropped(object sender, Caldaza.Common.PropertyHasChangedEventArgs<TimeSpan> e)
         {
             foreach (ContextEditCtrl item in this.contextCtrlPool)
             {

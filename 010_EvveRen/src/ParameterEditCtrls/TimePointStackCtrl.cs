@@ -67,7 +67,7 @@ namespace EvveRen.ParameterEditCtrls
         private DynamicTerm _currentVariable;
 
         public event EventHandler<PropertyHasChangedEventArgs<TimeSpan>> PointAdded;
-        public event EventHandler<PropertyHasChangedEventArgs<TimeSpan>> PointDroped;
+        public event EventHandler<PropertyHasChangedEventArgs<TimeSpan>> PointDropped;
         public event EventHandler<PropertyHasChangedEventArgs<TimeSpan>> PointChanged;
         public event EventHandler<PropertyHasChangedEventArgs<TimeSpan>> PointSelected;
 
@@ -327,11 +327,11 @@ namespace EvveRen.ParameterEditCtrls
 
                 flowLayoutPanel1.ResumeLayout();
 
-                if (this.PointDroped != null)
+                if (this.PointDropped != null)
                 {
                     // This is raised before Dispose, while the dropped picker's time can still be
                     // read.
-                    this.PointDroped(this, new PropertyHasChangedEventArgs<TimeSpan>(tpc.Time, tpc.Time));
+                    this.PointDropped(this, new PropertyHasChangedEventArgs<TimeSpan>(tpc.Time, tpc.Time));
                 }
 
 
@@ -341,11 +341,11 @@ namespace EvveRen.ParameterEditCtrls
             }
             else
             {
-                if (this.PointDroped != null)
+                if (this.PointDropped != null)
                 {
                     // This is raised before the reset, so handlers see the dropped time rather
                     // than zero.
-                    this.PointDroped(this, new PropertyHasChangedEventArgs<TimeSpan>(tpc.Time, tpc.Time));
+                    this.PointDropped(this, new PropertyHasChangedEventArgs<TimeSpan>(tpc.Time, tpc.Time));
                 }
 
                 tpc.Time = TimeSpan.Zero;
