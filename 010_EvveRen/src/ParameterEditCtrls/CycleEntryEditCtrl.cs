@@ -97,12 +97,11 @@ namespace EvveRen.ParameterEditCtrls
                     decimal? min = this._paramSpec.GetMin(context);
                     decimal? max = this._paramSpec.GetMax(context);
                     // Spec bounds are used as given. A missing bound becomes decimal.MinValue or
-                    // decimal.MaxValue (all three 32-bit parts set, scale 0), so that side is
-                    // unbounded.
+                    // decimal.MaxValue, so that side is unbounded.
                     if (min.HasValue) this.numericUpDownValue.Minimum = (decimal)min;
-                    else this.numericUpDownValue.Minimum = new decimal(-1, -1, -1, true, 0);
+                    else this.numericUpDownValue.Minimum = decimal.MinValue;
                     if (max.HasValue) this.numericUpDownValue.Maximum = (decimal)max;
-                    else this.numericUpDownValue.Maximum = new decimal(-1, -1, -1, false, 0);
+                    else this.numericUpDownValue.Maximum = decimal.MaxValue;
                 }
                 else if (this._paramSpec.GetDataType(context) == VariableDataTypes.Boolean)
                 {

@@ -100,10 +100,8 @@ namespace EvveRen.ParameterEditCtrls
                 SetViewMode(true);
                 e.Handled = true;
             }
-            
-            string escapeChar = Char.ConvertFromUtf32(27);
 
-            if (e.KeyChar == escapeChar[0])
+            if (e.KeyChar == (char)(Keys.Escape))
             {
                 // Setting Time also resets oldVal, so the SetViewMode call below sees no change
                 // and raises no TimeChanged.
