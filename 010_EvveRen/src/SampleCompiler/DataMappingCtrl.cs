@@ -288,11 +288,11 @@ namespace EvveRen.SampleCompiler
 			{
 				if (sids.BinarySearch((row.DataBoundItem as SampleMapping).SampleId) >= 0)
 				{
-					(row as DataGridViewRow).Visible = true;
+					row.Visible = true;
 				}
 				else if (row.Index != sampleMappingBindingSource.Position)
 				{
-					(row as DataGridViewRow).Visible = false;
+					row.Visible = false;
 				}
 			}
 		}
