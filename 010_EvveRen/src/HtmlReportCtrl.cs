@@ -239,7 +239,6 @@ namespace EvveRen
         private string GenerateParameterTable()
         {
             System.Text.StringBuilder doc = new System.Text.StringBuilder();
-            int count = 0;
 
             SortedDictionary<string, Xeml.Document.Term> data = new SortedDictionary<string, Xeml.Document.Term>();
             foreach (Caldaza.Common.Collections.TreeNode<Xeml.Document.StoryBase> step in _xemlDoc.StoryBoard)

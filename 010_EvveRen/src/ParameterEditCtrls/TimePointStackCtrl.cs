@@ -165,7 +165,6 @@ namespace EvveRen.ParameterEditCtrls
             ctrls = new LinkedList<TimePickComboCtrl>();
             InitializeComponent();
 
-            var c = new TimePickComboCtrl();
             // The designer's picker is removed, so only pickers tracked in ctrls are shown.
             flowLayoutPanel1.Controls.Clear();
 
