@@ -13,7 +13,7 @@ namespace EvveRen.ParameterEditCtrls
         /// </summary>
         private Xeml.Document.Contracts.IDynamicOntologyTerm _paramSpec = null;
         private string _context = null;
-        private DynamicValue v = null;
+        private DynamicValue _value = null;
         private EditMode edtMode = EditMode.ComboValue;
         /// <summary>
         /// SetupSpec must run before this setter, because the binding chosen depends on edtMode,
@@ -21,33 +21,33 @@ namespace EvveRen.ParameterEditCtrls
         /// </summary>
         public DynamicValue Value
         {
-            get { return this.v; }
-            set { this.v = value; SetupValue(); }
+            get { return this._value; }
+            set { this._value = value; SetupValue(); }
         }
         private void SetupValue()
         {
-            if (this.v != null)
+            if (this._value != null)
             {
                 // Bindings write back on every property change, so the entry updates while the
                 // user types or spins, not only when focus leaves the control.
-                this.timeSpanPicker1.DataBindings.Add("Value", this.v, "Time", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged);
+                this.timeSpanPicker1.DataBindings.Add("Value", this._value, "Time", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged);
                 switch (edtMode)
                 {
                     case EditMode.ComboValue:
-                        this.comboBoxValue.DataBindings.Add("Text", this.v, "Val", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged);
+                        this.comboBoxValue.DataBindings.Add("Text", this._value, "Val", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged);
                         break;
                     // The list shows each enum entry's Key and binds its Value to Val, so Val
                     // holds the value rather than the displayed text.
                     case EditMode.ComboListValue:
-                        this.comboBoxValue.DataBindings.Add("SelectedValue", this.v, "Val", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged);
+                        this.comboBoxValue.DataBindings.Add("SelectedValue", this._value, "Val", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged);
                         break;
                     case EditMode.NumericValue:
-                        this.numericUpDownValue.DataBindings.Add("Value", this.v, "DoubleValue", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged);
+                        this.numericUpDownValue.DataBindings.Add("Value", this._value, "DoubleValue", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged);
                         break;
                     // Key and Value of the yes/no list are both bools, so the list shows
                     // True/False and the selection is written to BooleanValue.
                     case EditMode.BooleanValue:
-                        this.comboBoxValue.DataBindings.Add("SelectedValue", this.v, "BooleanValue", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged);
+                        this.comboBoxValue.DataBindings.Add("SelectedValue", this._value, "BooleanValue", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged);
                         break;
                 }
             }
