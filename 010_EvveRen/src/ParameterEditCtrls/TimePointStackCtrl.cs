@@ -67,7 +67,7 @@ namespace EvveRen.ParameterEditCtrls
         private DynamicTerm _currentVariable;
 
         public event EventHandler<PropertyHasChangedEventArgs<TimeSpan>> PointAdded;
-        public event EventHandler<PropertyHasChangedEventArgs<TimeSpan>> PointDroped;
+        public event EventHandler<PropertyHasChangedEventArgs<TimeSpan>> PointDropped;
         public event EventHandler<PropertyHasChangedEventArgs<TimeSpan>> PointChanged;
         public event EventHandler<PropertyHasChangedEventArgs<TimeSpan>> PointSelected;
 
@@ -165,7 +165,6 @@ namespace EvveRen.ParameterEditCtrls
             ctrls = new LinkedList<TimePickComboCtrl>();
             InitializeComponent();
 
-            var c = new TimePickComboCtrl();
             // The designer's picker is removed, so only pickers tracked in ctrls are shown.
             flowLayoutPanel1.Controls.Clear();
 
@@ -327,11 +326,11 @@ namespace EvveRen.ParameterEditCtrls
 
                 flowLayoutPanel1.ResumeLayout();
 
-                if (this.PointDroped != null)
+                if (this.PointDropped != null)
                 {
                     // This is raised before Dispose, while the dropped picker's time can still be
                     // read.
-                    this.PointDroped(this, new PropertyHasChangedEventArgs<TimeSpan>(tpc.Time, tpc.Time));
+                    this.PointDropped(this, new PropertyHasChangedEventArgs<TimeSpan>(tpc.Time, tpc.Time));
                 }
 
 
@@ -341,11 +340,11 @@ namespace EvveRen.ParameterEditCtrls
             }
             else
             {
-                if (this.PointDroped != null)
+                if (this.PointDropped != null)
                 {
                     // This is raised before the reset, so handlers see the dropped time rather
                     // than zero.
-                    this.PointDroped(this, new PropertyHasChangedEventArgs<TimeSpan>(tpc.Time, tpc.Time));
+                    this.PointDropped(this, new PropertyHasChangedEventArgs<TimeSpan>(tpc.Time, tpc.Time));
                 }
 
                 tpc.Time = TimeSpan.Zero;
