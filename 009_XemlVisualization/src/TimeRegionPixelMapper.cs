@@ -311,7 +311,7 @@ namespace Xeml.Visualization
         /// </summary>
         private void RebuildTimeSteps()
         {
-            var bothFound = false;
+            var tooClose = false;
             // Reset to empty rather than null, so the step properties can always be enumerated,
             // even when a coarse level fails.
             weekSteps = new int[0];
@@ -329,11 +329,11 @@ namespace Xeml.Visualization
                 result.Add(this.MapPoint(TimeSpan.FromDays(i * 7)));
                 if (i > 0 && result[i - 1] >= result[i] - 2)
                 {
-                    bothFound = true;
+                    tooClose = true;
                     break;
                 }
             }
-            if (!bothFound)
+            if (!tooClose)
             {
                 weekSteps = result.ToArray();
                 result = new List<int>();
@@ -342,10 +342,10 @@ namespace Xeml.Visualization
                     result.Add(this.MapPoint(TimeSpan.FromDays(i)));
                     if (i > 0 && result[i - 1] >= result[i] - 2)
                     {
-                        bothFound = true; break;
+                        tooClose = true; break;
                     }
                 }
-                if (!bothFound)
+                if (!tooClose)
                 {
                     daySteps = result.ToArray();
                     List<int> hours = new List<int>();
@@ -359,12 +359,12 @@ namespace Xeml.Visualization
                             hours.Add(this.MapPoint(TimeSpan.FromHours(i * 12)));
                             if (hours.Count > 1 && hours[hours.Count - 2] >= hours[hours.Count - 1] - 4)
                             {
-                                bothFound = true;
+                                tooClose = true;
                                 break;
                             }
                         }
                     }
-                    if (!bothFound)
+                    if (!tooClose)
                     {
                         // Each finer hour level that fits replaces this one. If a region maps
                         // linearly at 24 px per day, 12h and 6h fit (12 and 6 px), but 4h fails at
@@ -379,12 +379,12 @@ namespace Xeml.Visualization
                                 hours.Add(this.MapPoint(TimeSpan.FromHours(i * 6)));
                                 if (hours.Count > 1 && hours[hours.Count - 2] >= hours[hours.Count - 1] - 4)
                                 {
-                                    bothFound = true;
+                                    tooClose = true;
                                     break;
                                 }
                             }
                         }
-                        if (!bothFound)
+                        if (!tooClose)
                         {
                             hourSteps = hours.ToArray();
 
@@ -396,12 +396,12 @@ namespace Xeml.Visualization
                                     hours.Add(this.MapPoint(TimeSpan.FromHours(i * 4)));
                                     if (hours.Count > 1 && hours[hours.Count - 2] >= hours[hours.Count - 1] - 4)
                                     {
-                                        bothFound = true;
+                                        tooClose = true;
                                         break;
                                     }
                                 }
                             }
-                            if (!bothFound)
+                            if (!tooClose)
                             {
                                 hourSteps = hours.ToArray();
 
@@ -413,12 +413,12 @@ namespace Xeml.Visualization
                                         hours.Add(this.MapPoint(TimeSpan.FromHours(i)));
                                         if (hours.Count > 1 && hours[hours.Count - 2] >= hours[hours.Count - 1] - 4)
                                         {
-                                            bothFound = true;
+                                            tooClose = true;
                                             break;
                                         }
                                     }
                                 }
-                                if (!bothFound)
+                                if (!tooClose)
                                 {
                                     hourSteps = hours.ToArray();
 
@@ -428,11 +428,11 @@ namespace Xeml.Visualization
                                         result.Add(this.MapPoint(TimeSpan.FromMinutes(i)));
                                         if (i > 0 && result[i - 1] >= result[i] - 2)
                                         {
-                                            bothFound = true;
+                                            tooClose = true;
                                             break;
                                         }
                                     }
-                                    if (!bothFound)
+                                    if (!tooClose)
                                     {
                                         minuteSteps = result.ToArray();
                                     }
