@@ -15,7 +15,7 @@ namespace Xeml.Visualization
 
         private int _standardResolution = 60;
 
-        public int StandarResolution
+        public int StandardResolution
         {
             get { return _standardResolution; }
             set { _standardResolution = value; }
@@ -113,7 +113,7 @@ namespace Xeml.Visualization
             {
                 region.MinutesPerPixel = res;
             }
-            // StandarResolution is left unchanged, so a first region later created by SplitRegion
+            // StandardResolution is left unchanged, so a first region later created by SplitRegion
             // on an empty list still uses it.
             OnRegionsChanged(this, new EventArgs());
         }

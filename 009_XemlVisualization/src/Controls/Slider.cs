@@ -159,11 +159,11 @@ namespace Xeml.Visualization.Controls
         {
             // The preview width is turned into logic pixels by integer division. For example, 60
             // px at LogicPixelSize 2 gives 30. With Length 120 minutes that is 4 min/px, and with
-            // StandarResolution 2 the result is 50 (percent).
+            // StandardResolution 2 the result is 50 (percent).
             long previewStdPx = x - region.StartPx - xOffset;
             previewStdPx /= region.LogicPixelSize;
             double previewResolution = (double)region.Length.TotalMinutes / previewStdPx;
-            return (int)((_pxMapper.StandarResolution / previewResolution) * 100);
+            return (int)((_pxMapper.StandardResolution / previewResolution) * 100);
         }
 
         public int X

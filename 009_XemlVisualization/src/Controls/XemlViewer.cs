@@ -235,7 +235,7 @@ namespace Xeml.Visualization.Controls
             if (xemlDoc == null) return;
             TimeSpan length = DocumentLength();
             int width = Math.Max(ClientSize.Width - TimeOrigin - XOffset, 100);
-            pxMapper.StandarResolution = Math.Max(1, (int)Math.Ceiling(length.TotalMinutes / width));
+            pxMapper.StandardResolution = Math.Max(1, (int)Math.Ceiling(length.TotalMinutes / width));
             pxMapper.SplitRegion(length);
         }
 
