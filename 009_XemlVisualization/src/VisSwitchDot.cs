@@ -18,7 +18,7 @@ namespace Xeml.Visualization
             get { return values; }
         }
 
-        string s;
+        string changedVariables;
 
         /// <summary>
         /// store a string which each word contain name of one or more variables changed
@@ -26,8 +26,8 @@ namespace Xeml.Visualization
         /// </summary>
         public string ChangedVariables
         {
-            get { return s; }
-            internal set { s = value; }
+            get { return changedVariables; }
+            internal set { changedVariables = value; }
         }
 
 
