@@ -243,12 +243,12 @@ namespace Xeml.Visualization
                 newTR.Length = timePoint - processed.Start;
                 // splits the old time length
                 // this indirectly changes the pixel length also
-                TimeSpan tp = processed.End - timePoint;
+                TimeSpan restLength = processed.End - timePoint;
                 // insert the new region before 'processed' region
                 var node = regions.Find(processed);
                 regions.AddBefore(node, newTR);
                 // finishing split operation
-                processed.Length = tp;
+                processed.Length = restLength;
 
                 // event will not be occued after adding is finished
                 OnSplitAdded(newTR);
