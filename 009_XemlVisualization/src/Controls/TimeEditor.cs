@@ -182,9 +182,9 @@ namespace Xeml.Visualization.Controls
             else if (newPx > rightWall) return rightWall;
             else
             {
-                int tempx = pxMapper.LogicPixelAddressOf(newPx);
-                System.Diagnostics.Debug.WriteLine("TimeEditor: set physical px from " + newPx + " to " + tempx);
-                return tempx;
+                int snappedPx = pxMapper.LogicPixelAddressOf(newPx);
+                System.Diagnostics.Debug.WriteLine("TimeEditor: set physical px from " + newPx + " to " + snappedPx);
+                return snappedPx;
             }
         }
 
