@@ -130,7 +130,7 @@ namespace Xeml.Visualization
         public int ToLogicPixel(int physicalPx)
         {
             // Floor division: physical pixel 5 with size 2 is logic pixel 2.
-            return (int)Math.Floor((double)physicalPx / (double)this._logicPxSize);
+            return (int)Math.Floor((double)physicalPx / this._logicPxSize);
         }
 
         /// <summary>
@@ -195,8 +195,8 @@ namespace Xeml.Visualization
             decimal offset = (decimal)(
                 (int)Math.Floor(ts.TotalMinutes) - (int)Math.Floor(this.Start.TotalMinutes)
                 );
-            offset /= (decimal)_minPerPixel;
-            offset *= (decimal)_logicPxSize;
+            offset /= _minPerPixel;
+            offset *= _logicPxSize;
             if (Collection != null)
             {
                 // The previous region's EndPx recurses through all earlier regions.
@@ -246,9 +246,7 @@ namespace Xeml.Visualization
                 // give 100.
                 checked
                 {
-                    int tr = (int)(this._minPerPixel / 1);
-                    int res = (int)((60 / tr)*100);
-                    return res;
+                    return (60 / this._minPerPixel) * 100;
                 }
             }
         }

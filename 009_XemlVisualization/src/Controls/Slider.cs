@@ -162,7 +162,7 @@ namespace Xeml.Visualization.Controls
             // StandardResolution 2 the result is 50 (percent).
             long previewStdPx = x - region.StartPx - xOffset;
             previewStdPx /= region.LogicPixelSize;
-            double previewResolution = (double)region.Length.TotalMinutes / previewStdPx;
+            double previewResolution = region.Length.TotalMinutes / previewStdPx;
             return (int)((_pxMapper.StandardResolution / previewResolution) * 100);
         }
 
