@@ -15,7 +15,7 @@ namespace Xeml.Visualization
 
         private int _standardResolution = 60;
 
-        public int StandarResolution
+        public int StandardResolution
         {
             get { return _standardResolution; }
             set { _standardResolution = value; }
@@ -113,7 +113,7 @@ namespace Xeml.Visualization
             {
                 region.MinutesPerPixel = res;
             }
-            // StandarResolution is left unchanged, so a first region later created by SplitRegion
+            // StandardResolution is left unchanged, so a first region later created by SplitRegion
             // on an empty list still uses it.
             OnRegionsChanged(this, new EventArgs());
         }
@@ -243,12 +243,12 @@ namespace Xeml.Visualization
                 newTR.Length = timePoint - processed.Start;
                 // splits the old time length
                 // this indirectly changes the pixel length also
-                TimeSpan tp = processed.End - timePoint;
+                TimeSpan restLength = processed.End - timePoint;
                 // insert the new region before 'processed' region
                 var node = regions.Find(processed);
                 regions.AddBefore(node, newTR);
                 // finishing split operation
-                processed.Length = tp;
+                processed.Length = restLength;
 
                 // event will not be occued after adding is finished
                 OnSplitAdded(newTR);
@@ -311,7 +311,7 @@ namespace Xeml.Visualization
         /// </summary>
         private void RebuildTimeSteps()
         {
-            var bothFound = false;
+            var tooClose = false;
             // Reset to empty rather than null, so the step properties can always be enumerated,
             // even when a coarse level fails.
             weekSteps = new int[0];
@@ -329,11 +329,11 @@ namespace Xeml.Visualization
                 result.Add(this.MapPoint(TimeSpan.FromDays(i * 7)));
                 if (i > 0 && result[i - 1] >= result[i] - 2)
                 {
-                    bothFound = true;
+                    tooClose = true;
                     break;
                 }
             }
-            if (!bothFound)
+            if (!tooClose)
             {
                 weekSteps = result.ToArray();
                 result = new List<int>();
@@ -342,10 +342,10 @@ namespace Xeml.Visualization
                     result.Add(this.MapPoint(TimeSpan.FromDays(i)));
                     if (i > 0 && result[i - 1] >= result[i] - 2)
                     {
-                        bothFound = true; break;
+                        tooClose = true; break;
                     }
                 }
-                if (!bothFound)
+                if (!tooClose)
                 {
                     daySteps = result.ToArray();
                     List<int> hours = new List<int>();
@@ -359,12 +359,12 @@ namespace Xeml.Visualization
                             hours.Add(this.MapPoint(TimeSpan.FromHours(i * 12)));
                             if (hours.Count > 1 && hours[hours.Count - 2] >= hours[hours.Count - 1] - 4)
                             {
-                                bothFound = true;
+                                tooClose = true;
                                 break;
                             }
                         }
                     }
-                    if (!bothFound)
+                    if (!tooClose)
                     {
                         // Each finer hour level that fits replaces this one. If a region maps
                         // linearly at 24 px per day, 12h and 6h fit (12 and 6 px), but 4h fails at
@@ -379,12 +379,12 @@ namespace Xeml.Visualization
                                 hours.Add(this.MapPoint(TimeSpan.FromHours(i * 6)));
                                 if (hours.Count > 1 && hours[hours.Count - 2] >= hours[hours.Count - 1] - 4)
                                 {
-                                    bothFound = true;
+                                    tooClose = true;
                                     break;
                                 }
                             }
                         }
-                        if (!bothFound)
+                        if (!tooClose)
                         {
                             hourSteps = hours.ToArray();
 
@@ -396,12 +396,12 @@ namespace Xeml.Visualization
                                     hours.Add(this.MapPoint(TimeSpan.FromHours(i * 4)));
                                     if (hours.Count > 1 && hours[hours.Count - 2] >= hours[hours.Count - 1] - 4)
                                     {
-                                        bothFound = true;
+                                        tooClose = true;
                                         break;
                                     }
                                 }
                             }
-                            if (!bothFound)
+                            if (!tooClose)
                             {
                                 hourSteps = hours.ToArray();
 
@@ -413,12 +413,12 @@ namespace Xeml.Visualization
                                         hours.Add(this.MapPoint(TimeSpan.FromHours(i)));
                                         if (hours.Count > 1 && hours[hours.Count - 2] >= hours[hours.Count - 1] - 4)
                                         {
-                                            bothFound = true;
+                                            tooClose = true;
                                             break;
                                         }
                                     }
                                 }
-                                if (!bothFound)
+                                if (!tooClose)
                                 {
                                     hourSteps = hours.ToArray();
 
@@ -428,11 +428,11 @@ namespace Xeml.Visualization
                                         result.Add(this.MapPoint(TimeSpan.FromMinutes(i)));
                                         if (i > 0 && result[i - 1] >= result[i] - 2)
                                         {
-                                            bothFound = true;
+                                            tooClose = true;
                                             break;
                                         }
                                     }
-                                    if (!bothFound)
+                                    if (!tooClose)
                                     {
                                         minuteSteps = result.ToArray();
                                     }
