@@ -18,7 +18,7 @@ namespace XemlDataProvider
             get { return _server; }
             set {
                 if (_server != value) {
-                    _server = value; OnpropertyChanged("Server");
+                    _server = value; OnPropertyChanged("Server");
                 }
             }
         }
@@ -30,7 +30,7 @@ namespace XemlDataProvider
             {
                 if (_db != value)
                 {
-                    _db = value; OnpropertyChanged("Database"); 
+                    _db = value; OnPropertyChanged("Database"); 
                 }
             }
         }
@@ -42,12 +42,12 @@ namespace XemlDataProvider
             {
                 if (_winauth != value)
                 {
-                    _winauth = value; OnpropertyChanged("UseWinAuthentication");
+                    _winauth = value; OnPropertyChanged("UseWinAuthentication");
                 }
             }
         }
 
-        private void OnpropertyChanged(string prop) {
+        private void OnPropertyChanged(string prop) {
             // The local copy keeps the null check and the call on the same delegate, and nothing
             // is raised without subscribers.
             var h = PropertyChanged;
