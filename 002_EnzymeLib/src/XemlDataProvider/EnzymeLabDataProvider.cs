@@ -73,8 +73,7 @@ namespace XemlDataProvider {
                 userCancel = e.Cancel;
 
             }
-            SqlConnection conn = new SqlConnection(sb.ConnectionString);
-            return conn;
+            return new SqlConnection(sb.ConnectionString);
         }
 
         /// <summary>
