@@ -262,17 +262,17 @@ namespace XemlDataProvider {
                 sb.UserID = user;
                 sb.Password = passwd;
             }
-            SqlConnection connection1 = new SqlConnection(sb.ConnectionString);
+            SqlConnection connection = new SqlConnection(sb.ConnectionString);
             ConnectResult ret;
             try {
-                connection1.Open();
+                connection.Open();
                 ret = ConnectResult.Success;
             } catch (Exception) {
                 ret = ConnectResult.Failure;
             }
             finally {
-                connection1.Close();			
-				connection1 = null;
+                connection.Close();			
+				connection = null;
 			} 
             return ret;
         }
