@@ -143,9 +143,9 @@ namespace XemlDataProvider
 
         #region Working Strings
 
-        private string BuildWorkingConnectionString(AuthenticationRequestEventArgs area)
+        private string BuildWorkingConnectionString(AuthenticationRequestEventArgs args)
         {
-            return BuildWorkingConnectionString(area.UserName, area.Password);
+            return BuildWorkingConnectionString(args.UserName, args.Password);
         }
 
 
@@ -153,10 +153,10 @@ namespace XemlDataProvider
         /// Placeholders are replaced as plain text, so every "$user" and "$passwd" in the string is
         /// swapped, including ones inside other values.
         /// </summary>
-        private string BuildWorkingConnectionString(string u, string p)
+        private string BuildWorkingConnectionString(string user, string password)
         {
-            string connString = _connString.Replace("$user", u);
-            connString = connString.Replace("$passwd", p);
+            string connString = _connString.Replace("$user", user);
+            connString = connString.Replace("$passwd", password);
             return connString;
         }
         #endregion
