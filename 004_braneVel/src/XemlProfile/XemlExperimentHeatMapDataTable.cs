@@ -987,7 +987,7 @@ namespace braneVel.XemlProfile {
 					// range. The fallback uses decimal's own limits.
 					mapper = new ColorMapper(Convert.ToDecimal(interval.Item1), Convert.ToDecimal(interval.Item2), Color.Blue, Color.Red); // due to rounding errors, we can get overflow exceptions here
 				}catch(OverflowException){
-					mapper = new ColorMapper(-79228162514264337593543950335M, 79228162514264337593543950335M, Color.Blue, Color.Red); // due to rounding errors, we can get overflow exceptions here
+					mapper = new ColorMapper(decimal.MinValue, decimal.MaxValue, Color.Blue, Color.Red); // due to rounding errors, we can get overflow exceptions here
 				}catch(Exception){
 					throw;
 				}
@@ -996,7 +996,7 @@ namespace braneVel.XemlProfile {
 				try {
 					mapper = new ColorMapper3(Convert.ToDecimal(interval.Item1), Convert.ToDecimal(interval.Item2), Color.Blue, Color.White, Color.Red);  // due to rounding errors, we can get overflow exceptions here
 				}catch(OverflowException){
-					mapper = new ColorMapper3(-79228162514264337593543950335M, 79228162514264337593543950335M, Color.Blue, Color.White, Color.Red); // due to rounding errors, we can get overflow exceptions here
+					mapper = new ColorMapper3(decimal.MinValue, decimal.MaxValue, Color.Blue, Color.White, Color.Red); // due to rounding errors, we can get overflow exceptions here
 				}catch(Exception){
 					throw;
 				}
