@@ -68,7 +68,7 @@ namespace braneVel.XemlProfile
         /// <summary>
         /// Fills the chromatogram columns of every row with the raw values of its metabolite
         /// </summary>
-        protected override void DoDataVisualistion(ShowingValuesRelativeToEnum ShowingValuesRelativeTo, int ShowingValuesRelativeToReplicaGroup)
+        protected override void DoDataVisualisation(ShowingValuesRelativeToEnum ShowingValuesRelativeTo, int ShowingValuesRelativeToReplicaGroup)
         {
             object sync = new object();
             Parallel.ForEach(Rows.Cast<DataRow>(), new Action<DataRow>((currentrow) => {

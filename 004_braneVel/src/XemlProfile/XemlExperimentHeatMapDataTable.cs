@@ -89,7 +89,7 @@ namespace braneVel.XemlProfile {
 		public void ChangeNormalisation(NormalisationChangedEventArgs e) {
 			ShowingValuesRelativeTo = e.ShowingValuesRelativeTo;
 			ShowingValuesRelativeToReplicaGroup = e.ShowingValuesRelativeToReplicaGroup;
-			DoDataVisualistion(e.ShowingValuesRelativeTo, e.ShowingValuesRelativeToReplicaGroup);
+			DoDataVisualisation(e.ShowingValuesRelativeTo, e.ShowingValuesRelativeToReplicaGroup);
 		}
 
 		private ManualResetEvent DataLoaded = new ManualResetEvent(false);
@@ -299,8 +299,8 @@ namespace braneVel.XemlProfile {
 			}
 		}
 
-		#region DoDataVisualistion
-		protected override void DoDataVisualistion(ShowingValuesRelativeToEnum ShowingValuesRelativeTo, int ShowingValuesRelativeToReplicaGroup) {
+		#region DoDataVisualisation
+		protected override void DoDataVisualisation(ShowingValuesRelativeToEnum ShowingValuesRelativeTo, int ShowingValuesRelativeToReplicaGroup) {
 			BeginEdit();
 			// Each row is written by one worker only, and every worker writes only its own row's
 			// cells; the writes are serialised by a lock on the table, which is not safe for

@@ -27,7 +27,7 @@ namespace braneVel.XemlProfile
         /// virtual method to do datavisualisation afater the rawdata is loaded
         /// Very subclass might implement it's own flavour
         /// </summary>
-        protected abstract void DoDataVisualistion(ShowingValuesRelativeToEnum ShowingValuesRelativeTo, int ShowingValuesRelativeToReplicaGroup);
+        protected abstract void DoDataVisualisation(ShowingValuesRelativeToEnum ShowingValuesRelativeTo, int ShowingValuesRelativeToReplicaGroup);
 
         public DataColumn MetaboliteIdColumn { get { return Columns[MetaboliteIdColName]; } }
         public DataColumn MetaboliteNameColumn { get { return Columns[MetaboliteNameColName]; } }
@@ -104,7 +104,7 @@ namespace braneVel.XemlProfile
                     Load(reader);
                     // Visualisation runs only when Load has produced rows, unlike the synchronous
                     // path, which calls it unconditionally.
-                    if (Rows.Count > 0) { DoDataVisualistion(ShowingValuesRelativeToEnum.None, 0); }
+                    if (Rows.Count > 0) { DoDataVisualisation(ShowingValuesRelativeToEnum.None, 0); }
                 }
             }
         }
@@ -335,7 +335,7 @@ GROUP BY g.Id, g.Label;
                         {
                             Load(reader);
                         }
-                        DoDataVisualistion(ShowingValuesRelativeToEnum.None, 0);
+                        DoDataVisualisation(ShowingValuesRelativeToEnum.None, 0);
 
                     }
                     catch (Exception)
