@@ -17,8 +17,8 @@ namespace braneVel.XemlProfile
         /// <summary>
         /// Contains chromatogram id column mappings. needed during datavisualistion
         /// </summary>
-        private SortedDictionary<Guid, DataColumn> _ChromatogramColums;
-        public IsaExportDataTable(Guid XemlId) : base(XemlId) { _ChromatogramColums = new SortedDictionary<Guid, DataColumn>(); }
+        private SortedDictionary<Guid, DataColumn> _ChromatogramColumns;
+        public IsaExportDataTable(Guid XemlId) : base(XemlId) { _ChromatogramColumns = new SortedDictionary<Guid, DataColumn>(); }
         /// <summary>
         /// XemlId comes from the state, so state must be non-null before the base constructor runs.
         /// </summary>
@@ -55,7 +55,7 @@ namespace braneVel.XemlProfile
                 DataColumn col = Columns.Add(ChromatogramNames[id], typeof(float));
                 col.ExtendedProperties.Add("type", ColumnType.Data);
                 col.AllowDBNull = true;
-                _ChromatogramColums.Add(id, col);
+                _ChromatogramColumns.Add(id, col);
             }
             foreach (var item in MetaboliteDescriptions)
             {
@@ -98,16 +98,16 @@ namespace braneVel.XemlProfile
                         }
 
 
-                        foreach (var colum in _ChromatogramColums)
+                        foreach (var column in _ChromatogramColumns)
                         {
                             // SingleOrDefault throws when one metabolite has two values for the same
                             // chromatogram.
-                            tmp = rawdata.SingleOrDefault(x => (x.ChromatogramId == colum.Key));
+                            tmp = rawdata.SingleOrDefault(x => (x.ChromatogramId == column.Key));
                             if (tmp != null)
                             {
-                                currentrow[colum.Value] = tmp.value;
+                                currentrow[column.Value] = tmp.value;
                             }
-                            else { currentrow[colum.Value] = float.NaN; }
+                            else { currentrow[column.Value] = float.NaN; }
                         }
                     }
 

@@ -31,7 +31,7 @@ namespace braneVel.XemlProfile {
 		/// positional lookups, the export header and the correlation matrices all rely on that
 		/// order.
 		/// </summary>
-		private SortedDictionary<int, DataColumn> _ReplicaGroupColums;
+		private SortedDictionary<int, DataColumn> _ReplicaGroupColumns;
 
 
 		public DataColumn VarianceColumn {
@@ -99,7 +99,7 @@ namespace braneVel.XemlProfile {
 		/// Does not start preloading
 		/// </summary>
 		public XemlExperimentHeatMapDataTable(Guid XemlId) : base(XemlId) {
-            _ReplicaGroupColums = new SortedDictionary<int, DataColumn>();
+            _ReplicaGroupColumns = new SortedDictionary<int, DataColumn>();
 		}
 
 		/// <summary>
@@ -126,7 +126,7 @@ namespace braneVel.XemlProfile {
 				var col = new DataColumn(colNames[i].ToString(), Type.GetType(colTypes[i].ToString()));
 				col.ExtendedProperties.Add("type", colProp[i]);
 				this.Columns.Add(col);
-				if (replicaGroups[i] != null) { _ReplicaGroupColums.Add((int)replicaGroups[i], col); }
+				if (replicaGroups[i] != null) { _ReplicaGroupColumns.Add((int)replicaGroups[i], col); }
 			}
 			for (int i = 0; i < dataRows.Count; i++) {
 				Rows.Add((object[])dataRows[i]);
@@ -156,7 +156,7 @@ namespace braneVel.XemlProfile {
 				col.Caption = rg.ToString();
 				col.ExtendedProperties.Add("type", ColumnType.Data);
 				col.AllowDBNull = true;
-				_ReplicaGroupColums.Add(rg, col);
+				_ReplicaGroupColumns.Add(rg, col);
 			}
 		}
 		#endregion
@@ -234,7 +234,7 @@ namespace braneVel.XemlProfile {
 				if (isDataColumn(col)) {
 					// Single requires every data column to be registered exactly once in the
 					// dictionary.
-					rgProp.Add(_ReplicaGroupColums.Single(x=>x.Value == col).Key);
+					rgProp.Add(_ReplicaGroupColumns.Single(x=>x.Value == col).Key);
 				}
 				else {
 					rgProp.Add(null);
@@ -252,7 +252,7 @@ namespace braneVel.XemlProfile {
 		#endregion
 
 
-		public int ReplicaGroupsCount { get { return _ReplicaGroupColums.Count; } }
+		public int ReplicaGroupsCount { get { return _ReplicaGroupColumns.Count; } }
 
 		private IEnumerable<MetaboliteObservationValue> GetNormalisedMetaboliteValues(Guid g, ShowingValuesRelativeToEnum ShowingValuesRelativeTo, int ShowingValuesRelativeToReplicaGroup) {
 			var values = MetaboliteRawData.Where(x => x.MetaboliteId == g).ToList();
@@ -309,7 +309,7 @@ namespace braneVel.XemlProfile {
 				var values = GetNormalisedMetaboliteValues(currentrow.Field<Guid>(MetaboliteIdColumn), ShowingValuesRelativeTo, ShowingValuesRelativeToReplicaGroup).ToList();
 				List<MetaboliteObservationValue> refValues = null;
 				lock (this) {
-					foreach (var col in _ReplicaGroupColums) {
+					foreach (var col in _ReplicaGroupColumns) {
 						refValues = values.Where(x => ChromatogramReplicaGroupMapping[x.ChromatogramId] == col.Key).ToList();
 						// A replica group with no observation for this metabolite gets NaN, not zero.
 						if (refValues.Count() > 0) {
@@ -372,7 +372,7 @@ namespace braneVel.XemlProfile {
 
 		public string jsonReplicaGroups {
 			get {
-				return Serialize(_ReplicaGroupColums.OrderBy(x => x.Key).Select(x => x.Value.ColumnName).ToList());
+				return Serialize(_ReplicaGroupColumns.OrderBy(x => x.Key).Select(x => x.Value.ColumnName).ToList());
 			}
 		}
 
@@ -486,7 +486,7 @@ namespace braneVel.XemlProfile {
 		/// For the use with D3
 		/// </summary>
 		public string jsonReplicaNetworkData() {
-			var replicagroups = this._ReplicaGroupColums.Keys.OrderBy(x => x).ToList();
+			var replicagroups = this._ReplicaGroupColumns.Keys.OrderBy(x => x).ToList();
 
 			var nodes = new List<cxNode>();
 			foreach (var rg in replicagroups) {
@@ -496,7 +496,7 @@ namespace braneVel.XemlProfile {
 
 			// Matrix index i maps to replicagroups[i]. This matches the ascending order used by
 			// getReplicaGroupProfileVector.
-			var edges = GetEdgesFromCorrelations(GetCorrelation(_ReplicaGroupColums.Count, getReplicaGroupProfileVector), 0.5f, x => replicagroups[x]).ToList();
+			var edges = GetEdgesFromCorrelations(GetCorrelation(_ReplicaGroupColumns.Count, getReplicaGroupProfileVector), 0.5f, x => replicagroups[x]).ToList();
 
 			// Build final object
 			var result = new Dictionary<string, object>();
@@ -592,9 +592,9 @@ namespace braneVel.XemlProfile {
 			get {
 				var a = new Dictionary<string, object>();
 				// Variable names are in ascending group order, matching the matrix order.
-				a.Add("variables", _ReplicaGroupColums.Keys.OrderBy(x => x).Select(x => GetReplicaGroupColumnName(x)).ToArray());
-				a.Add("dummydata", _ReplicaGroupColums.Select((x, index) => new float[] { index }).ToArray());
-				a.Add("correlationmatrix", Convert2JaggedArray(GetCorrelation(_ReplicaGroupColums.Count, getReplicaGroupProfileVector)));
+				a.Add("variables", _ReplicaGroupColumns.Keys.OrderBy(x => x).Select(x => GetReplicaGroupColumnName(x)).ToArray());
+				a.Add("dummydata", _ReplicaGroupColumns.Select((x, index) => new float[] { index }).ToArray());
+				a.Add("correlationmatrix", Convert2JaggedArray(GetCorrelation(_ReplicaGroupColumns.Count, getReplicaGroupProfileVector)));
 				return Serialize(a);
 			}
 		}
@@ -711,7 +711,7 @@ namespace braneVel.XemlProfile {
 		#region Distribution
 		public System.Collections.ICollection ReplicaGroupIDs {
 			get {
-				return this._ReplicaGroupColums.Keys;
+				return this._ReplicaGroupColumns.Keys;
 			}
 		}
 
@@ -871,13 +871,13 @@ namespace braneVel.XemlProfile {
 			var pos = 0;
 			// Picks the index-th column in ascending key order. pos is captured and counts calls
 			// to the predicate. Example: keys {2, 5, 7} and index 1 give the column of group 5.
-			return getReplicaGroupProfileVector(_ReplicaGroupColums.SkipWhile(x => {
+			return getReplicaGroupProfileVector(_ReplicaGroupColumns.SkipWhile(x => {
 				return pos++ < index;
 			}).First().Value);
 		}
 
 		private IEnumerable<float> getMetaboliteProfileVector(DataRow row) {
-			foreach (var dc in this._ReplicaGroupColums.Values) {
+			foreach (var dc in this._ReplicaGroupColumns.Values) {
 				if (row.IsNull(dc)) {
 					yield return float.NaN;
 				}
@@ -900,7 +900,7 @@ namespace braneVel.XemlProfile {
 				sw.Write("IDENTIFIER\t");
 				// Header columns are in ascending replica group order, the same order
 				// getMetaboliteProfileVector yields.
-				sw.WriteLine(string.Join("\t", this._ReplicaGroupColums.Keys.Select(x => GetReplicaGroupColumnName(x))));
+				sw.WriteLine(string.Join("\t", this._ReplicaGroupColumns.Keys.Select(x => GetReplicaGroupColumnName(x))));
 
 				var unmapeable = 0;
 				MetaboliteDescription met;
@@ -940,7 +940,7 @@ namespace braneVel.XemlProfile {
 				// the check and the lock.
 				Parallel.ForEach(
 					Rows.Cast<DataRow>(),
-					() => new Tuple<List<DataColumn>, float>(_ReplicaGroupColums.Values.ToList(), float.MaxValue),
+					() => new Tuple<List<DataColumn>, float>(_ReplicaGroupColumns.Values.ToList(), float.MaxValue),
 					(row, index_in_arr, state) => new Tuple<List<DataColumn>, float>(state.Item1, Math.Min(state.Item2, state.Item1.Select(col => row.Field<float>(col)).Where(x => !float.IsNaN(x)).Min()))
 				, intermdidiateResult => {
 					if(res>intermdidiateResult.Item2){
@@ -958,7 +958,7 @@ namespace braneVel.XemlProfile {
 
 				Parallel.ForEach(
 					Rows.Cast<DataRow>(),
-					() => new Tuple<List<DataColumn>, float>(_ReplicaGroupColums.Values.ToList(), float.MinValue),
+					() => new Tuple<List<DataColumn>, float>(_ReplicaGroupColumns.Values.ToList(), float.MinValue),
 					(row, index_in_arr, state) => new Tuple<List<DataColumn>, float>(state.Item1, Math.Max(state.Item2, state.Item1.Select(col => row.Field<float>(col)).Where(x => !float.IsNaN(x)).Max()))
 				, intermdidiateResult => {
 					if (res < intermdidiateResult.Item2) {
