@@ -902,14 +902,14 @@ namespace braneVel.XemlProfile {
 				// getMetaboliteProfileVector yields.
 				sw.WriteLine(string.Join("\t", this._ReplicaGroupColumns.Keys.Select(x => GetReplicaGroupColumnName(x))));
 
-				var unmapeable = 0;
+				var unmappable = 0;
 				MetaboliteDescription met;
 				for (int i = 0; i < Rows.Count; i++) {
 					met = this.MetaboliteDescriptions.Single(x => x.Key == Rows[i].Field<Guid>(idCol)).Value;
 					if (string.IsNullOrEmpty(met.MapMan)) {
 						// One counter numbers both unknown and duplicated labels, so every
 						// placeholder is unique.
-						sw.Write("unknown MapMan " + ++unmapeable + " '" + met.MetaboliteName + "'");
+						sw.Write("unknown MapMan " + ++unmappable + " '" + met.MetaboliteName + "'");
 					}
 					else {
 						// check for duplicates
@@ -919,7 +919,7 @@ namespace braneVel.XemlProfile {
 							sw.Write(met.MapMan);
 						}
 						else {
-							sw.Write("duplicated MapMan " + ++unmapeable + " '" + met.MetaboliteName + "'");
+							sw.Write("duplicated MapMan " + ++unmappable + " '" + met.MetaboliteName + "'");
 						}
 					}
 					sw.Write("\t");
@@ -942,9 +942,9 @@ namespace braneVel.XemlProfile {
 					Rows.Cast<DataRow>(),
 					() => new Tuple<List<DataColumn>, float>(_ReplicaGroupColumns.Values.ToList(), float.MaxValue),
 					(row, index_in_arr, state) => new Tuple<List<DataColumn>, float>(state.Item1, Math.Min(state.Item2, state.Item1.Select(col => row.Field<float>(col)).Where(x => !float.IsNaN(x)).Min()))
-				, intermdidiateResult => {
-					if(res>intermdidiateResult.Item2){
-						lock (sync) {if(res>intermdidiateResult.Item2){res = intermdidiateResult.Item2;}}
+				, intermediateResult => {
+					if(res>intermediateResult.Item2){
+						lock (sync) {if(res>intermediateResult.Item2){res = intermediateResult.Item2;}}
 					}
 				});
 				return res;
@@ -960,9 +960,9 @@ namespace braneVel.XemlProfile {
 					Rows.Cast<DataRow>(),
 					() => new Tuple<List<DataColumn>, float>(_ReplicaGroupColumns.Values.ToList(), float.MinValue),
 					(row, index_in_arr, state) => new Tuple<List<DataColumn>, float>(state.Item1, Math.Max(state.Item2, state.Item1.Select(col => row.Field<float>(col)).Where(x => !float.IsNaN(x)).Max()))
-				, intermdidiateResult => {
-					if (res < intermdidiateResult.Item2) {
-						lock (sync) { if (res < intermdidiateResult.Item2) { res = intermdidiateResult.Item2; } }
+				, intermediateResult => {
+					if (res < intermediateResult.Item2) {
+						lock (sync) { if (res < intermediateResult.Item2) { res = intermediateResult.Item2; } }
 					}
 				});
 				return res;
