@@ -203,9 +203,9 @@ WHERE        Vial.FK_chromatogram in (Select distinct FK_chromatogram from tf.In
 
         protected void Setup(SqlCommand cmd)
         {
-            using (DataTable dtTMp = GetMetaboliteSchema(cmd))
+            using (DataTable schemaTable = GetMetaboliteSchema(cmd))
             {
-                foreach (DataRow drow in dtTMp.Rows)
+                foreach (DataRow drow in schemaTable.Rows)
                 {
                     // Copies each result column's name and type from the schema as a header column
                     // without loading rows.

@@ -16,9 +16,9 @@ namespace braneVel.TagFileProfile {
         /// Returns null when the key is absent, because TryGetValue resets the out variable.
         /// </summary>
         public string GetSampleInfo(string key) {
-            var temp = string.Empty;
-            this.SampleInfo.TryGetValue(key, out temp);
-            return temp;
+            var value = string.Empty;
+            this.SampleInfo.TryGetValue(key, out value);
+            return value;
         }
     }
 }

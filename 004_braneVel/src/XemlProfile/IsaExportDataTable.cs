@@ -83,7 +83,7 @@ namespace braneVel.XemlProfile
                     }
 
 
-                    MetaboliteObservationValue tmp = null;
+                    MetaboliteObservationValue observation = null;
                     lock (sync)
                     {
                         // Each row's metabolite came from MetaboliteDescriptions in Setup, so this
@@ -102,10 +102,10 @@ namespace braneVel.XemlProfile
                         {
                             // SingleOrDefault throws when one metabolite has two values for the same
                             // chromatogram.
-                            tmp = rawdata.SingleOrDefault(x => (x.ChromatogramId == column.Key));
-                            if (tmp != null)
+                            observation = rawdata.SingleOrDefault(x => (x.ChromatogramId == column.Key));
+                            if (observation != null)
                             {
-                                currentrow[column.Value] = tmp.value;
+                                currentrow[column.Value] = observation.value;
                             }
                             else { currentrow[column.Value] = float.NaN; }
                         }
