@@ -860,7 +860,7 @@ namespace XemlUtilities.DataSet
         /// enumerates all descriptions
         /// </summary>
         /// <returns></returns>
-        IEnumerable<Description> test()
+        IEnumerable<Description> EnumerateDescriptions()
         {
             foreach (object o in Enum.GetValues(typeof(Description)))
             {
