@@ -76,12 +76,12 @@ namespace XemlUtilities.DataSet
                     ((XemlDataSet)tablePartition.DataSet).Ontology.SingleOrDefault(x => x.NameSpaceAlias == "XPO");
                 if (positioningOntology != null)
                 {
-                    var L =
+                    var positions =
                         ((XemlDataSet)tablePartition.DataSet).Term.Where(t => t.FK_Document == FK_Document && t.FK_Ontology == positioningOntology.Id)
                         .Join(((XemlDataSet)tablePartition.DataSet).Value.Where(x => !x.IsFK_PartitionNull()).
                             Where(x => x.FK_Document == FK_Document && x.FK_Partition == Id && x.FK_Story == FK_Story),
                                 x => x.Id, y => y.FK_Term, (x, y) => new { term = x.Name, val = y.Value }).Distinct().ToList();
-                    foreach (var v in L)
+                    foreach (var v in positions)
                         yield return new KeyValuePair<Description, string>(Description.Position, v.term + ": " + v.val);
                 }
             }
