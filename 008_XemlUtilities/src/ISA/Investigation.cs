@@ -17,8 +17,8 @@ namespace XemlUtilities.ISA
     {
         public static MemoryStream GetStream(XemlDataSet xds, Guid xemlId, String connectionString)
         {
-            MemoryStream Investigation = new MemoryStream();
-            StreamWriter sw = new StreamWriter(Investigation);
+            MemoryStream ms = new MemoryStream();
+            StreamWriter sw = new StreamWriter(ms);
 
             // The four OBI terms are registered before the ontology section is written, so OBI
             // always appears in the Term Source columns that later rows point to by acronym.
@@ -107,13 +107,13 @@ namespace XemlUtilities.ISA
             // Single throws unless exactly one Growth protocol exists. Distinct drops repeated
             // growth steps, so each factor appears once and the four factor rows keep the same
             // column count.
-            List<GrowthStep> MuSSsteps = (protocols.Single(x => x is Growth) as Growth).GetGrowthSteps().Distinct().ToList();
+            List<GrowthStep> growthSteps = (protocols.Single(x => x is Growth) as Growth).GetGrowthSteps().Distinct().ToList();
 
             sw.WriteLine("STUDY FACTORS");
-            sw.WriteLine("Study Factor Name\t{0}", String.Join("\t", (from x in MuSSsteps select IsaExporter.Encapsulate(x.ToString())).ToList()));
-            sw.WriteLine("Study Factor Type\t{0}", String.Join("\t", (from x in MuSSsteps select IsaExporter.Encapsulate(x.Context)).ToList()));
-            sw.WriteLine("Study Factor Type Term Accession Number\t{0}", String.Join("\t", (from x in MuSSsteps select IsaExporter.Encapsulate(x.term.URI)).ToList()));
-            sw.WriteLine("Study Factor Type Term Source REF\t{0}", String.Join("\t", IsaExporter.Encapsulate((from x in MuSSsteps select x.term.Ontology.Acronym).ToList())));
+            sw.WriteLine("Study Factor Name\t{0}", String.Join("\t", (from x in growthSteps select IsaExporter.Encapsulate(x.ToString())).ToList()));
+            sw.WriteLine("Study Factor Type\t{0}", String.Join("\t", (from x in growthSteps select IsaExporter.Encapsulate(x.Context)).ToList()));
+            sw.WriteLine("Study Factor Type Term Accession Number\t{0}", String.Join("\t", (from x in growthSteps select IsaExporter.Encapsulate(x.term.URI)).ToList()));
+            sw.WriteLine("Study Factor Type Term Source REF\t{0}", String.Join("\t", IsaExporter.Encapsulate((from x in growthSteps select x.term.Ontology.Acronym).ToList())));
 
             sw.WriteLine("STUDY ASSAYS");
             sw.WriteLine("Study Assay File Name\t{0}", IsaExporter.Encapsulate(Assay.GetFileName(xds)));
@@ -174,8 +174,8 @@ namespace XemlUtilities.ISA
             // Rewinds so the caller reads from the first byte; without it a read starts at the end
             // and returns nothing. The writer is flushed but not disposed, because disposing it
             // would close the returned stream.
-            Investigation.Seek(0, SeekOrigin.Begin);
-            return Investigation;
+            ms.Seek(0, SeekOrigin.Begin);
+            return ms;
         }
 
         /// <summary>

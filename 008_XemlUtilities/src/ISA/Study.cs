@@ -39,9 +39,9 @@ namespace XemlUtilities.ISA
             }
 
             var sampleOrganismpartColumn = new DataColumn("Characteristics[organism part]", System.Type.GetType("System.String"));
-            var termaccessionColumn = CreateTermSourceREF();
+            var termSourceRefColumn = CreateTermSourceREF();
             var accessionNumberColumn = CreateTermAccessionNumber();
-            Columns.AddRange(new DataColumn[] { sampleOrganismpartColumn, termaccessionColumn, accessionNumberColumn });
+            Columns.AddRange(new DataColumn[] { sampleOrganismpartColumn, termSourceRefColumn, accessionNumberColumn });
 
             foreach (DataRow row in Rows)
             {
@@ -67,7 +67,7 @@ namespace XemlUtilities.ISA
                 // Names and term IDs are deduplicated separately, so their counts and order need
                 // not line up with each other or with the ontology list.
                 row[sampleOrganismpartColumn] = string.Join(";", terms.Select(x=>x.Name).Distinct());
-                row[termaccessionColumn] = string.Join(";", usedOntologies.Select(x=>x.Acronym).ToList());
+                row[termSourceRefColumn] = string.Join(";", usedOntologies.Select(x=>x.Acronym).ToList());
                 row[accessionNumberColumn] = string.Join(";", terms.Select(x => x.TermId).Distinct())
 ;
             }
@@ -75,11 +75,11 @@ namespace XemlUtilities.ISA
             var sampleOrganismColumn = new DataColumn("Characteristics[Organism]", System.Type.GetType("System.String"));
             // Each characteristic gets its own term source and accession columns, so these are
             // created anew rather than reused from the organism part block.
-            termaccessionColumn = CreateTermSourceREF();
+            termSourceRefColumn = CreateTermSourceREF();
             accessionNumberColumn = CreateTermAccessionNumber();
-            Columns.AddRange(new DataColumn[] { sampleOrganismColumn, termaccessionColumn, accessionNumberColumn });
+            Columns.AddRange(new DataColumn[] { sampleOrganismColumn, termSourceRefColumn, accessionNumberColumn });
 
-            var uff = OntologyBase.GetOrCreateOntology("EFO");
+            var efo = OntologyBase.GetOrCreateOntology("EFO");
 
             foreach (DataRow row in Rows)
             {
@@ -94,7 +94,7 @@ namespace XemlUtilities.ISA
                     .Select(x => x.Annotation).Distinct().OrderBy(x => x).Select(x => "NCBITaxon:" + x);
 
                 row[sampleOrganismColumn] = string.Join(";", observations.Select(x => x.IndividualsPoolRowParent.GermPlasm).Distinct());
-                row[termaccessionColumn] = uff.Acronym;
+                row[termSourceRefColumn] = efo.Acronym;
                 row[accessionNumberColumn] = string.Join(";", annotations);
             }
 
