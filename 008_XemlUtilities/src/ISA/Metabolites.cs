@@ -97,10 +97,8 @@ namespace XemlUtilities.ISA
                 #region sample columns
                 // Sample columns keep dt's names and types, so the copy below can address cells by
                 // ColumnName.
-                foreach (DataColumn s in dt.Columns.Cast<DataColumn>().Skip(5))
+                foreach (DataColumn dc in dt.Columns.Cast<DataColumn>().Skip(5))
                 {
-                    var dc = s;
-
                     this.Columns.Add(dc.ColumnName, dc.DataType);
                 }
                 #endregion sample columns
@@ -142,9 +140,8 @@ namespace XemlUtilities.ISA
                     #endregion metabolites
 
                     #region sample columns
-                    foreach (DataColumn s in dt.Columns.Cast<DataColumn>().Skip(5))
+                    foreach (DataColumn dc in dt.Columns.Cast<DataColumn>().Skip(5))
                     {
-                        var dc = s;
                         newrow[dc.ColumnName] = dt.Rows[i][dc.ColumnName];
                     }
                     #endregion sample columns
