@@ -17,8 +17,8 @@ namespace braneVel.XemlProfile
         /// <summary>
         /// Contains chromatogram id column mappings. needed during datavisualistion
         /// </summary>
-        private SortedDictionary<Guid, DataColumn> _ChromatogramColums;
-        public IsaExportDataTable(Guid XemlId) : base(XemlId) { _ChromatogramColums = new SortedDictionary<Guid, DataColumn>(); }
+        private SortedDictionary<Guid, DataColumn> _ChromatogramColumns;
+        public IsaExportDataTable(Guid XemlId) : base(XemlId) { _ChromatogramColumns = new SortedDictionary<Guid, DataColumn>(); }
         /// <summary>
         /// XemlId comes from the state, so state must be non-null before the base constructor runs.
         /// </summary>
@@ -55,7 +55,7 @@ namespace braneVel.XemlProfile
                 DataColumn col = Columns.Add(ChromatogramNames[id], typeof(float));
                 col.ExtendedProperties.Add("type", ColumnType.Data);
                 col.AllowDBNull = true;
-                _ChromatogramColums.Add(id, col);
+                _ChromatogramColumns.Add(id, col);
             }
             foreach (var item in MetaboliteDescriptions)
             {
@@ -68,7 +68,7 @@ namespace braneVel.XemlProfile
         /// <summary>
         /// Fills the chromatogram columns of every row with the raw values of its metabolite
         /// </summary>
-        protected override void DoDataVisualistion(ShowingValuesRelativeToEnum ShowingValuesRelativeTo, int ShowingValuesRelativeToReplicaGroup)
+        protected override void DoDataVisualisation(ShowingValuesRelativeToEnum ShowingValuesRelativeTo, int ShowingValuesRelativeToReplicaGroup)
         {
             object sync = new object();
             Parallel.ForEach(Rows.Cast<DataRow>(), new Action<DataRow>((currentrow) => {
@@ -83,7 +83,7 @@ namespace braneVel.XemlProfile
                     }
 
 
-                    MetaboliteObservationValue tmp = null;
+                    MetaboliteObservationValue observation = null;
                     lock (sync)
                     {
                         // Each row's metabolite came from MetaboliteDescriptions in Setup, so this
@@ -98,16 +98,16 @@ namespace braneVel.XemlProfile
                         }
 
 
-                        foreach (var colum in _ChromatogramColums)
+                        foreach (var column in _ChromatogramColumns)
                         {
                             // SingleOrDefault throws when one metabolite has two values for the same
                             // chromatogram.
-                            tmp = rawdata.SingleOrDefault(x => (x.ChromatogramId == colum.Key));
-                            if (tmp != null)
+                            observation = rawdata.SingleOrDefault(x => (x.ChromatogramId == column.Key));
+                            if (observation != null)
                             {
-                                currentrow[colum.Value] = tmp.value;
+                                currentrow[column.Value] = observation.value;
                             }
-                            else { currentrow[colum.Value] = float.NaN; }
+                            else { currentrow[column.Value] = float.NaN; }
                         }
                     }
 
