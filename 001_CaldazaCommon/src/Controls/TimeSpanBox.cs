@@ -104,7 +104,7 @@ namespace Caldaza.Common.Controls
         /// Snaps the fields to the violated bound, copying its days, hours, minutes and seconds
         /// into the four boxes.
         /// </summary>
-        private void CkeckMinMax()
+        private void CheckMinMax()
         {
             TimeSpan ta = this.Value;
             if (_min > ta)
@@ -337,14 +337,14 @@ namespace Caldaza.Common.Controls
             else if (e.KeyValue == Convert.ToInt32(System.Windows.Forms.Keys.Up))
             {
                 AddOneToBox(this.activeBox);
-                CkeckMinMax();
+                CheckMinMax();
                 this.Refresh();
                 OnValueChanged();
             }
             else if (e.KeyValue == Convert.ToInt32(System.Windows.Forms.Keys.Down))
             {
                 SubOneFromBox(this.activeBox);
-                CkeckMinMax();
+                CheckMinMax();
                 this.Refresh();
                 OnValueChanged();
             }
@@ -387,7 +387,7 @@ namespace Caldaza.Common.Controls
                         number[activeBox - 1] = Convert.ToInt32(number[activeBox - 1].ToString("00").Substring(1, 1) + Convert.ToInt32(key.ToString().Substring(1, 1)).ToString());
                     else
                         number[activeBox - 1] = Convert.ToInt32(number[activeBox - 1].ToString("0000").Substring(1, 3) + Convert.ToInt32(key.ToString().Substring(1, 1)).ToString());
-                    CkeckMinMax();
+                    CheckMinMax();
                     this.Refresh();
                     OnValueChanged();
                 }
@@ -406,14 +406,14 @@ namespace Caldaza.Common.Controls
                         number[activeBox - 1] = Convert.ToInt32(number[activeBox - 1].ToString("00").Substring(1, 1) + Convert.ToInt32(key.ToString().Substring(6, 1)).ToString());
                     else
                         number[activeBox - 1] = Convert.ToInt32(number[activeBox - 1].ToString("0000").Substring(1, 3) + Convert.ToInt32(key.ToString().Substring(6, 1)).ToString());
-                    CkeckMinMax();
+                    CheckMinMax();
                     this.Refresh();
                     OnValueChanged();
                 }
                 else if (key == Keys.Delete)
                 {
                     number[activeBox - 1] = 0;
-                    CkeckMinMax();
+                    CheckMinMax();
                     this.Refresh();
                     OnValueChanged();
                 }
@@ -424,7 +424,7 @@ namespace Caldaza.Common.Controls
                     {
                         activeBox--;
                     }
-                    CkeckMinMax();
+                    CheckMinMax();
                     this.Refresh();
                     OnValueChanged();
                 }
@@ -438,14 +438,14 @@ namespace Caldaza.Common.Controls
             if (e.Delta >= 120)
             {
                 AddOneToBox(this.activeBox);
-                CkeckMinMax();
+                CheckMinMax();
                 this.Refresh();
                 OnValueChanged();
             }
             else if (e.Delta <= -120)
             {
                 SubOneFromBox(this.activeBox);
-                CkeckMinMax();
+                CheckMinMax();
                 this.Refresh();
                 OnValueChanged();
             }
