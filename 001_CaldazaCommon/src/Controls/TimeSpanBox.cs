@@ -106,15 +106,15 @@ namespace Caldaza.Common.Controls
         /// </summary>
         private void CheckMinMax()
         {
-            TimeSpan ta = this.Value;
-            if (_min > ta)
+            TimeSpan current = this.Value;
+            if (_min > current)
             {
                 number[0] = _min.Days;
                 number[1] = _min.Hours;
                 number[2] = _min.Minutes;
                 number[3] = _min.Seconds;
             }
-            if (_max < ta)
+            if (_max < current)
             {
                 number[0] = _max.Days;
                 number[1] = _max.Hours;
@@ -640,23 +640,23 @@ namespace Caldaza.Common.Controls
 
             set
             {
-                TimeSpan tb = value;
+                TimeSpan clamped = value;
                 if (value < this._min)
                 {
-                    tb = this._min;
+                    clamped = this._min;
                 }
                 if (value > this._max)
                 {
-                    tb = this._max;
+                    clamped = this._max;
                 }
                 // Fields are only rewritten and the change raised when the clamped value differs
                 // from the current one.
-                if (Value != tb)
+                if (Value != clamped)
                 {
-                    number[0] = tb.Days;
-                    number[1] = tb.Hours;
-                    number[2] = tb.Minutes;
-                    number[3] = tb.Seconds;
+                    number[0] = clamped.Days;
+                    number[1] = clamped.Hours;
+                    number[2] = clamped.Minutes;
+                    number[3] = clamped.Seconds;
                     this.OnValueChanged();
                     oldValue = Value;
                     this.Refresh();
