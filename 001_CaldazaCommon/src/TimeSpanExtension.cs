@@ -299,48 +299,48 @@ namespace Caldaza.Common
         /// </summary>
         public static string ReadableValueDuration(this TimeSpan ts)
         {
-            ArrayList maang = new ArrayList();
+            ArrayList parts = new ArrayList();
             // Zero days also satisfies this check, but week is then 0, so nothing is added.
             if (ts.Days % 7 == 0)
             {
                 int week = ts.Days / 7;
                 if (week == 1)
                 {
-                    maang.Add(week + " week");
+                    parts.Add(week + " week");
                 }
                 else if (week > 1)
                 {
-                    maang.Add(week + " weeks");
+                    parts.Add(week + " weeks");
                 }
             }
             else
             {
                 if (ts.Days == 1)
                 {
-                    maang.Add(ts.Days + " day");
+                    parts.Add(ts.Days + " day");
                 }
                 else if (ts.Days > 1)
                 {
-                    maang.Add(ts.Days + " days");
+                    parts.Add(ts.Days + " days");
                 }
             }
             if (ts.Hours == 1)
-                maang.Add(ts.Hours + " hour");
+                parts.Add(ts.Hours + " hour");
             if (ts.Hours > 1)
-                maang.Add(ts.Hours + " hours");
+                parts.Add(ts.Hours + " hours");
             if (ts.Minutes == 1)
-                maang.Add(ts.Minutes + " minute");
+                parts.Add(ts.Minutes + " minute");
             if (ts.Minutes > 1)
-                maang.Add(ts.Minutes + " minutes");
+                parts.Add(ts.Minutes + " minutes");
             if (ts.Seconds == 1)
-                maang.Add(ts.Seconds + " second");
+                parts.Add(ts.Seconds + " second");
             if (ts.Seconds > 1)
-                maang.Add(ts.Seconds + " seconds");
+                parts.Add(ts.Seconds + " seconds");
             string buffer = "";
-            for (int i = 0; i < maang.Count; i++)
+            for (int i = 0; i < parts.Count; i++)
             {
-                buffer += maang[i];
-                if (i < maang.Count - 1)
+                buffer += parts[i];
+                if (i < parts.Count - 1)
                 {
                     buffer += ", ";
                 }
@@ -355,22 +355,22 @@ namespace Caldaza.Common
         /// </summary>
         public static string ReadableValuePoint(this TimeSpan ts)
         {
-            ArrayList maang = new ArrayList();
+            ArrayList parts = new ArrayList();
             if (ts.Days > 0)
             {
-                maang.Add("day " + ts.Days);
+                parts.Add("day " + ts.Days);
             }
             if (ts.Hours > 0)
-                maang.Add("hour " + ts.Hours);
+                parts.Add("hour " + ts.Hours);
             if (ts.Minutes > 0)
-                maang.Add("minute " + ts.Minutes);
+                parts.Add("minute " + ts.Minutes);
             if (ts.Seconds > 0)
-                maang.Add("second " + ts.Seconds);
+                parts.Add("second " + ts.Seconds);
             string buffer = "";
-            for (int i = 0; i < maang.Count; i++)
+            for (int i = 0; i < parts.Count; i++)
             {
-                buffer += maang[i];
-                if (i < maang.Count - 1)
+                buffer += parts[i];
+                if (i < parts.Count - 1)
                 {
                     buffer += ", ";
                 }
