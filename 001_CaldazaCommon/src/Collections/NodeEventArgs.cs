@@ -8,16 +8,16 @@ namespace Caldaza.Common.Collections
     /// </summary>
     public class NodeEventArgs<NodeType> : EventArgs
     {
-        private TreeNode<NodeType> myVar;
+        private TreeNode<NodeType> _addedNode;
 
         public TreeNode<NodeType> AddedNode
         {
-            get { return myVar; }
+            get { return _addedNode; }
         }
 
-        public NodeEventArgs(TreeNode<NodeType> addeNode)
+        public NodeEventArgs(TreeNode<NodeType> addedNode)
         {
-            myVar = addeNode;
+            _addedNode = addedNode;
         }
     }
 }

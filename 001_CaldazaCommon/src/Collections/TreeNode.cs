@@ -220,7 +220,7 @@ namespace Caldaza.Common.Collections
         {
             return _subNodes.Contains(node);
         }
-        public TreeNode<NodeType> FindNode(NodeType content, bool recusive)
+        public TreeNode<NodeType> FindNode(NodeType content, bool recursive)
         {
             TreeNode<NodeType> result = null;
             foreach (TreeNode<NodeType> child in _subNodes)
@@ -232,7 +232,7 @@ namespace Caldaza.Common.Collections
                     result = child;
                     break;
                 }
-                if (recusive)
+                if (recursive)
                     result = child.FindNode(content, true);
                 if (result != null)
                 {
@@ -325,15 +325,15 @@ namespace Caldaza.Common.Collections
 
         #region NodeRemoved Event
         public event EventHandler<NodeEventArgs<NodeType>> NodeRemoved;
-        protected virtual void OnNodeRemoved(TreeNode<NodeType> removeddNode)
+        protected virtual void OnNodeRemoved(TreeNode<NodeType> removedNode)
         {
             if (NodeRemoved != null)
             {
-                NodeRemoved(this, new NodeEventArgs<NodeType>(removeddNode));
+                NodeRemoved(this, new NodeEventArgs<NodeType>(removedNode));
             }
 
             if (this.Tree != null)
-                this.Tree.OnNodeRemoved(removeddNode);
+                this.Tree.OnNodeRemoved(removedNode);
         }
         #endregion
     }
