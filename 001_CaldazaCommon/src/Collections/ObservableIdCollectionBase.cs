@@ -22,7 +22,7 @@ namespace Caldaza.Common.Collections
         #endregion
 
         #region Abstract members
-        protected abstract TId GetIdentifiere(TItem item);
+        protected abstract TId GetIdentifier(TItem item);
         #endregion
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace Caldaza.Common.Collections
 
         public bool Contains(TId id)
         {
-            return _items.Exists(delegate(TItem item) { return Equals(GetIdentifiere(item), id); });
+            return _items.Exists(delegate(TItem item) { return Equals(GetIdentifier(item), id); });
         }
 
         public bool Contains(TItem item)
@@ -125,12 +125,12 @@ namespace Caldaza.Common.Collections
 
         public TItem Find(TId id)
         {
-            return _items.Find(delegate(TItem item) { return Equals(GetIdentifiere(item), id); });
+            return _items.Find(delegate(TItem item) { return Equals(GetIdentifier(item), id); });
         }
 
         public List<TItem> FindAll(TId id)
         {
-            return _items.FindAll(delegate(TItem item) { return Equals(GetIdentifiere(item), id); });
+            return _items.FindAll(delegate(TItem item) { return Equals(GetIdentifier(item), id); });
         }
 
         public bool Exists(Predicate<TItem> match)
@@ -146,7 +146,7 @@ namespace Caldaza.Common.Collections
             List<TId> result = new List<TId>();
             foreach (TItem item in _items)
             {
-                TId id = GetIdentifiere(item);
+                TId id = GetIdentifier(item);
                 if (!result.Contains(id))
                     result.Add(id);
             }

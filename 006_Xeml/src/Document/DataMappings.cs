@@ -25,7 +25,7 @@ namespace Xeml.Document
             return false;
         }
 
-        protected override int GetIdentifiere(SidMapping item)
+        protected override int GetIdentifier(SidMapping item)
         {
             return item.SampleId;
         }

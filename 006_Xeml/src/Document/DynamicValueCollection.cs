@@ -9,7 +9,7 @@ namespace Xeml.Document
     /// </summary>
     public class DynamicValueCollection : ObservableIdCollectionBase<DynamicValueBase, TimeSpan>
     {
-        protected override TimeSpan GetIdentifiere(DynamicValueBase item)
+        protected override TimeSpan GetIdentifier(DynamicValueBase item)
         {
             return item.Time;
         }

@@ -20,7 +20,7 @@ namespace Xeml.Document
             _story = owner;
         }
 
-        protected override TimeSpan GetIdentifiere(Event item)
+        protected override TimeSpan GetIdentifier(Event item)
         {
             return item.TimePoint;
         }

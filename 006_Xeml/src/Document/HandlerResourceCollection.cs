@@ -20,7 +20,7 @@ namespace Xeml.Document
             _documentResources = owner;
         }
 
-        protected override string GetIdentifiere(OntologyHandlerResource item)
+        protected override string GetIdentifier(OntologyHandlerResource item)
         {
             return item.NameSpaceAlias;
         }

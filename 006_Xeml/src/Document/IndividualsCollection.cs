@@ -7,7 +7,7 @@ namespace Xeml.Document
     /// </summary>
     public class IndividualsCollection : ObservableIdCollectionBase<Individual, int>
     {
-        protected override int GetIdentifiere(Individual item)
+        protected override int GetIdentifier(Individual item)
         {
             return item.Id;
         }

@@ -19,7 +19,7 @@ namespace Xeml.Document
             _story = owner;
         }
 
-        protected override string GetIdentifiere(IndividualsPool item)
+        protected override string GetIdentifier(IndividualsPool item)
         {
             return item.FqName;
         }

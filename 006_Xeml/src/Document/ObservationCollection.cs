@@ -19,7 +19,7 @@ namespace Xeml.Document
             _observationPoint = owner;
         }
 
-        protected override int GetIdentifiere(Observation item)
+        protected override int GetIdentifier(Observation item)
         {
             return item.Id;
         }

@@ -20,7 +20,7 @@ namespace Xeml.Document
             _story = owner;
         }
 
-        protected override TimeSpan GetIdentifiere(ObservationPoint item)
+        protected override TimeSpan GetIdentifier(ObservationPoint item)
         {
             return item.TimePoint;
         }

@@ -27,7 +27,7 @@ namespace Xeml.Document
             _observation = owner;
         }
 
-        protected override int GetIdentifiere(Partition item)
+        protected override int GetIdentifier(Partition item)
         {
             return item.Id;
         }

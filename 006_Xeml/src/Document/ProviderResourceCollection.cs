@@ -19,7 +19,7 @@ namespace Xeml.Document
             _documentResources = owner;
         }
 
-        protected override string GetIdentifiere(DataProviderResource item)
+        protected override string GetIdentifier(DataProviderResource item)
         {
             return item.FriendlyName;
         }

@@ -19,7 +19,7 @@ namespace Xeml.Document
             _story = owner;
         }
 
-        protected override int GetIdentifiere(Sample item)
+        protected override int GetIdentifier(Sample item)
         {
             return item.Id;
         }

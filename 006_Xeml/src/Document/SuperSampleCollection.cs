@@ -20,7 +20,7 @@ namespace Xeml.Document
             _story = owner;
         }
 
-        protected override int GetIdentifiere(Sample item)
+        protected override int GetIdentifier(Sample item)
         {
             return item.Id;
         }

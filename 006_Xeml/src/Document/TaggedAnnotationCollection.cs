@@ -7,7 +7,7 @@ namespace Xeml.Document
     /// </summary>
     public class TaggedAnnotationCollection : ObservableIdCollectionBase<TaggedAnnotation, string>
     {
-        protected override string GetIdentifiere(TaggedAnnotation item)
+        protected override string GetIdentifier(TaggedAnnotation item)
         {
             return item.Tag;
         }

@@ -17,7 +17,7 @@ namespace Xeml.Document
             return this.Select(t => t.TermId).ToList();
         }
 
-        protected override string GetIdentifiere(Term item)
+        protected override string GetIdentifier(Term item)
         {
             return item.TermId;
         }

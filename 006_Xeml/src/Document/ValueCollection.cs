@@ -7,7 +7,7 @@ namespace Xeml.Document
     /// </summary>
     public class ValueCollection : ObservableIdCollectionBase<Value, string>
     {
-        protected override string GetIdentifiere(Value item)
+        protected override string GetIdentifier(Value item)
         {
             return item.Context;
         }

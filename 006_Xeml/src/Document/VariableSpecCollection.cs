@@ -18,7 +18,7 @@ namespace Xeml.Document
     {
         #region Overrided Methods #####################################################
 
-        protected override string GetIdentifiere(XeoTerm item)
+        protected override string GetIdentifier(XeoTerm item)
         {
             return item.TermId;
         }

@@ -22,7 +22,7 @@ namespace Xeml.Document.Contracts
     /// </summary>
     public class TermAttributeCollection : ObservableIdCollectionBase<TermAttribute, string>
     {
-        override protected string GetIdentifiere(TermAttribute item)
+        override protected string GetIdentifier(TermAttribute item)
         {
             return item.Name;
         }

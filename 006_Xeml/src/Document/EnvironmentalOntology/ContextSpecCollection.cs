@@ -14,7 +14,7 @@ namespace Xeml.Document.EnvironmentalOntology
     {
         #region Overrided Methods #####################################################
 
-        protected override string GetIdentifiere(VariableContextSpec item)
+        protected override string GetIdentifier(VariableContextSpec item)
         {
             return item.Name;
         }

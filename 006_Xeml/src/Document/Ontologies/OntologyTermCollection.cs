@@ -8,7 +8,7 @@ namespace Xeml.Document.Ontologies
     /// </summary>
     public class OntologyTermCollection : ObservableIdCollectionBase<IOntologyTerm, string>
     {
-        protected override string GetIdentifiere(IOntologyTerm item)
+        protected override string GetIdentifier(IOntologyTerm item)
         {
             return item.TermId;
         }

@@ -7,7 +7,7 @@ namespace Xeml.Document.Ontologies
     /// </summary>
     public class SimpleOboTermCollection : ObservableIdCollectionBase<SimpleOboTerm, string>
     {
-        protected override string GetIdentifiere(SimpleOboTerm item)
+        protected override string GetIdentifier(SimpleOboTerm item)
         {
             return item.TermId;
         }
