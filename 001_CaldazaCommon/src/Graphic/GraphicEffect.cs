@@ -7,21 +7,21 @@ namespace Caldaza.Common.Graphic
     public class GraphicEffect
     {
         public static void DrawSmoothBackGround(System.Drawing.Graphics g, RectangleF rect, 
-            System.Drawing.Color baseColor, float transparencyOffset, float smoothnes, float heightCor, float widthCor)
+            System.Drawing.Color baseColor, float transparencyOffset, float smoothness, float heightCor, float widthCor)
         {
             // The outline is shrunk by half of each correction on every side, so widthCor 10 on a
             // 100-wide rect gives a 90-wide band starting 5 in.
             RectangleF rf = new RectangleF(rect.X + widthCor / 2, rect.Y + heightCor / 2, rect.Width - widthCor, rect.Height - heightCor);
-            float x = rf.Left - (smoothnes / 2);
+            float x = rf.Left - (smoothness / 2);
             float y = rf.Height / 2 + rf.Top;
-            float L = rf.Width + smoothnes;
-            // smoothnes is a divisor, so zero gives an infinite or undefined alpha; with offset 0
-            // and smoothnes 10, delta is 25.5 and each stroke uses alpha 30.
-            float delta = (255 - transparencyOffset) / smoothnes;
-            float width = rf.Height + 2 * smoothnes;
+            float L = rf.Width + smoothness;
+            // smoothness is a divisor, so zero gives an infinite or undefined alpha; with offset 0
+            // and smoothness 10, delta is 25.5 and each stroke uses alpha 30.
+            float delta = (255 - transparencyOffset) / smoothness;
+            float width = rf.Height + 2 * smoothness;
             // Each pass draws a thinner, shorter round-capped line on top of the last, so the
             // translucent strokes pile up and the middle ends up more opaque than the edges.
-            for (int i = 0; i <= smoothnes; i++)
+            for (int i = 0; i <= smoothness; i++)
             {
                 // The alpha is the same on every pass; the soft edge comes only from stacking, and
                 // delta * 1.2 must stay within 0..255 or FromArgb throws.
@@ -49,7 +49,7 @@ namespace Caldaza.Common.Graphic
             }
         }
         public static void DrawGlassRectangle(Graphics g, RectangleF rect,
-            Color glassColor, int coloringStrange, float topQuantil, bool border)
+            Color glassColor, int coloringStrength, float topQuantil, bool border)
         {
             if (rect.IsEmpty) return;
 
@@ -69,21 +69,21 @@ namespace Caldaza.Common.Graphic
             // gradient's last row from wrapping back to its start color at the bottom edge.
             rf2.Height = rect.Height * topQuantil + 1;
 
-            using (LinearGradientBrush linerReflection = new LinearGradientBrush(rf2, 
+            using (LinearGradientBrush linearReflection = new LinearGradientBrush(rf2, 
                 Color.FromArgb(60, Color.White), Color.FromArgb(255, Color.White), 270))
             {
                 using (Pen p = new Pen(glassColor))
                 {
-                    linerReflection.SetSigmaBellShape(1);
+                    linearReflection.SetSigmaBellShape(1);
 
                     //We first draw a distinct background.
                     using (Brush background = new SolidBrush(
-                        Color.FromArgb(coloringStrange, glassColor)))
+                        Color.FromArgb(coloringStrength, glassColor)))
                     {
                         g.FillRectangle(background, rect);
                     }
                     //We then draw the glassy reflection:
-                    g.FillRectangle(linerReflection, rf);
+                    g.FillRectangle(linearReflection, rf);
                     // Only the top and bottom edges are drawn; the sides stay open.
                     if (border)
                     {
