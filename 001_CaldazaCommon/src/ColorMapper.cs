@@ -59,9 +59,8 @@ namespace Caldaza.Common
                colResult = Color.FromArgb(alphaChannel, newR, newG, newB);
               
             }
-            catch (System.ArgumentException ae)
+            catch (System.ArgumentException)
             {
-                string str = ae.Message;
             }
        
             return colResult;
