@@ -105,7 +105,7 @@ namespace TimeSpanPicker
 		/// <summary>
 		/// Check if the value is out of bounds at all time.
 		/// </summary>
-		private void CkeckMinMax()
+		private void CheckMinMax()
 		{
 			// Replaces all four parts with the limit, not just the stepped one. With Min at
 			// 1.00:00:00, stepping hours down borrows to 0.23:00:00, and this sets it back to
@@ -354,14 +354,14 @@ namespace TimeSpanPicker
 				// Up and Down act on key release, so holding the key steps once rather than on
 				// auto-repeat.
 				AddOneToBox(activeBox);
-				CkeckMinMax();
+				CheckMinMax();
 				Refresh();
 				OnValueChanged();
 			}
 			else if (e.KeyValue == Convert.ToInt32(Keys.Down))
 			{
 				SubOneFromBox(activeBox);
-				CkeckMinMax();
+				CheckMinMax();
 				Refresh();
 				OnValueChanged();
 			}
@@ -423,7 +423,7 @@ namespace TimeSpanPicker
 					else
 						number[activeBox-1] = Convert.ToInt32(number[activeBox-1].ToString("0000").Substring(1,3) + Convert.ToInt32(key.ToString().Substring(1,1)));
 			
-					CkeckMinMax();
+					CheckMinMax();
 					Refresh();
 					OnValueChanged();
 				}
@@ -445,14 +445,14 @@ namespace TimeSpanPicker
 					else
 						number[activeBox-1] = Convert.ToInt32(number[activeBox-1].ToString("0000").Substring(1,3) + Convert.ToInt32(key.ToString().Substring(6,1)));
 			
-					CkeckMinMax();
+					CheckMinMax();
 					Refresh();
 					OnValueChanged();
 				}
 				else if(key == Keys.Delete)				//Delete, Back	- Remove the value in the selected box
 				{
 					number[activeBox-1] = 0;
-					CkeckMinMax();
+					CheckMinMax();
 					Refresh();
 					OnValueChanged();
 				}
@@ -464,7 +464,7 @@ namespace TimeSpanPicker
 					{
 						activeBox--;
 					}
-					CkeckMinMax();
+					CheckMinMax();
 					Refresh();
 					OnValueChanged();
 				}
@@ -479,14 +479,14 @@ namespace TimeSpanPicker
 			if(e.Delta >= 120)
 			{
 				AddOneToBox(activeBox);
-				CkeckMinMax();
+				CheckMinMax();
 				Refresh();
 				OnValueChanged();
 			}
 			else if(e.Delta <= -120)
 			{
 				SubOneFromBox(activeBox);
-				CkeckMinMax();
+				CheckMinMax();
 				Refresh();
 				OnValueChanged();
 			}
