@@ -675,26 +675,26 @@ namespace TimeSpanPicker
 			}
 			set 
 			{
-				TimeSpan toInt = value;
+				TimeSpan clamped = value;
 
 				if (value < _min)
 				{
-					toInt = _min;
+					clamped = _min;
 				}
 
 				if (value > _max)
 				{
-					toInt = _max;
+					clamped = _max;
 				}
 
 				// Only the four parts are copied, so milliseconds are dropped: 1.5 seconds is
 				// stored as 1 second.
-				if (Value != toInt)
+				if (Value != clamped)
 				{
-					number[0] = toInt.Days;
-					number[1] = toInt.Hours;
-					number[2] = toInt.Minutes;
-					number[3] = toInt.Seconds;
+					number[0] = clamped.Days;
+					number[1] = clamped.Hours;
+					number[2] = clamped.Minutes;
+					number[3] = clamped.Seconds;
 					OnValueChanged();
 					oldValue = Value;
 					this.Refresh();
