@@ -710,8 +710,7 @@ namespace TimeSpanPicker
 		{
 			// The TimeSpan constructor carries out-of-range parts upward. An untrimmed 0 days 47
 			// hours reads here as 1.23:00:00.
-			TimeSpan tmpSpan = new TimeSpan(number[0],number[1],number[2],number[3]);
-			return tmpSpan;
+			return new TimeSpan(number[0],number[1],number[2],number[3]);
 		}
 
 		#region ValueChanged
