@@ -105,7 +105,7 @@ namespace TimeSpanPicker
 		/// <summary>
 		/// Check if the value is out of bounds at all time.
 		/// </summary>
-		private void CkeckMinMax()
+		private void CheckMinMax()
 		{
 			// Replaces all four parts with the limit, not just the stepped one. With Min at
 			// 1.00:00:00, stepping hours down borrows to 0.23:00:00, and this sets it back to
@@ -354,14 +354,14 @@ namespace TimeSpanPicker
 				// Up and Down act on key release, so holding the key steps once rather than on
 				// auto-repeat.
 				AddOneToBox(activeBox);
-				CkeckMinMax();
+				CheckMinMax();
 				Refresh();
 				OnValueChanged();
 			}
 			else if (e.KeyValue == Convert.ToInt32(Keys.Down))
 			{
 				SubOneFromBox(activeBox);
-				CkeckMinMax();
+				CheckMinMax();
 				Refresh();
 				OnValueChanged();
 			}
@@ -423,7 +423,7 @@ namespace TimeSpanPicker
 					else
 						number[activeBox-1] = Convert.ToInt32(number[activeBox-1].ToString("0000").Substring(1,3) + Convert.ToInt32(key.ToString().Substring(1,1)));
 			
-					CkeckMinMax();
+					CheckMinMax();
 					Refresh();
 					OnValueChanged();
 				}
@@ -445,14 +445,14 @@ namespace TimeSpanPicker
 					else
 						number[activeBox-1] = Convert.ToInt32(number[activeBox-1].ToString("0000").Substring(1,3) + Convert.ToInt32(key.ToString().Substring(6,1)));
 			
-					CkeckMinMax();
+					CheckMinMax();
 					Refresh();
 					OnValueChanged();
 				}
 				else if(key == Keys.Delete)				//Delete, Back	- Remove the value in the selected box
 				{
 					number[activeBox-1] = 0;
-					CkeckMinMax();
+					CheckMinMax();
 					Refresh();
 					OnValueChanged();
 				}
@@ -464,7 +464,7 @@ namespace TimeSpanPicker
 					{
 						activeBox--;
 					}
-					CkeckMinMax();
+					CheckMinMax();
 					Refresh();
 					OnValueChanged();
 				}
@@ -479,14 +479,14 @@ namespace TimeSpanPicker
 			if(e.Delta >= 120)
 			{
 				AddOneToBox(activeBox);
-				CkeckMinMax();
+				CheckMinMax();
 				Refresh();
 				OnValueChanged();
 			}
 			else if(e.Delta <= -120)
 			{
 				SubOneFromBox(activeBox);
-				CkeckMinMax();
+				CheckMinMax();
 				Refresh();
 				OnValueChanged();
 			}
@@ -675,26 +675,26 @@ namespace TimeSpanPicker
 			}
 			set 
 			{
-				TimeSpan toInt = value;
+				TimeSpan clamped = value;
 
 				if (value < _min)
 				{
-					toInt = _min;
+					clamped = _min;
 				}
 
 				if (value > _max)
 				{
-					toInt = _max;
+					clamped = _max;
 				}
 
 				// Only the four parts are copied, so milliseconds are dropped: 1.5 seconds is
 				// stored as 1 second.
-				if (Value != toInt)
+				if (Value != clamped)
 				{
-					number[0] = toInt.Days;
-					number[1] = toInt.Hours;
-					number[2] = toInt.Minutes;
-					number[3] = toInt.Seconds;
+					number[0] = clamped.Days;
+					number[1] = clamped.Hours;
+					number[2] = clamped.Minutes;
+					number[3] = clamped.Seconds;
 					OnValueChanged();
 					oldValue = Value;
 					this.Refresh();
@@ -710,8 +710,7 @@ namespace TimeSpanPicker
 		{
 			// The TimeSpan constructor carries out-of-range parts upward. An untrimmed 0 days 47
 			// hours reads here as 1.23:00:00.
-			TimeSpan tmpSpan = new TimeSpan(number[0],number[1],number[2],number[3]);
-			return tmpSpan;
+			return new TimeSpan(number[0],number[1],number[2],number[3]);
 		}
 
 		#region ValueChanged

@@ -104,17 +104,17 @@ namespace Caldaza.Common.Controls
         /// Snaps the fields to the violated bound, copying its days, hours, minutes and seconds
         /// into the four boxes.
         /// </summary>
-        private void CkeckMinMax()
+        private void CheckMinMax()
         {
-            TimeSpan ta = this.Value;
-            if (_min > ta)
+            TimeSpan current = this.Value;
+            if (_min > current)
             {
                 number[0] = _min.Days;
                 number[1] = _min.Hours;
                 number[2] = _min.Minutes;
                 number[3] = _min.Seconds;
             }
-            if (_max < ta)
+            if (_max < current)
             {
                 number[0] = _max.Days;
                 number[1] = _max.Hours;
@@ -337,14 +337,14 @@ namespace Caldaza.Common.Controls
             else if (e.KeyValue == Convert.ToInt32(System.Windows.Forms.Keys.Up))
             {
                 AddOneToBox(this.activeBox);
-                CkeckMinMax();
+                CheckMinMax();
                 this.Refresh();
                 OnValueChanged();
             }
             else if (e.KeyValue == Convert.ToInt32(System.Windows.Forms.Keys.Down))
             {
                 SubOneFromBox(this.activeBox);
-                CkeckMinMax();
+                CheckMinMax();
                 this.Refresh();
                 OnValueChanged();
             }
@@ -387,7 +387,7 @@ namespace Caldaza.Common.Controls
                         number[activeBox - 1] = Convert.ToInt32(number[activeBox - 1].ToString("00").Substring(1, 1) + Convert.ToInt32(key.ToString().Substring(1, 1)).ToString());
                     else
                         number[activeBox - 1] = Convert.ToInt32(number[activeBox - 1].ToString("0000").Substring(1, 3) + Convert.ToInt32(key.ToString().Substring(1, 1)).ToString());
-                    CkeckMinMax();
+                    CheckMinMax();
                     this.Refresh();
                     OnValueChanged();
                 }
@@ -406,14 +406,14 @@ namespace Caldaza.Common.Controls
                         number[activeBox - 1] = Convert.ToInt32(number[activeBox - 1].ToString("00").Substring(1, 1) + Convert.ToInt32(key.ToString().Substring(6, 1)).ToString());
                     else
                         number[activeBox - 1] = Convert.ToInt32(number[activeBox - 1].ToString("0000").Substring(1, 3) + Convert.ToInt32(key.ToString().Substring(6, 1)).ToString());
-                    CkeckMinMax();
+                    CheckMinMax();
                     this.Refresh();
                     OnValueChanged();
                 }
                 else if (key == Keys.Delete)
                 {
                     number[activeBox - 1] = 0;
-                    CkeckMinMax();
+                    CheckMinMax();
                     this.Refresh();
                     OnValueChanged();
                 }
@@ -424,7 +424,7 @@ namespace Caldaza.Common.Controls
                     {
                         activeBox--;
                     }
-                    CkeckMinMax();
+                    CheckMinMax();
                     this.Refresh();
                     OnValueChanged();
                 }
@@ -438,14 +438,14 @@ namespace Caldaza.Common.Controls
             if (e.Delta >= 120)
             {
                 AddOneToBox(this.activeBox);
-                CkeckMinMax();
+                CheckMinMax();
                 this.Refresh();
                 OnValueChanged();
             }
             else if (e.Delta <= -120)
             {
                 SubOneFromBox(this.activeBox);
-                CkeckMinMax();
+                CheckMinMax();
                 this.Refresh();
                 OnValueChanged();
             }
@@ -640,23 +640,23 @@ namespace Caldaza.Common.Controls
 
             set
             {
-                TimeSpan tb = value;
+                TimeSpan clamped = value;
                 if (value < this._min)
                 {
-                    tb = this._min;
+                    clamped = this._min;
                 }
                 if (value > this._max)
                 {
-                    tb = this._max;
+                    clamped = this._max;
                 }
                 // Fields are only rewritten and the change raised when the clamped value differs
                 // from the current one.
-                if (Value != tb)
+                if (Value != clamped)
                 {
-                    number[0] = tb.Days;
-                    number[1] = tb.Hours;
-                    number[2] = tb.Minutes;
-                    number[3] = tb.Seconds;
+                    number[0] = clamped.Days;
+                    number[1] = clamped.Hours;
+                    number[2] = clamped.Minutes;
+                    number[3] = clamped.Seconds;
                     this.OnValueChanged();
                     oldValue = Value;
                     this.Refresh();
