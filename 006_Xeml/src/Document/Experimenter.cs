@@ -14,7 +14,7 @@ namespace Xeml.Document
         private String _lastName;
         private String _email;
         private String _organisation;
-        #region Prodperties
+        #region Properties
         public String FirstName
         {
             get { return _firstName; }

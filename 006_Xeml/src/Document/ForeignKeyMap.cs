@@ -41,7 +41,7 @@ namespace Xeml.Document
             get
             {
                 if (string.IsNullOrEmpty(key)) throw new ArgumentNullException();
-                ForeignKeyValue fkv = FindForreignKeyValue(key);
+                ForeignKeyValue fkv = FindForeignKeyValue(key);
                 if (fkv != null) return fkv.Value;
                 else
                     throw new ArgumentException("UnknownSample key");
@@ -49,16 +49,15 @@ namespace Xeml.Document
             set
             {
                 if (string.IsNullOrEmpty(key)) throw new ArgumentNullException();
-                ForeignKeyValue fkv = FindForreignKeyValue(key);
+                ForeignKeyValue fkv = FindForeignKeyValue(key);
                 if (fkv != null) fkv.Value = value;
                 else
                     throw new ArgumentException("UnknownSample key");
             }
         }
-        private ForeignKeyValue FindForreignKeyValue(string key)
+        private ForeignKeyValue FindForeignKeyValue(string key)
         {
-            var fkv = _innerList.Find(x => x.Key == key);
-            return fkv;
+            return _innerList.Find(x => x.Key == key);
         }
         public void Add(string key, string val)
         {
@@ -93,7 +92,7 @@ namespace Xeml.Document
         public void Remove(string key)
         {
             //found the item to remove
-            ForeignKeyValue fkv = FindForreignKeyValue(key);
+            ForeignKeyValue fkv = FindForeignKeyValue(key);
             if (fkv != null)
             {
                 fkv.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(fkv_PropertyChanged);
