@@ -138,10 +138,10 @@ namespace Xeml.Document.Ontology
                 xmldoc.XmlResolver = null;
                 xmldoc.Load(tr);
 
-                // Init must run before BuildHirachy, because the hierarchy is built from the terms
+                // Init must run before BuildHierarchy, because the hierarchy is built from the terms
                 // that Init fills.
                 Init(xmldoc.CreateNavigator());
-                BuildHirachy();
+                BuildHierarchy();
                 // Loaded is set only after parsing and hierarchy building succeed; if the download
                 // or parse throws, the state keeps its previous value.
                 _ontologyLoadState = OntologyLoadState.Loaded;
@@ -156,7 +156,7 @@ namespace Xeml.Document.Ontology
         /// node itself is attached below the last one with the "belongs_to" attribute. Terms
         /// sharing a group path prefix share the same containers.
         /// </summary>
-        private void BuildHirachy()
+        private void BuildHierarchy()
         {
             foreach (PosTerm pt in this.Terms)
             {

@@ -158,7 +158,7 @@ namespace Xeml.Document.PlantStructure
                         _terms.Add(_currentStanza); 
                     }
 
-                    BuildHirachy();
+                    BuildHierarchy();
 
                     _reloadNeeded = false;
 
@@ -174,7 +174,7 @@ namespace Xeml.Document.PlantStructure
             }
         }
 
-        private void BuildHirachy()
+        private void BuildHierarchy()
         { 
             foreach (IOntologyTerm termModel in _terms)
             {

@@ -12,7 +12,7 @@ namespace Xeml.Document.Ontologies.OBO
     /// </summary>
     public abstract class ContextLessHandler:OboHandler
     {
-        protected override void BuildContextes(ParsedOboFile collection)
+        protected override void BuildContexts(ParsedOboFile collection)
         {
             // Runs once per environment variable stanza. Each spec is added both to the matching
             // term's ContextCollection and to the stanza's own contextCollection.

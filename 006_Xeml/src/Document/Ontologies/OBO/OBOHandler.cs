@@ -298,10 +298,10 @@ namespace Xeml.Document.Ontologies.OBO
                     this._nodes.OrderBy(x => x.Label);
 
                     // add contextual infos to termdefs
-                    this.BuildContextes(collection);
+                    this.BuildContexts(collection);
 
                     // build node hirachy
-                    this.Build_IsA_Hirachy(collection);
+                    this.BuildIsAHierarchy(collection);
 
                     // add inherited contextual infos to termdefs
                     this.AddInheritedContext(collection);
@@ -364,7 +364,7 @@ namespace Xeml.Document.Ontologies.OBO
         /// <param name="collection">
         /// The collection.
         /// </param>
-        private void Build_IsA_Hirachy(ParsedOboFile collection)
+        private void BuildIsAHierarchy(ParsedOboFile collection)
         {
             // When all nodes has been built, build up
             // hirachical structure
@@ -625,7 +625,7 @@ namespace Xeml.Document.Ontologies.OBO
         // Different handler types might need this for different stages of parsing
         protected abstract void DoTagTypeAnnotation(ParsedOboFile collection);
 
-        protected abstract void BuildContextes(ParsedOboFile collection);
+        protected abstract void BuildContexts(ParsedOboFile collection);
 
         #region Events
 

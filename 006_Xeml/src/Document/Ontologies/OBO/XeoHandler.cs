@@ -212,7 +212,7 @@ namespace Xeml.Document.Ontologies.OBO
         /// has_enum tags. One spec is built per referenced term and shared by all variables that
         /// reference it.
         /// </summary>
-        protected override void BuildContextes(ParsedOboFile collection)
+        protected override void BuildContexts(ParsedOboFile collection)
         { 
             //Insert missing non-term context specs
 
