@@ -41,7 +41,7 @@ namespace Xeml.Document.Ontologies.OBO
         /// The text type is limited to a single enum value equal to the term name, and that name is
         /// also the default. A term named "light" accepts only "light".
         /// </summary>
-        VariableContextSpec CreateQuantityContext(string ContextName)
+        VariableContextSpec CreateQuantityContext(string termName)
         {
             VariableContextSpec spec = new VariableContextSpec();
 
@@ -52,10 +52,10 @@ namespace Xeml.Document.Ontologies.OBO
             
             var extension = new Document.EnvironmentalOntology.Enum();
             
-            extension.TextVal = ContextName;
+            extension.TextVal = termName;
             spec.TypeDefine.TypeSpecifica.Add(extension);
 
-            spec.DefaultValue = ContextName; 
+            spec.DefaultValue = termName; 
             
             return spec;
             
@@ -66,7 +66,7 @@ namespace Xeml.Document.Ontologies.OBO
         /// starting at 0. Min 0 and Max 9 repeat those bounds, and the default "5" sits in the
         /// middle.
         /// </summary>
-        VariableContextSpec CreateResponseRangeContext(string ContextName)
+        VariableContextSpec CreateResponseRangeContext(string termName)
         {
             VariableContextSpec spec = new VariableContextSpec();
 

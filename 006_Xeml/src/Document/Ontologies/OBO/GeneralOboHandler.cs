@@ -79,13 +79,13 @@ namespace Xeml.Document.Ontologies.OBO
             XeoOntologyTerms.Sort();
 
             int indexPos = 0;
-            bool iterationCompleted = true;
+            bool redo = true;
             // Passes repeat while the previous pass found a term whose is_a parent is already
             // listed. Marking therefore spreads down the is_a hierarchy until a pass finds
             // nothing.
-            while (iterationCompleted)
+            while (redo)
             {
-                iterationCompleted = false;
+                redo = false;
                 // Only the filter runs in parallel. The loop body runs on the calling thread in no
                 // fixed order.
                 foreach (var currentTag in collection.AsParallel().AsUnordered().Where(x => x.isHeaderTypeTerm && x.isNoneTerm))
@@ -103,7 +103,7 @@ namespace Xeml.Document.Ontologies.OBO
                                 // it did not find.
                                 XeoOntologyTerms.Insert(~indexPos,currentTag.Id);
                             }
-                            iterationCompleted = true;
+                            redo = true;
                         }
                     }
                 }

@@ -89,9 +89,9 @@ namespace Xeml.Document.Ontologies.OBO
         
         protected override void DoTagTypeAnnotation(ParsedOboFile collection)
         {
-            List<string> Ds = new List<string>();
-            List<string> Cs = new List<string>();
-            List<string> DTs = new List<string>();
+            List<string> variableIds = new List<string>();
+            List<string> contextIds = new List<string>();
+            List<string> dataTypeIds = new List<string>();
             
             //Find EnvironmentVariable Roots and build context
             bool redo = true;
@@ -107,19 +107,19 @@ namespace Xeml.Document.Ontologies.OBO
                 {
                     if (stanza.Any(x => x.Item1 == OboTags.is_a))
                     {
-                        // Ds, Cs and DTs must stay sorted for BinarySearch; inserting at ~index
+                        // The three id lists must stay sorted for BinarySearch; inserting at ~index
                         // keeps that order. Single throws if a term carries more than one is_a
                         // tag.
-                        int index = Ds.BinarySearch(stanza.Single(x => x.Item1 == OboTags.is_a).Item2);
+                        int index = variableIds.BinarySearch(stanza.Single(x => x.Item1 == OboTags.is_a).Item2);
                         if (index >= 0)
                         {
-                            index = Ds.BinarySearch(stanza.Id);
+                            index = variableIds.BinarySearch(stanza.Id);
                             // A term already in the list means its id was seen twice, which aborts
                             // the whole annotation.
                             if (index < 0)
                             {
                                 stanza.HeaderClass = OboTermClass.EnvironmentVariable;
-                                Ds.Insert(~index, stanza.Id);
+                                variableIds.Insert(~index, stanza.Id);
                             }
                             else
                             {
@@ -132,14 +132,14 @@ namespace Xeml.Document.Ontologies.OBO
                             continue;
                         }
 
-                        index = Cs.BinarySearch(stanza.Single(x => x.Item1 == OboTags.is_a).Item2);
+                        index = contextIds.BinarySearch(stanza.Single(x => x.Item1 == OboTags.is_a).Item2);
                         if (index >= 0)
                         {
-                            index = Cs.BinarySearch(stanza.Id);
+                            index = contextIds.BinarySearch(stanza.Id);
                             if (index < 0)
                             {
                                 stanza.HeaderClass = OboTermClass.Context;
-                                Cs.Insert(~index, stanza.Id);
+                                contextIds.Insert(~index, stanza.Id);
                             }
                             else
                             {
@@ -150,14 +150,14 @@ namespace Xeml.Document.Ontologies.OBO
                         }
 
                         
-                        index = DTs.BinarySearch(stanza.Single(x => x.Item1 == OboTags.is_a).Item2);
+                        index = dataTypeIds.BinarySearch(stanza.Single(x => x.Item1 == OboTags.is_a).Item2);
                         if (index >= 0)
                         {
-                            index = DTs.BinarySearch(stanza.Id);
+                            index = dataTypeIds.BinarySearch(stanza.Id);
                             if (index < 0)
                             {
                                 stanza.HeaderClass = OboTermClass.DataType;
-                                DTs.Insert(~index, stanza.Id);
+                                dataTypeIds.Insert(~index, stanza.Id);
                             }
                             else
                             {
@@ -180,15 +180,15 @@ namespace Xeml.Document.Ontologies.OBO
                                 case "EnvironmentVariable":
                                     // Inserting at position 0 keeps the list sorted only while it
                                     // is empty, that is, for the first root of each kind.
-                                    Ds.Insert(0, stanza.Id);
+                                    variableIds.Insert(0, stanza.Id);
                                     stanza.HeaderClass = OboTermClass.EnvironmentVariable;
                                     break;
                                 case "Context":
-                                    Cs.Insert(0, stanza.Id);
+                                    contextIds.Insert(0, stanza.Id);
                                     stanza.HeaderClass = OboTermClass.Context;
                                     break;
                                 case "DataTypes":
-                                    DTs.Insert(0, stanza.Id);
+                                    dataTypeIds.Insert(0, stanza.Id);
                                     stanza.HeaderClass = OboTermClass.DataType;
                                     break;
                                     
