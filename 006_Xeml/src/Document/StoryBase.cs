@@ -140,9 +140,8 @@ namespace Xeml.Document
                 Dictionary<string, List<string>> ll = current.Parent.Content.AllOverParameterNames();
                 // Inherited contexts are merged without duplicates; own contexts are appended
                 // afterwards as they come.
-                foreach (string key in ll.Keys)
+                foreach (string id in ll.Keys)
                 {
-                    string id = key;
                     if (!list.ContainsKey(id))
                     {
                         List<string> contexts = new List<string>();
@@ -157,9 +156,8 @@ namespace Xeml.Document
                 }
             }
      
-            foreach (string p in _variables.ListIdentifiers())
+            foreach (string id in _variables.ListIdentifiers())
             {
-                String id = p;
                 if (!list.ContainsKey(id))
                 {
                     List<string> contexts = new List<string>();
@@ -191,9 +189,8 @@ namespace Xeml.Document
                 Dictionary<DynamicTerm, List<string>> ll = current.Parent.Content.AllOverParameters();
                 // Keys use DynamicTerm's equality, so a parent term and an own term are merged
                 // only when that equality treats them as the same key.
-                foreach (DynamicTerm key in ll.Keys)
+                foreach (DynamicTerm id in ll.Keys)
                 {
-                    DynamicTerm id = key;
                     if (!list.ContainsKey(id))
                     {
                         List<string> contexts = new List<string>();
@@ -274,10 +271,8 @@ namespace Xeml.Document
         {
             // Copies HistoryValues into a map ordered by ascending time. It is a new dictionary,
             // so changes to it do not touch the stories.
-            SortedDictionary<TimeSpan, ValueBase> list = new SortedDictionary<TimeSpan, ValueBase>
+            return new SortedDictionary<TimeSpan, ValueBase>
                 (HistoryValues(parameterName, context).ToDictionary(k => k.Key, v => (ValueBase)v.Value));
-
-            return list;
         }
 
         /// <summary>
@@ -301,9 +296,8 @@ namespace Xeml.Document
                 // Only parent values at or before this split's TimePoint are inherited; later ones
                 // belong to the parent's own timeline. The dictionary is keyed by time, so these
                 // adds never meet a duplicate.
-                foreach (DynamicValueBase v in ll.Values.Where(x => x.Time <= (this as StorySplit).TimePoint))
+                foreach (DynamicValueBase val in ll.Values.Where(x => x.Time <= (this as StorySplit).TimePoint))
                 {
-                    DynamicValueBase val = v;
                     list.Add(val.Time, val);
 
                 }
@@ -313,9 +307,8 @@ namespace Xeml.Document
             {
                 DynamicTerm term = Variables.Find(parameterName) as DynamicTerm;
                 List<DynamicValueBase> valores = term.ValueBy(context);
-                foreach (DynamicValueBase v in valores)
+                foreach (DynamicValueBase val in valores)
                 {
-                    DynamicValueBase val = v;
                     // Own values override an inherited value at the same time. Removing first also
                     // lets a later own value at a repeated time replace an earlier one instead of
                     // throwing on Add.

@@ -200,11 +200,9 @@ namespace Xeml.Manager
         {
             if (this.Contains(uri))
             {
-                IDataProvider v = null;
                 try
                 {
-                    v =
-                        (IDataProvider)providerComponents[uri].Copy();
+                    return (IDataProvider)providerComponents[uri].Copy();
                 }
                 catch (Exception x)
                 {
@@ -213,8 +211,6 @@ namespace Xeml.Manager
                     "Provider exist, but loading failed",
                     x);
                 }
-
-                return v;
             }
             else
             {

@@ -198,12 +198,11 @@ namespace Xeml.SQLDataProviders
 
             if (Contains(uri))
             {
-                IDataProvider result = null;
                 try
                 {
                     // Callers always get a copy; the registered instance stays as the template for
                     // later requests.
-                    result = (IDataProvider)providerComponents[uri].Copy();
+                    return (IDataProvider)providerComponents[uri].Copy();
                 }
                 catch (Exception e)
                 {
@@ -211,7 +210,6 @@ namespace Xeml.SQLDataProviders
                     // failure carrying the URI.
                     throw new XemlComponentLoadFailedException(uri, "Provider exist, but loading failed", e);
                 }
-                return result;
             }
             else
             {

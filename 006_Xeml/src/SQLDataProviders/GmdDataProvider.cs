@@ -274,9 +274,6 @@ namespace Xeml.SQLDataProviders
                 return SidLookUpResult.UnsupportedMapping;
             }
 
-            string experimentName = sim.ForeignKeyMap["Experiment"];
-            string chromFileName = sim.ForeignKeyMap["Chromatogram"];
-
             return SidLookUpResult.Valid;
         }
 

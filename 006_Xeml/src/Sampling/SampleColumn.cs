@@ -113,15 +113,11 @@ namespace Xeml.Sampling
             if (!(sample.Partitions.Count == sample_2.Partitions.Count))
                 return false;
 
-            Partition part;
             // go through all partitions of sample and see 
             // if they are to be found in sample_2
             foreach (Partition p in sample.Partitions)
             {
-                // holder
-                part = p;
-
-                if (!FindEqualPartition(part, sample_2.Partitions))
+                if (!FindEqualPartition(p, sample_2.Partitions))
                     return false;
             }
 
@@ -129,8 +125,7 @@ namespace Xeml.Sampling
 
             foreach (Partition p in sample.Partitions)
             {
-                part = p;
-                Observation o = part.Collection.Observation;
+                Observation o = p.Collection.Observation;
 
                 if (!obs.Contains(o.IndividualsPool.FqName))
                     obs.Add(o.IndividualsPool.FqName);
@@ -140,8 +135,7 @@ namespace Xeml.Sampling
 
             foreach (Partition p in sample_2.Partitions)
             {
-                part = p;
-                Observation o_2 = part.Collection.Observation;
+                Observation o_2 = p.Collection.Observation;
 
                 if (!obs_2.Contains(o_2.IndividualsPool.FqName))
                     obs_2.Add(o_2.IndividualsPool.FqName);

@@ -12,7 +12,6 @@ namespace XemlCore.Indexing
 
         static ObservationIndexer()
         {
-            instance = null;
             instance = new ObservationIndexer();
         }
 

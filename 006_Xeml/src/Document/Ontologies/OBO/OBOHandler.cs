@@ -404,8 +404,7 @@ namespace Xeml.Document.Ontologies.OBO
             // then throw.
             foreach (TermNode child in childsToRemove)
             {
-                var current = child;
-                this._nodes.Remove(current);
+                this._nodes.Remove(child);
             }
 
             childsToRemove.Clear();
