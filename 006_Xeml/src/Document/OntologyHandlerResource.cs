@@ -21,7 +21,7 @@ namespace Xeml.Document
         /// <summary>
         /// Local name within Xeml scope of the namespace.
         /// </summary>
-        private string _nameSpace;
+        private string _nameSpaceAlias;
         /// <summary>
         /// The location of the ontology on the file system.
         /// </summary>
@@ -34,7 +34,7 @@ namespace Xeml.Document
         /// <summary>
         /// Counts calls to the Location setter. It is used only in debug output.
         /// </summary>
-        private int calCount = 0;
+        private int callCount = 0;
 
         /// <summary>
         /// The ontology handler instance.
@@ -94,7 +94,7 @@ namespace Xeml.Document
                 if (_handler.OntologyLoadState != OntologyLoadState.Loaded)
                 {
                     this.StatusUpdate("Processing ontology.");
-                    _handler.Load(_nameSpace);
+                    _handler.Load(_nameSpaceAlias);
                 }
             }
         }
@@ -141,17 +141,17 @@ namespace Xeml.Document
         {
             get 
             {
-                return _nameSpace;
+                return _nameSpaceAlias;
             }
             set
             {
-                string oldVal = _nameSpace;
+                string oldVal = _nameSpaceAlias;
 
                 // Notifies only on change. A new alias does not reload an ontology that is already
                 // loaded.
                 if (oldVal != value)
                 {
-                    _nameSpace = value;
+                    _nameSpaceAlias = value;
                     this.OnPropertyChanged("NameSpaceAlias");
                 }
             }
@@ -167,8 +167,8 @@ namespace Xeml.Document
             }
             set
             {
-                calCount++;
-                System.Diagnostics.Debug.WriteLine("OntologyHandlerResource: call count Location=" + calCount);
+                callCount++;
+                System.Diagnostics.Debug.WriteLine("OntologyHandlerResource: call count Location=" + callCount);
                 string oldVal = _location;
                 //Attempt to resolve uri to a local file
                 string newVal = OnlineCacheManager.Instance.ResolveUri(value);

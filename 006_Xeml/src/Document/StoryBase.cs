@@ -137,10 +137,10 @@ namespace Xeml.Document
 
             if (this is StorySplit)
             {
-                Dictionary<string, List<string>> ll = current.Parent.Content.AllOverParameterNames();
+                Dictionary<string, List<string>> inherited = current.Parent.Content.AllOverParameterNames();
                 // Inherited contexts are merged without duplicates; own contexts are appended
                 // afterwards as they come.
-                foreach (string id in ll.Keys)
+                foreach (string id in inherited.Keys)
                 {
                     if (!list.ContainsKey(id))
                     {
@@ -148,7 +148,7 @@ namespace Xeml.Document
                         list.Add(id, contexts);
                     }
 
-                    foreach (var c in ll[id])
+                    foreach (var c in inherited[id])
                     {
                         if (!list[id].Contains(c))
                             list[id].Add(c);
@@ -186,10 +186,10 @@ namespace Xeml.Document
 
             if (this is StorySplit)
             {
-                Dictionary<DynamicTerm, List<string>> ll = current.Parent.Content.AllOverParameters();
+                Dictionary<DynamicTerm, List<string>> inherited = current.Parent.Content.AllOverParameters();
                 // Keys use DynamicTerm's equality, so a parent term and an own term are merged
                 // only when that equality treats them as the same key.
-                foreach (DynamicTerm id in ll.Keys)
+                foreach (DynamicTerm id in inherited.Keys)
                 {
                     if (!list.ContainsKey(id))
                     {
@@ -197,7 +197,7 @@ namespace Xeml.Document
                         list.Add(id, contexts);
                     }
 
-                    foreach (var c in ll[id])
+                    foreach (var c in inherited[id])
                     {
                         if (!list[id].Contains(c))
                             list[id].Add(c);
@@ -236,8 +236,8 @@ namespace Xeml.Document
             // enumeration starts. Each term id is yielded once, inherited ones first.
             if (this is StorySplit)
             {
-                IEnumerable<string> ll = current.Parent.Content.InheritedVariablesTerms();
-                foreach (string s in ll)
+                IEnumerable<string> inherited = current.Parent.Content.InheritedVariablesTerms();
+                foreach (string s in inherited)
                 {
                     // The list is kept in ascending order so BinarySearch stays valid. A miss
                     // returns the bitwise complement of the insertion index: with [a, c],
@@ -292,11 +292,11 @@ namespace Xeml.Document
             // after parent while each is a split and stops at the first story that is not one.
             if (this is StorySplit)
             {
-                Dictionary<TimeSpan, DynamicValueBase> ll = current.Parent.Content.HistoryValues(parameterName, context);
+                Dictionary<TimeSpan, DynamicValueBase> inherited = current.Parent.Content.HistoryValues(parameterName, context);
                 // Only parent values at or before this split's TimePoint are inherited; later ones
                 // belong to the parent's own timeline. The dictionary is keyed by time, so these
                 // adds never meet a duplicate.
-                foreach (DynamicValueBase val in ll.Values.Where(x => x.Time <= (this as StorySplit).TimePoint))
+                foreach (DynamicValueBase val in inherited.Values.Where(x => x.Time <= (this as StorySplit).TimePoint))
                 {
                     list.Add(val.Time, val);
 
@@ -334,8 +334,8 @@ namespace Xeml.Document
             if (this is StorySplit && recursive)
             {
 
-                IEnumerable<TimeSpan> ll = current.Parent.Content.HistoryTimePoints(recursive);
-                foreach (TimeSpan t in ll)
+                IEnumerable<TimeSpan> inherited = current.Parent.Content.HistoryTimePoints(recursive);
+                foreach (TimeSpan t in inherited)
                 {
                     int p = alltstamps.BinarySearch(t);
                     if (p < 0)

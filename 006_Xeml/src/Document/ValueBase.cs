@@ -104,20 +104,20 @@ namespace Xeml.Document
                 // then joined by a semicolon. Values 5 and 7 give "t1/t2;5/7", where t1 and t2 are
                 // the times written without a minus sign.
                 sb = new StringBuilder();
-                StringBuilder sb1 = new StringBuilder();
+                StringBuilder valueSb = new StringBuilder();
                 foreach (DynamicValue dv in (vb as Cycle).Values)
                 {
                     sb.AppendFormat("{0}/",dv.Time.OptimizedStringRepresentation(TimeSpanParseOption.OmitMinusSign));
-                    sb1.AppendFormat("{0}/", dv.Val);
+                    valueSb.AppendFormat("{0}/", dv.Val);
                 }
                 // Drops the trailing slash; a cycle without values gives ";".
                 if (sb.Length > 0)
                 {
                     sb.Remove(sb.Length - 1, 1);
-                    sb1.Remove(sb1.Length - 1, 1);
+                    valueSb.Remove(valueSb.Length - 1, 1);
                 }
                 sb.Append(";");
-                sb.Append(sb1);
+                sb.Append(valueSb);
                 return sb.ToString();
             }
 

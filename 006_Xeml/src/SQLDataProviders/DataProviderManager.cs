@@ -148,12 +148,12 @@ namespace Xeml.SQLDataProviders
 
             // instantiate all accepted classes
 
-            foreach (Object stupidType in providerInstances)
+            foreach (Object providerInstance in providerInstances)
             {
                 // The query is lazy: types are instantiated here as the loop advances, so a
                 // throwing constructor or GetTypes failure escapes this loop rather than reaching
                 // the catch below.
-                IDataProvider dataProvObject = (IDataProvider)stupidType;
+                IDataProvider dataProvObject = (IDataProvider)providerInstance;
                 try
                 {
                     // A null Uri makes ContainsKey throw; that is caught below and the provider is

@@ -359,10 +359,10 @@ namespace Xeml.SQLDataProviders
             return connectString.ConnectionString;
         }
 
-        private bool TestCredentials(string ConnectionString)
+        private bool TestCredentials(string connectionString)
         {
             using (SqlCommand cmd = new SqlCommand())
-            using (cmd.Connection = new SqlConnection(ConnectionString))
+            using (cmd.Connection = new SqlConnection(connectionString))
             {
                 cmd.CommandType = CommandType.Text;
                 cmd.CommandText = "select 1";

@@ -176,8 +176,8 @@ namespace Xeml.Document.Ontology
                     }
                     tn = newNode;
                 }
-                TermNode tn2 = TermNode.CreateNode(pt);
-                tn.AddSubNode(tn2, "belongs_to");
+                TermNode termNode = TermNode.CreateNode(pt);
+                tn.AddSubNode(termNode, "belongs_to");
             }
         }
 
