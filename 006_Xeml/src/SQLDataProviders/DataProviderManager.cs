@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using Xeml.Document;
 using Xeml.Document.CoreObjects;
 using Xeml.Sampling.Contracts;
@@ -18,8 +17,6 @@ namespace Xeml.SQLDataProviders
     public class DataProviderManager
     {
         private static readonly DataProviderManager instance;
-
-        private MessageEmittedEventHandler fp;
 
         // stores the mapping URI->impl.class for all registered providers
         private Dictionary<string, IDataProvider> providerComponents;
@@ -58,37 +55,7 @@ namespace Xeml.SQLDataProviders
         /// event to attach form controls for notification
         /// with new provider messages in the workflow documents
         /// </summary>
-        public event MessageEmittedEventHandler MessageEmitted
-        {
-            add
-            {
-                // Lock-free add: retries until no other thread swapped the delegate between the
-                // read and the CompareExchange, so concurrent subscriptions are not lost.
-                MessageEmittedEventHandler handler2;
-                MessageEmittedEventHandler messageEmitted = this.fp;
-                do
-                {
-                    handler2 = messageEmitted;
-                    MessageEmittedEventHandler handler3 = (MessageEmittedEventHandler) Delegate.Combine(handler2, value);
-                    messageEmitted = Interlocked.CompareExchange<MessageEmittedEventHandler>(ref this.fp, handler3, handler2);
-                }
-                while (messageEmitted != handler2);
-            }
-            remove
-            {
-                // Same retry loop as add; Delegate.Remove leaves the list unchanged when value was
-                // never attached.
-                MessageEmittedEventHandler handler2;
-                MessageEmittedEventHandler messageEmitted = this.fp;
-                do
-                {
-                    handler2 = messageEmitted;
-                    MessageEmittedEventHandler handler3 = (MessageEmittedEventHandler) Delegate.Remove(handler2, value);
-                    messageEmitted = Interlocked.CompareExchange<MessageEmittedEventHandler>(ref this.fp, handler3, handler2);
-                }
-                while (messageEmitted != handler2);
-            }
-        }
+        public event MessageEmittedEventHandler MessageEmitted;
 
         /// <summary>
         /// send a message to all registered "MessageEmitted" delegates, which can
@@ -99,11 +66,11 @@ namespace Xeml.SQLDataProviders
         {
             // A listener list that is still null is skipped; at construction no listener can be
             // attached yet, so the startup messages sent from Init reach only Debug output.
-            if (this.fp != null)
+            if (this.MessageEmitted != null)
             {
                 // Reads the field a second time, so a handler removed on another thread after the
                 // null check may still make this call fail with a null reference.
-                this.fp(this, new MessageEventArgs(message, EventLogEntryType.Information));
+                this.MessageEmitted(this, new MessageEventArgs(message, EventLogEntryType.Information));
             }
         }
 
