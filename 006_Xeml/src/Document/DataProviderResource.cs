@@ -44,7 +44,7 @@ namespace Xeml.Document
 
         private ProviderResourceCollection _collection;
 
-        public IDataProvider provider { get; private set; }
+        private IDataProvider _provider;
         #endregion Fields
 
         #region Properties
@@ -80,7 +80,7 @@ namespace Xeml.Document
         /// </summary>
         public IDataProvider Provider
         {
-            get { return provider; }
+            get { return _provider; }
         }
         /// <summary>
         /// Gets or sets the state of the provider
@@ -109,7 +109,7 @@ namespace Xeml.Document
                 // thrown on to the caller.
                 if (DataProviderManager.Instance.Contains(_uri))
                 {
-                    provider = DataProviderManager.Instance.CreateProvider(_uri);
+                    _provider = DataProviderManager.Instance.CreateProvider(_uri);
                     _compState = ComponentLoadState.Loaded;
                 }
                 else

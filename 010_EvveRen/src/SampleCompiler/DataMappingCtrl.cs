@@ -264,11 +264,11 @@ namespace EvveRen.SampleCompiler
 
 			//create sorted list of sample id's
 			List<int> sids = new List<int>();
-			if (e.myObservationPoint != null &&
-				e.myObservationPoint.Observations != null &&
-				e.myObservationPoint.Observations.FirstOrDefault() != null)
+			if (e.ObservationPoint != null &&
+				e.ObservationPoint.Observations != null &&
+				e.ObservationPoint.Observations.FirstOrDefault() != null)
 			{
-				foreach (Observation obs in e.myObservationPoint.Observations)
+				foreach (Observation obs in e.ObservationPoint.Observations)
 				{
 					foreach (Partition c in obs.Partitions)
 					{

@@ -80,7 +80,7 @@ namespace Xeml.Document.Ontology
             }
         }
 
-        public string _instanceLocation;
+        private string _instanceLocation;
 
         string _ontologyLoadMessage;
         public string OntologyLoadMessage

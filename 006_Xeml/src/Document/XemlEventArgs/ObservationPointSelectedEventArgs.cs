@@ -7,11 +7,11 @@ namespace Xeml.Document.XemlEventArgs
     /// </summary>
     public class ObservationPointSelectedEventArgs : EventArgs
     {
-        public ObservationPoint myObservationPoint { get; private set; }
+        public ObservationPoint ObservationPoint { get; private set; }
 
         public ObservationPointSelectedEventArgs(ObservationPoint ob)
         {
-            this.myObservationPoint = ob;
+            this.ObservationPoint = ob;
         }
     }
 }
