@@ -108,14 +108,12 @@ namespace Xeml.Document
             if (obj is SidMapping && obj != null)
             {
                 SidMapping compath = obj as SidMapping;
-                string key;
                 // A missing map equals only another missing map.
                 if (_keyMap == null || compath.ForeignKeyMap == null)
                     return _keyMap == compath.ForeignKeyMap;
                 // Every key here must exist in the other map with the same value.
-                foreach (string k in _keyMap.Keys)
+                foreach (string key in _keyMap.Keys)
                 {
-                    key = k;
                     if(compath.ForeignKeyMap.ContainsKey(key))
                     {
                         if(_keyMap[key] != compath.ForeignKeyMap[key])
@@ -126,9 +124,8 @@ namespace Xeml.Document
                 }
 
                 // The reverse pass catches keys that exist only in the other map.
-                foreach (string k in compath.ForeignKeyMap.Keys)
+                foreach (string key in compath.ForeignKeyMap.Keys)
                 {
-                    key = k;
                     if (this.ForeignKeyMap.ContainsKey(key))
                     {
                         if (_keyMap[key] != compath.ForeignKeyMap[key])
