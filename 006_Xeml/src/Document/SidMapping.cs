@@ -107,16 +107,16 @@ namespace Xeml.Document
         {
             if (obj is SidMapping && obj != null)
             {
-                SidMapping compath = obj as SidMapping;
+                SidMapping other = obj as SidMapping;
                 // A missing map equals only another missing map.
-                if (_keyMap == null || compath.ForeignKeyMap == null)
-                    return _keyMap == compath.ForeignKeyMap;
+                if (_keyMap == null || other.ForeignKeyMap == null)
+                    return _keyMap == other.ForeignKeyMap;
                 // Every key here must exist in the other map with the same value.
                 foreach (string key in _keyMap.Keys)
                 {
-                    if(compath.ForeignKeyMap.ContainsKey(key))
+                    if(other.ForeignKeyMap.ContainsKey(key))
                     {
-                        if(_keyMap[key] != compath.ForeignKeyMap[key])
+                        if(_keyMap[key] != other.ForeignKeyMap[key])
                             return false;
                     }
                     else
@@ -124,11 +124,11 @@ namespace Xeml.Document
                 }
 
                 // The reverse pass catches keys that exist only in the other map.
-                foreach (string key in compath.ForeignKeyMap.Keys)
+                foreach (string key in other.ForeignKeyMap.Keys)
                 {
                     if (this.ForeignKeyMap.ContainsKey(key))
                     {
-                        if (_keyMap[key] != compath.ForeignKeyMap[key])
+                        if (_keyMap[key] != other.ForeignKeyMap[key])
                         return false;
                     }
                     else
