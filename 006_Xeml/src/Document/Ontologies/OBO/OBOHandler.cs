@@ -119,8 +119,6 @@ namespace Xeml.Document.Ontologies.OBO
 
         public TermNode FindNode(string termid)
         {
-            TermNode result = null;
-
             // Roots are searched in order and the first root whose subtree holds the id wins.
             // Within a subtree, a later matching child overrides an earlier one.
             foreach (TermNode node in this._nodes)
@@ -128,7 +126,7 @@ namespace Xeml.Document.Ontologies.OBO
                 if (FindNode(node, termid)!=null)
                     return FindNode(node, termid);                
             }
-            return result;
+            return null;
         }
 
         private TermNode FindNode(TermNode start, string termid)

@@ -66,7 +66,6 @@ namespace Xeml.Document.Ontologies.OBO
         /// </summary>
         IEnumerable<Stream> GetOboEntries(StringReader textreader, Action<string> callbackDocumentHeaderTag)
         {
-            Stream result = null;
             bool foundDefinitionOfTag = false;
             bool createStream = false;
             StreamWriter wrtr = new StreamWriter(new MemoryStream());
@@ -87,8 +86,7 @@ namespace Xeml.Document.Ontologies.OBO
                     {
                         wrtr.Flush();
                         wrtr.BaseStream.Position = 0;
-                        result = wrtr.BaseStream;
-                        yield return result;   
+                        yield return wrtr.BaseStream;   
                         wrtr = new StreamWriter(new MemoryStream());
                         createStream = false;
                     }
@@ -115,8 +113,7 @@ namespace Xeml.Document.Ontologies.OBO
             {
                 wrtr.Flush();
                 wrtr.BaseStream.Position = 0;
-                result = wrtr.BaseStream;
-                yield return result;
+                yield return wrtr.BaseStream;
                 
 
             }
