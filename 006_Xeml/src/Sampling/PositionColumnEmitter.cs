@@ -74,11 +74,11 @@ namespace Xeml.Sampling
 
                 // Adds one context-level sub-column per context of the term, skipping names the
                 // column already holds.
-                foreach (string names in pair.Value.ContextList())
+                foreach (string context in pair.Value.ContextList())
                 {
                     subcol = new PositionColumn();
                     subcol.Term = pair.Value;
-                    subcol.Context = names;
+                    subcol.Context = context;
                     subcol.DataType = typeof(string);
                     subcol.Enabled = true;
                     subcol.ColumnLevel = ParameterColumnLevel.Context;

@@ -466,9 +466,9 @@ namespace Xeml.Document.Ontologies.OBO
                 }
             }
 
-            foreach (var recurence in currentXeoTerm.Where(x => x.Item1 == OboTags.is_a))
+            foreach (var parentTag in currentXeoTerm.Where(x => x.Item1 == OboTags.is_a))
             {
-                this.AddInheritedContext(collection, targetXeoTerm, recurence.Item2);
+                this.AddInheritedContext(collection, targetXeoTerm, parentTag.Item2);
             }
         }
 
