@@ -137,19 +137,18 @@ namespace Xeml.Document
 
             if (this is StorySplit)
             {
-                Dictionary<string, List<string>> ll = current.Parent.Content.AllOverParameterNames();
+                Dictionary<string, List<string>> inherited = current.Parent.Content.AllOverParameterNames();
                 // Inherited contexts are merged without duplicates; own contexts are appended
                 // afterwards as they come.
-                foreach (string key in ll.Keys)
+                foreach (string id in inherited.Keys)
                 {
-                    string id = key;
                     if (!list.ContainsKey(id))
                     {
                         List<string> contexts = new List<string>();
                         list.Add(id, contexts);
                     }
 
-                    foreach (var c in ll[id])
+                    foreach (var c in inherited[id])
                     {
                         if (!list[id].Contains(c))
                             list[id].Add(c);
@@ -157,9 +156,8 @@ namespace Xeml.Document
                 }
             }
      
-            foreach (string p in _variables.ListIdentifiers())
+            foreach (string id in _variables.ListIdentifiers())
             {
-                String id = p;
                 if (!list.ContainsKey(id))
                 {
                     List<string> contexts = new List<string>();
@@ -188,19 +186,18 @@ namespace Xeml.Document
 
             if (this is StorySplit)
             {
-                Dictionary<DynamicTerm, List<string>> ll = current.Parent.Content.AllOverParameters();
+                Dictionary<DynamicTerm, List<string>> inherited = current.Parent.Content.AllOverParameters();
                 // Keys use DynamicTerm's equality, so a parent term and an own term are merged
                 // only when that equality treats them as the same key.
-                foreach (DynamicTerm key in ll.Keys)
+                foreach (DynamicTerm id in inherited.Keys)
                 {
-                    DynamicTerm id = key;
                     if (!list.ContainsKey(id))
                     {
                         List<string> contexts = new List<string>();
                         list.Add(id, contexts);
                     }
 
-                    foreach (var c in ll[id])
+                    foreach (var c in inherited[id])
                     {
                         if (!list[id].Contains(c))
                             list[id].Add(c);
@@ -239,8 +236,8 @@ namespace Xeml.Document
             // enumeration starts. Each term id is yielded once, inherited ones first.
             if (this is StorySplit)
             {
-                IEnumerable<string> ll = current.Parent.Content.InheritedVariablesTerms();
-                foreach (string s in ll)
+                IEnumerable<string> inherited = current.Parent.Content.InheritedVariablesTerms();
+                foreach (string s in inherited)
                 {
                     // The list is kept in ascending order so BinarySearch stays valid. A miss
                     // returns the bitwise complement of the insertion index: with [a, c],
@@ -274,10 +271,8 @@ namespace Xeml.Document
         {
             // Copies HistoryValues into a map ordered by ascending time. It is a new dictionary,
             // so changes to it do not touch the stories.
-            SortedDictionary<TimeSpan, ValueBase> list = new SortedDictionary<TimeSpan, ValueBase>
+            return new SortedDictionary<TimeSpan, ValueBase>
                 (HistoryValues(parameterName, context).ToDictionary(k => k.Key, v => (ValueBase)v.Value));
-
-            return list;
         }
 
         /// <summary>
@@ -297,13 +292,12 @@ namespace Xeml.Document
             // after parent while each is a split and stops at the first story that is not one.
             if (this is StorySplit)
             {
-                Dictionary<TimeSpan, DynamicValueBase> ll = current.Parent.Content.HistoryValues(parameterName, context);
+                Dictionary<TimeSpan, DynamicValueBase> inherited = current.Parent.Content.HistoryValues(parameterName, context);
                 // Only parent values at or before this split's TimePoint are inherited; later ones
                 // belong to the parent's own timeline. The dictionary is keyed by time, so these
                 // adds never meet a duplicate.
-                foreach (DynamicValueBase v in ll.Values.Where(x => x.Time <= (this as StorySplit).TimePoint))
+                foreach (DynamicValueBase val in inherited.Values.Where(x => x.Time <= (this as StorySplit).TimePoint))
                 {
-                    DynamicValueBase val = v;
                     list.Add(val.Time, val);
 
                 }
@@ -313,9 +307,8 @@ namespace Xeml.Document
             {
                 DynamicTerm term = Variables.Find(parameterName) as DynamicTerm;
                 List<DynamicValueBase> valores = term.ValueBy(context);
-                foreach (DynamicValueBase v in valores)
+                foreach (DynamicValueBase val in valores)
                 {
-                    DynamicValueBase val = v;
                     // Own values override an inherited value at the same time. Removing first also
                     // lets a later own value at a repeated time replace an earlier one instead of
                     // throwing on Add.
@@ -341,8 +334,8 @@ namespace Xeml.Document
             if (this is StorySplit && recursive)
             {
 
-                IEnumerable<TimeSpan> ll = current.Parent.Content.HistoryTimePoints(recursive);
-                foreach (TimeSpan t in ll)
+                IEnumerable<TimeSpan> inherited = current.Parent.Content.HistoryTimePoints(recursive);
+                foreach (TimeSpan t in inherited)
                 {
                     int p = alltstamps.BinarySearch(t);
                     if (p < 0)

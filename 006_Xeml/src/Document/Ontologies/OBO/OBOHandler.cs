@@ -119,8 +119,6 @@ namespace Xeml.Document.Ontologies.OBO
 
         public TermNode FindNode(string termid)
         {
-            TermNode result = null;
-
             // Roots are searched in order and the first root whose subtree holds the id wins.
             // Within a subtree, a later matching child overrides an earlier one.
             foreach (TermNode node in this._nodes)
@@ -128,7 +126,7 @@ namespace Xeml.Document.Ontologies.OBO
                 if (FindNode(node, termid)!=null)
                     return FindNode(node, termid);                
             }
-            return result;
+            return null;
         }
 
         private TermNode FindNode(TermNode start, string termid)
@@ -298,10 +296,10 @@ namespace Xeml.Document.Ontologies.OBO
                     this._nodes.OrderBy(x => x.Label);
 
                     // add contextual infos to termdefs
-                    this.BuildContextes(collection);
+                    this.BuildContexts(collection);
 
                     // build node hirachy
-                    this.Build_IsA_Hirachy(collection);
+                    this.BuildIsAHierarchy(collection);
 
                     // add inherited contextual infos to termdefs
                     this.AddInheritedContext(collection);
@@ -364,7 +362,7 @@ namespace Xeml.Document.Ontologies.OBO
         /// <param name="collection">
         /// The collection.
         /// </param>
-        private void Build_IsA_Hirachy(ParsedOboFile collection)
+        private void BuildIsAHierarchy(ParsedOboFile collection)
         {
             // When all nodes has been built, build up
             // hirachical structure
@@ -404,8 +402,7 @@ namespace Xeml.Document.Ontologies.OBO
             // then throw.
             foreach (TermNode child in childsToRemove)
             {
-                var current = child;
-                this._nodes.Remove(current);
+                this._nodes.Remove(child);
             }
 
             childsToRemove.Clear();
@@ -469,9 +466,9 @@ namespace Xeml.Document.Ontologies.OBO
                 }
             }
 
-            foreach (var recurence in currentXeoTerm.Where(x => x.Item1 == OboTags.is_a))
+            foreach (var parentTag in currentXeoTerm.Where(x => x.Item1 == OboTags.is_a))
             {
-                this.AddInheritedContext(collection, targetXeoTerm, recurence.Item2);
+                this.AddInheritedContext(collection, targetXeoTerm, parentTag.Item2);
             }
         }
 
@@ -625,7 +622,7 @@ namespace Xeml.Document.Ontologies.OBO
         // Different handler types might need this for different stages of parsing
         protected abstract void DoTagTypeAnnotation(ParsedOboFile collection);
 
-        protected abstract void BuildContextes(ParsedOboFile collection);
+        protected abstract void BuildContexts(ParsedOboFile collection);
 
         #region Events
 
