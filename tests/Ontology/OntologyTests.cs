@@ -101,7 +101,7 @@ namespace Xeml.Tests.Ontology
             air.PushSupervisedProperties();
             Assert.Equal("air temperature", variable.Name);
 
-            air.RejectSupervison(variable);
+            air.RejectSupervision(variable);
             variable.Name = "other";
             Assert.Single(messages);
         }

@@ -124,7 +124,7 @@ namespace EvveRen.ParameterBrowserCtrls
             {
                 DynamicTerm term = SelectedNode.Variable;
                 story.Variables.Remove(term.TermId);
-                SelectedNode.VariableSupervisor.RejectSupervison(term);
+                SelectedNode.VariableSupervisor.RejectSupervision(term);
                 if (ParameterDePopulated != null) ParameterDePopulated(this, new EventArgs());
             }
         }

@@ -26,7 +26,7 @@ namespace Xeml.Document.Contracts
         /// </summary>
         Term EmitDefaultObject(bool supervised);
         void Supervise(Term t);
-        void RejectSupervison(Term t);
+        void RejectSupervision(Term t);
         void ValidateSupervisedProperties();
         void PushSupervisedProperties();
         IEnumerable<Term> SupervisedObjects { get; }

@@ -133,7 +133,7 @@ namespace Xeml.Document.Ontologies{
       ValidateMaterialProperties(m);
     }
 
-    public void RejectSupervison(Term t) {
+    public void RejectSupervision(Term t) {
       if (_supervisedObjects.Contains(t)) {
         _supervisedObjects.Remove(t);
         // Removing a new delegate still detaches the handler added in Supervise, because delegates
